@@ -1,0 +1,8 @@
+using EventExt;
+using UnityEngine;
+
+public abstract class AbstractMonsterAIManager : MonoBehaviour
+{
+	public abstract bool StartMonsterAction();
+	public abstract void StartTurn();
+}

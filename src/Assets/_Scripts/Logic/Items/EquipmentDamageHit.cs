@@ -1,0 +1,52 @@
+using System;
+using UnityEngine;
+using SimpleJSON;
+public class EquipmentDamageHit : Equipment
+{
+	public override void OnActionDamageStarted(ActionDamage action, float intensity)
+	{
+		if (action.Action.Target is Monster)
+		{
+			this.target = (Monster)action.Action.Target;
+		}
+		else
+		{
+			foreach (Monster monster in ((MonsterList)action.Action.Target).Monsters)
+			{
+				if (this.target == null || monster.CurrentHealth > this.target.CurrentHealth)
+				{
+					this.target = monster;
+				}
+			}
+		}
+		float num = this.Damage * action.GetAttackStatValue() * intensity;
+		action.AddDamageToQueue(this.target, num, action.GetLastDamageQueueItemForMonster(this.target).time + 0.4f, null, EProcType.None);
+		if (action.gameObject.scene.name != null)
+		{
+			action.Action.Duration += 0.4f;
+			Timer.StartTimer(action.gameObject, action.GetLastDamageQueueItemForMonster(this.target).time - 0.2f, new Timer.TimeoutFunctionMonster(this.ProcAnimElement), this.target);
+		}
+	}
+
+	public void ProcAnimElement(Monster target)
+	{
+        global::AnimElement.PlayAnimElement(this.AnimElement, target.GetCenterPosition(), target.Direction == -1, false);
+	}
+
+	public override string GetTooltip(int variation)
+	{
+		string text = base.GetTooltip(variation);
+		if (text != string.Empty)
+		{
+			text += "\n";
+		}
+		text += string.Format(Utils.LOCA("Each attack triggers an additional {0} damage hit.", ELoca.UI), GameDefines.FormatTextAsInfo(this.Damage * 100f + "%", false));
+		return text;
+	}
+
+	public float Damage = 0.2f;
+
+	public GameObject AnimElement;
+
+	private Monster target;
+}

@@ -1,0 +1,4 @@
+namespace Pellatia.Online
+{
+	public delegate void OnlineMultiplayerSessionJoinCallback(OnlineMultiplayerReturnCode<OnlineMultiplayerSessionJoinResult> result, byte[] replyData, int replyDataSize);
+}

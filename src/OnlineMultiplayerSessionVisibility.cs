@@ -1,0 +1,10 @@
+namespace Pellatia.Online
+{
+	public enum OnlineMultiplayerSessionVisibility
+	{
+		ePublic,
+		ePrivate,
+		eMatchmaking,
+		eClosed
+	}
+}

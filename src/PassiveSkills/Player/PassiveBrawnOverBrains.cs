@@ -1,0 +1,6 @@
+using UnityEngine;
+using o = UnityEngine;
+
+public class PassiveBrawnOverBrains : PassiveSkill {
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DuelChallengeMenuItem : MonoBehaviour
+{
+    public tk2dBaseSprite CompleteIcon;
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class PassiveManaDonor : PassiveSkill
+{
+    public float ManaReduction = 0.2f;
+    
+    public override float GetAllyManaModifier(BaseAction action, Monster monster, Monster target)
+    {
+        if (monster != target && monster.CurrentMana >= Mathf.RoundToInt((float)ManaReduction * action.Mana))
+            return -this.ManaReduction;
+        return 0.0f;
+    }
+
+    public override void OnAllyManaSpent(Monster monster, Monster ally, int manaAmount, int originalCastCost, bool triggerManaDonor)
+    {
+        if (monster != ally & triggerManaDonor)
+        {
+            int num1 = Mathf.RoundToInt((float)this.ManaReduction * (float)originalCastCost);
+            if (monster.CurrentMana < num1)
+                return;
+
+            monster.ModifyMana(-num1, true);
+            foreach (Monster alliedMonster in CombatController.Instance.GetAlliedMonsters(monster))
+            {
+                if (!alliedMonster.IsDead())
+                    alliedMonster.SkillManager.OnAllyManaSpent(num1, originalCastCost, monster, false);                    
+            }
+        }
+    }
+}

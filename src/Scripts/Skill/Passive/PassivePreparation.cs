@@ -1,0 +1,25 @@
+public class PreparationUpkeepTrigger : AbstractUpkeepTrigger
+{
+	private PassiveSkill skill;
+	private Monster initiator;
+
+	public PreparationUpkeepTrigger(Monster initiator, PassiveSkill skill)
+	{
+		this.initiator = initiator;
+		this.skill = skill;
+	}
+
+	public override void Execute()
+	{
+		this.Monster.BuffManager.AddRandomBuff(new BuffSourceChain(skill, initiator));
+	}
+}
+
+public class PassivePreparation : PassiveSkill
+{
+    public override void OnCombatStart(Monster monster, bool isBackup)
+	{
+		foreach (Monster monster1 in GameController.Instance.Combat.GetAlliedMonsters(monster))
+			monster1.AddUpkeepTrigger(new PreparationUpkeepTrigger(monster, this), 0.5f);
+	}
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// 增殖
+/// </summary>
+public class PassiveProliferate : PassiveSkill
+{
+	public float Damage = 0.5f;
+
+	public GameObject AnimElement;
+
+	public override void OnApplyDebuffToEnemy(Monster applier, BaseAction action, Monster target, BuffManager.DebuffType debuffType, float intensity)
+	{
+		if ((Object)action != (Object)null)
+		{
+            ActionDamage component = action.GetComponent<ActionDamage>();
+			if (component != null)
+			{
+				component.AddDamageToQueue(target, this.Damage * component.GetAttackStatValue() * intensity, action.ActionQueue[action.ActionQueue.Count - 1].time + 0.4f);
+				if (!IsPreview(action))
+				{
+					action.Duration += 0.4f;
+                    Timer.StartTimer(target.gameObject, action.ActionQueue[action.ActionQueue.Count - 1].time - action.Timer, this.ProliferateProcEffect, target);
+				}
+			}
+		}
+	}
+
+    public void ProliferateProcEffect(Monster target)
+    {
+		global::AnimElement.PlayAnimElement(this.AnimElement, target.GetCenterPosition(), false, false);
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class PassiveRebornFromAshes : PassiveSkill
+{
+	public float HealValue = 0.3f;
+	public int ChargeCount = 7;
+
+    public override SpecialBuff GetOverlaySpecialBuff(BuffManager buffManager)
+    {
+        return BuffManager.CreateSpecialBuff(BuffManager.ESpecialBuff.Charge);
+    }
+
+    public override void OnAllyRevive(Monster monster, Monster revivedMonster, ActionRevive reviveAction)
+    {
+        if (!((Object) monster == (Object) revivedMonster) && !((Object) reviveAction != (Object) null &&
+            (Object) reviveAction.Action.Caster == (Object) monster))
+            return;
+        revivedMonster.Heal(monster, UnityEngine.Mathf.RoundToInt((float)this.HealValue * (float)revivedMonster.MaxHealth));
+        revivedMonster.BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Charge, this.ChargeCount);
+    }
+}

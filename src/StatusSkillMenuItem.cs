@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StatusSkillMenuItem : MonoBehaviour
+{
+	public tk2dTextMesh Text;
+}

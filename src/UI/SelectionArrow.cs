@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class SelectionArrow : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+    }
+}

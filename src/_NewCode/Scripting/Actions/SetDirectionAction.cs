@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class SetDirectionAction : ScriptAction
+{
+	public enum EHorizontalDirection
+	{
+		Right,
+		Left,
+	}
+
+	public GameObject Target;
+	public EHorizontalDirection Direction;
+
+
+	protected float distanceTravelled = 0;
+
+	public override void StartNode(ScriptImpulse impulse)
+	{
+		var t = GetTarget(Target);
+
+		float dir = Direction == EHorizontalDirection.Right ? 1 : -1;
+
+		PlayerController pc = t.GetComponent<PlayerController>();
+
+		PlayerFollower pf = t.GetComponent<PlayerFollower>();
+
+		NPCFollower nf = t.GetComponent<NPCFollower>();
+
+		if (pc!=null)
+		{
+			pc.SetDirection((int)dir);
+		}
+		else if (pf!=null)
+		{
+			pf.SetDirection((int)dir);
+		}
+		else if (nf!=null)
+		{
+			nf.SetDirection((int)dir);
+		}
+		else
+		{
+			Target.transform.localScale = Utils.VectorChangeX(Target.transform.localScale, dir);
+
+			NPC npc = Target.GetComponent<NPC>();
+
+			if (npc != null && npc.FollowerInstance != null)
+			{
+				npc.FollowerInstance.SetDirection((int)dir);
+			}
+		}
+		
+		Finish();
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MapLoadedTrigger : ScriptTrigger {
+	
+	public override void MapLoaded()
+	{
+		Trigger();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class MonsterTurnFinishedTrigger : ScriptTrigger {
+	
+	public override void MonsterEndCombatTurn()
+	{
+		Trigger();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+public class AbstractAction : BaseSkill {
+	
+	public int Mana;
+	public float Duration;
+}
