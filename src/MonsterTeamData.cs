@@ -46,7 +46,7 @@ public class MonsterTeamData
 			int slot = 0;
 			foreach (Equipment item in Equipment)
 			{
-				if (item.Type != EquipmentType.Weapon && slot < 2)
+				if (item.Type != global::Equipment.EquipmentType.Weapon && slot < 2)
 				{
 					slot = 2;
 				}
@@ -76,7 +76,7 @@ public class MonsterTeamData
 		int slot = 0;
 		foreach (Equipment item in Equipment)
 		{
-			if (item.Type != EquipmentType.Weapon && slot < 2)
+			if (item.Type != global::Equipment.EquipmentType.Weapon && slot < 2)
 			{
 				slot = 2;
 			}

@@ -23,7 +23,7 @@ public class NPCKeeperMonster : MonoBehaviour
 		int accessoryCount = 0;
 		for (int i = 0; i < Equipment.Count; i++)
 		{
-			if (Equipment[i].GetComponent<Equipment>().Type == EquipmentType.Weapon)
+			if (Equipment[i].GetComponent<Equipment>().Type == global::Equipment.EquipmentType.Weapon)
 			{
 				monster.Equipment.Equip(Equipment[i].GetComponent<Equipment>(), (EquipmentManager.EquipmentSlot)weaponCount);
 				weaponCount++;

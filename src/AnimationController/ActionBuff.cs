@@ -79,7 +79,7 @@ public class ActionBuff : ActionModifier
         return count;
     }
 
-    public void AddToQueue(BuffSourceChain source, Monster target, float timer, BuffManager.BuffType buffType)
+    public void AddToQueue(BuffSourceChain source, Monster target, float timer, BuffManager.BuffType buffType = BuffManager.BuffType.Random)
     {
         BuffQueueItem item = new BuffQueueItem();
         item.buffType = buffType;

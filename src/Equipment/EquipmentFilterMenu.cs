@@ -22,15 +22,15 @@ public class EquipmentFilterMenu : UnityEngine.MonoBehaviour
     {
         Menu.Clear();
 
-        Menu.AddTextItem(Utils.LOCA("Attack", Loca.ELoca.UI));
-        Menu.AddTextItem(Utils.LOCA("Magic", Loca.ELoca.UI));
-        Menu.AddTextItem(Utils.LOCA("Defense", Loca.ELoca.UI));
-        Menu.AddTextItem(Utils.LOCA("Health", Loca.ELoca.UI));
-        Menu.AddTextItem(Utils.LOCA("Mana", Loca.ELoca.UI));
-        Menu.AddTextItem(Utils.LOCA("Mana Regeneration", Loca.ELoca.UI));
-        Menu.AddTextItem(Utils.LOCA("Critical Chance", Loca.ELoca.UI));
-        Menu.AddTextItem(Utils.LOCA("Critical Damage", Loca.ELoca.UI));
-        Menu.AddTextItem(Utils.LOCA("Utility", Loca.ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Attack", ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Magic", ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Defense", ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Health", ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Mana", ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Mana Regeneration", ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Critical Chance", ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Critical Damage", ELoca.UI));
+        Menu.AddTextItem(Utils.LOCA("Utility", ELoca.UI));
 
         Utils.AdjustSizeToMenu(Menu, Background, Header);
     }

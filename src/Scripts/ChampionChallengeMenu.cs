@@ -73,7 +73,7 @@ public class ChampionChallengeMenu : MonoBehaviour
 
         string challengedName = menuItem.GetComponent<ChampionSummary>().Monster.GetName();
 
-        PopupController.Instance.ShowRequest(Utils.LOCA("Challenge", Loca.ELoca.UI), string.Format(Utils.LOCA("Challenge {0}?", Loca.ELoca.UI), GameDefines.FormatTextAsInfo(challengedName)), new PopupController.PopupDelegate(ChallengeConfirm), new PopupController.PopupDelegate(ChallengeCancel));
+        PopupController.Instance.ShowRequest(Utils.LOCA("Challenge", ELoca.UI), string.Format(Utils.LOCA("Challenge {0}?", ELoca.UI), GameDefines.FormatTextAsInfo(challengedName)), new PopupController.PopupDelegate(ChallengeConfirm), new PopupController.PopupDelegate(ChallengeCancel));
     }
 
     protected void ChallengeConfirm()

@@ -45,7 +45,7 @@ public class ChampionSummary : MonoBehaviour
             MonsterVisuals.Init(monster, MonsterAnimator, true);
             score = ProgressManager.Instance.GetChampionScore(monster);
 
-            ScorePoints.text = Utils.LOCA("Score:", Loca.ELoca.UI) + GameDefines.GetSpaceChar() + ProgressManager.Instance.GetChampionPoints(monster);
+            ScorePoints.text = Utils.LOCA("Score:", ELoca.UI) + GameDefines.GetSpaceChar() + ProgressManager.Instance.GetChampionPoints(monster);
         }
     }
 

@@ -41,7 +41,7 @@ public class ChooseCharacterMenu : MonoBehaviour
         MenuList.SetLocked(true);
         if (isChoosingForOldSavegame)
         {
-            PopupController.Instance.ShowRequest(Utils.LOCA("Confirmation", Loca.ELoca.UI), Utils.LOCA("Choose this visuals for your save game?", Loca.ELoca.UI), new PopupController.PopupDelegate(ConfirmVisuals), new PopupController.PopupDelegate(CancelVisuals));
+            PopupController.Instance.ShowRequest(Utils.LOCA("Confirmation", ELoca.UI), Utils.LOCA("Choose this visuals for your save game?", ELoca.UI), new PopupController.PopupDelegate(ConfirmVisuals), new PopupController.PopupDelegate(CancelVisuals));
         }
         else
         {
@@ -71,7 +71,7 @@ public class ChooseCharacterMenu : MonoBehaviour
         Close();
         if (PlayerController.Instance.CharacterVisuals == ECharacterVisuals.Female)
         {
-            UIController.Instance.NameMenu.Open(Utils.LOCA("Name your character", Loca.ELoca.UI), PlayerController.Instance.PlayerName, new NameMenu.ConfirmNameDelegate(ConfirmName), new System.Action(OnNameCancelled));
+            UIController.Instance.NameMenu.Open(Utils.LOCA("Name your character", ELoca.UI), PlayerController.Instance.PlayerName, new NameMenu.ConfirmNameDelegate(ConfirmName), new System.Action(OnNameCancelled));
         }
         else
         {

@@ -24,7 +24,7 @@ public class MonsterSummary : MonsterMenuItem
 	protected int monsterIndex;
 	protected Vector3 originalSpritePos;
 
-	public override void SetMonster(Monster monster, int direction, bool switchWithPrevious = false)
+	public override void SetMonster(Monster monster, int direction = 1, bool switchWithPrevious = false)
 	{
 		if(switchWithPrevious)
 		{

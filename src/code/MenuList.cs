@@ -556,7 +556,7 @@ public class MenuList : MonoBehaviour
 		}
 	}
 
-	public void UpdateItemPositions(bool animate)
+	public void UpdateItemPositions(bool animate = false)
 	{
 		if (FixedItemPositions)
 		{
@@ -614,7 +614,7 @@ public class MenuList : MonoBehaviour
 
 				if (animate)
 				{
-					PositionTween.StartTween(item.gameObject, item.transform.localPosition, targetPos);
+					PositionTween.StartTween(item.gameObject, item.transform.localPosition, targetPos, 0.08f);
 				}
 				else
 				{
@@ -743,7 +743,7 @@ public class MenuList : MonoBehaviour
 		return false;
 	}
 
-	public int GetNextViableIndex(int originIndex, int direction)
+	public int GetNextViableIndex(int originIndex, int direction = 1)
 	{
 		int nextIndex = originIndex + direction;
 		if (nextIndex >= CurrentList.Count)

@@ -111,7 +111,7 @@ public class MultiplayerController : MonoBehaviour
                 }
             }
 
-            if (monster.Shift != EShift.NONE)
+            if (monster.Shift != EShift.None)
             {
                 baseSkillCount++;
             }

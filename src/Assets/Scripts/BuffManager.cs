@@ -398,7 +398,7 @@ public class BuffManager : MonoBehaviour
 		AddBuff(source, type);
 	}
 
-	public void AddRandomDebuff(Monster source, BaseAction action)
+	public void AddRandomDebuff(Monster source, BaseAction action = null)
 	{
 		DebuffType type = DebuffType.Weakness;
 		float num = -1f;
@@ -581,7 +581,7 @@ public class BuffManager : MonoBehaviour
 		return num;
 	}
 
-	public void AddDebuff(Monster source, DebuffType type, BaseAction action, bool recursiveCall = false)
+	public void AddDebuff(Monster source, DebuffType type, BaseAction action = null, bool recursiveCall = false)
 	{
 		if (type == DebuffType.Random)
 		{

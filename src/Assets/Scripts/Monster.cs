@@ -990,7 +990,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
         return Mathf.Max(0, dodge);
     }
 
-    public void ModifyMana(int manaDelta, bool showNumber, bool triggerSkills = true)
+    public void ModifyMana(int manaDelta, bool showNumber = true, bool triggerSkills = true)
     {
         Debug.Log(OriginalMonsterName + " ~~~~~ Modify Mana ~~~~~ current: " + CurrentMana + "/" + MaxMana + " delta: " + manaDelta);
         if (showNumber)
@@ -1015,7 +1015,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
         CurrentMana = Mathf.Clamp(CurrentMana + manaDelta, 0, MaxMana * 2);
     }
 
-    public int Hit(int damage, bool isCritical, EElement element, EElement type, float flashDuration, bool triggerCombo = true, bool playHitAnim = true, EProcType procType = EProcType.None, EElement ignoreElement = EElement.NoElement)
+    public int Hit(int damage, bool isCritical, EElement element = EElement.NoElement, EElement type = EElement.NoElement, float flashDuration = 0.4f, bool triggerCombo = true, bool playHitAnim = true, EProcType procType = EProcType.None, EElement ignoreElement = EElement.NoElement)
     {
         GameObject go = null; //Damage number
         Debug.Log(OriginalMonsterName + " hit " + damage + (isCritical ? " (crit) " : " ") + element + " " + type);
@@ -1403,7 +1403,7 @@ public class Monster : Referenceable, ITargetable, ISelectionViewSelectable, IMe
     // arguably this should be in targetingHelper, but that class can't access the equipment manager. Maybe we should make an IEquippable interface lol
     public float GetTypeStatRelativeToOpposite(EDamageType damageType)
     {
-        return damageType == EDamageType.Ranged ? (float)CurrentStats.attack / CurrentStats.magic : (float)CurrentStats.magic / CurrentStats.attack;
+        return damageType == EDamageType.Physical ? (float)CurrentStats.attack / CurrentStats.magic : (float)CurrentStats.magic / CurrentStats.attack;
     }
 
     public string GetName()

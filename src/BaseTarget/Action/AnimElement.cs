@@ -112,7 +112,7 @@ public class AnimElement : MonoBehaviour
 		transform.localPosition += offset;
 	}
 
-	public static AnimElement PlayAnimElement(GameObject animElementGO, Vector3 targetPos, bool flipHorizontal, bool flipVertical)
+	public static AnimElement PlayAnimElement(GameObject animElementGO, Vector3 targetPos, bool flipHorizontal = false, bool flipVertical = false)
 	{
 		GameObject animElementGOinScene = (GameObject)Utils.InstantiateInLevel(animElementGO);
 		AnimElement animElement = animElementGOinScene.GetComponent<AnimElement>();

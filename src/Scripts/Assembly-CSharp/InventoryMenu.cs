@@ -255,7 +255,7 @@ public class InventoryMenu : MonoBehaviour
 	{
 		foreach (InventoryItem inventoryItem in PlayerController.Instance.Inventory.Equipment)
 		{
-			if (inventoryItem.Equipment.Type == Equipment.EEquimentType.Weapon)
+			if (inventoryItem.Equipment.Type == Equipment.EquipmentType.Weapon)
 			{
 				PagedMenuList.AddDisplayable(inventoryItem);
 			}
@@ -266,7 +266,7 @@ public class InventoryMenu : MonoBehaviour
 	{
 		foreach (InventoryItem inventoryItem in PlayerController.Instance.Inventory.Equipment)
 		{
-			if (inventoryItem.Equipment.Type != Equipment.EEquimentType.Weapon)
+			if (inventoryItem.Equipment.Type != Equipment.EquipmentType.Weapon)
 			{
 				PagedMenuList.AddDisplayable(inventoryItem);
 			}

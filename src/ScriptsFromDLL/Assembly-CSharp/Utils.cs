@@ -1,4 +1,3 @@
-using GameDataEditor;
 using Rewired;
 using System;
 using System.Collections.Generic;
@@ -25,7 +24,7 @@ public static class Utils
 		return Utils.LocalizeString(input, true);
 	}
 
-	public static string LocalizeString(string input, bool asianFont = true)
+	public static string LocalizeString(this string input, bool asianFont = true)
 	{
 		return Utils.LocalizeString(input, input, asianFont);
 	}
@@ -97,25 +96,25 @@ public static class Utils
 		return input;
 	}
 
-	public static Vector3 VectorChangeX(Vector3 vec, float newX)
+	public static Vector3 VectorChangeX(this Vector3 vec, float newX)
 	{
 		vec.x = newX;
 		return vec;
 	}
 
-	public static Vector3 VectorChangeY(Vector3 vec, float newY)
+	public static Vector3 VectorChangeY(this Vector3 vec, float newY)
 	{
 		vec.y = newY;
 		return vec;
 	}
 
-	public static Vector3 VectorChangeZ(Vector3 vec, float newZ)
+	public static Vector3 VectorChangeZ(this Vector3 vec, float newZ)
 	{
 		vec.z = newZ;
 		return vec;
 	}
 
-	public static Color ColorChangeAlpha(Color col, float alpha)
+	public static Color ColorChangeAlpha(this Color col, float alpha)
 	{
 		col.a = alpha;
 		return col;
@@ -221,7 +220,7 @@ public static class Utils
 		return null;
 	}
 
-	public static RaycastHit2D CheckForGround(Vector3 position, float upOffset, float distance = 256f)
+	public static RaycastHit2D CheckForGround(Vector3 position, float upOffset = 16f, float distance = 256f)
 	{
 		return Physics2D.Raycast(position + Vector3.up * upOffset, Vector2.down, distance, PlayerController.Instance.Physics.CollisionMask);
 	}
@@ -281,7 +280,7 @@ public static class Utils
 		return result;
 	}
 
-	public static bool IsInsideWall(Vector3 position)
+	public static bool IsInsideWall(this Vector3 position)
 	{
 		return Utils.IsInsideWall(CameraController.Instance.Map, position) || Utils.IsInsideWall(CameraController.Instance.Map2, position);
 	}
@@ -626,7 +625,7 @@ public static class Utils
 
 	public static string GetUserStatName(EUserStat stat)
 	{
-		if (stat != EUserStat.Rating)
+		if (stat != EUserStat.OpponentRating)
 		{
 			return "";
 		}

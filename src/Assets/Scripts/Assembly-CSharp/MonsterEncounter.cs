@@ -175,7 +175,7 @@ public class MonsterEncounter : Interactable
 		}
 	}
 
-	public void StartCombat(bool isNormalEncounter, Monster contactedMonster = null)
+	public void StartCombat(bool isNormalEncounter = false, Monster contactedMonster = null)
 	{
 		if (PlayerController.Instance.Physics.IsRiding)
 		{

@@ -132,7 +132,7 @@ public class MonsterAI : MonoBehaviour
         HitsCount = 0;
         if (damageAction != null)
         {
-            float currentStat = (damageAction.Type == AttackType.Physical ? monster.BaseStats.attack : monster.BaseStats.magic);
+            float currentStat = (damageAction.Type == EDamageType.Physical ? monster.BaseStats.attack : monster.BaseStats.magic);
             DamageScore = damageAction.DamageMultiplicator * damageAction.HitTimings.Count * currentStat;
             HitsCount = damageAction.HitTimings.Count;
         }

@@ -383,7 +383,7 @@ public class MonsterSelector : MonoBehaviour
         MenuList.SetLocked(false);
     }
 
-	private void ConfirmUseConsumable()
+	public void ConfirmUseConsumable()
 	{
 		ConfirmUseConsumable(true);
 	}

@@ -650,7 +650,7 @@ public class MatchmakingController : MonoBehaviour
 
     private void OnDisconnect()
     {
-        if(GameStateManager.Instance.IsCombat() && CombatController.Instance.State.CurrentState.ID < CombatState.ENumID.End && !MultiplayerController.Instance.CombatEnded)
+        if(GameStateManager.Instance.IsCombat() && CombatController.Instance.State.CurrentState.ID < CombatController.CombatStates.EndCombat && !MultiplayerController.Instance.CombatEnded)
         {
             if (GameController.Instance.MultiplayerController.CancelCombatType == MultiplayerController.ECancelCombatType.None)
             {

@@ -163,7 +163,7 @@ public class PopupController : MonoBehaviour {
 			MenuList.SelectList(1, false);
 	}
 
-	public void ShowReceiveItem(BaseItem item, int quantity, bool isChest, PopupDelegate confirmDelegate = null, int itemVariation = 0) {
+	public void ShowReceiveItem(BaseItem item, int quantity, bool isChest = false, PopupDelegate confirmDelegate = null, int itemVariation = 0) {
 		string infoString = string.Empty;
 		Header.text = Utils.LOCA("Treasure", ELoca.UI);
 		

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zaldeto;
 using UnityEngine;
 
 public class LightningRay : MonoBehaviour {

@@ -289,7 +289,7 @@ public class KeeperMonsterAI : MonoBehaviour {
 		}
 		
 		float val = 1;
-		if (buffType == BuffManager.BuffType.Fury && monster.GetTypeStatRelativeToOpposite(EDamageType.Physical) < 0.7f) {
+		if (buffType == BuffManager.BuffType.Might && monster.GetTypeStatRelativeToOpposite(EDamageType.Physical) < 0.7f) {
 			val = 0.25f;
 		} else if (buffType == BuffManager.BuffType.Sorcery && monster.GetTypeStatRelativeToOpposite(EDamageType.Magical) < 0.7f) {
 			val = 0.25f;

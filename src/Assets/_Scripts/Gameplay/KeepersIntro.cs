@@ -154,7 +154,7 @@ public class KeepersIntro : BaseCutscene
                 PositionTween.StartTween(ProtagonistBig, ProtagonistBig.transform.localPosition, ProtagonistBig.transform.localPosition + Vector3.left * 200, 0.5f, PositionTween.Type.Decelerated, 1);
 
                 var familiar = PlayerController.Instance.Monsters.Familiar.GetComponent<MonsterFamiliar>();
-                if (familiar.FamiliarType == EFamiliarType.Rideable)
+                if (familiar.FamiliarType == EFamiliar.Wolf)
                 {
                     FamiliarBig.SetActive(true);
                     PositionTween.StartTween(FamiliarBig, FamiliarBig.transform.localPosition, FamiliarBig.transform.localPosition + Vector3.left * 200, 0.5f, PositionTween.Type.Decelerated, 1.2f);
@@ -282,7 +282,7 @@ public class KeepersIntro : BaseCutscene
             ColorTween.StartTween(ProtagonistBig, GameDefines.Gray, GameDefines.GrayZeroA, 1.0f, ColorTween.Type.Linear);
 
             var familiar = PlayerController.Instance.Monsters.Familiar.GetComponent<MonsterFamiliar>();
-            if (familiar.FamiliarType == EFamiliarType.Rideable)
+            if (familiar.FamiliarType == EFamiliar.Wolf)
             {
                 ColorTween.StartTween(FamiliarBig, GameDefines.Gray, GameDefines.GrayZeroA, 1.0f, ColorTween.Type.Linear);
             }

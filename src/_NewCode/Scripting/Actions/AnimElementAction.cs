@@ -1,4 +1,3 @@
-using tp2dLib;
 using UnityEngine;
 
 public class AnimElementAction : ScriptAction

@@ -1,5 +1,4 @@
 using System;
-using tp2dLib;
 using UnityEngine;
 
 public class AttackAnimationAction : ScriptAction

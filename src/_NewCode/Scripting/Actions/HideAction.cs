@@ -1,4 +1,3 @@
-using Assets.Scripts.Content;
 using System;
 using tk2dRuntime.TileMap;
 using UnityEngine;

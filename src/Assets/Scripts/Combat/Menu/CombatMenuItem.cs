@@ -34,15 +34,15 @@ public class CombatMenuItem : MonoBehaviour
             MenuListItem menuItem = GetComponent<MenuListItem>();
 
             // Element
-            ElementIcon.gameObject.SetActive(damageAction.GetElement(monster) != EElements.None);
-            if (damageAction.GetElement(monster) != EElements.None)
+            ElementIcon.gameObject.SetActive(damageAction.GetElement(monster) != EElement.None);
+            if (damageAction.GetElement(monster) != EElement.None)
             {
                 ElementIcon.SetSprite(GameDefines.GetElementIconString(damageAction.GetElement(monster)));
             }
 
             // Type
             TypeIcon.gameObject.SetActive(true);
-            TypeIcon.SetSprite(damageAction.Type == ActionType.Physical ? "ElementPhysical" : "ElementMagical");
+            TypeIcon.SetSprite(damageAction.Type == EDamageType.Physical ? "ElementPhysical" : "ElementMagical");
 
             // Update text to correct the position of the element/type icons
             menuItem.Text.GetComponent<TextFontAdjuster>().UpdateFont();

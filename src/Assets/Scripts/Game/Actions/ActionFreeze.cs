@@ -1,4 +1,3 @@
-using ModifierStrategies;
 using UnityEngine;
 
 public class ActionFreeze : ActionModifier

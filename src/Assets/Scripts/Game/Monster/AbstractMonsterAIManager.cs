@@ -1,4 +1,3 @@
-using EventExt;
 using UnityEngine;
 
 public abstract class AbstractMonsterAIManager : MonoBehaviour

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJSON;
 public class Equipment : BaseItem
 {
 	public Equipment UpgradesFrom { get; set; }
 
 	public virtual bool CanEquip(Monster monster)
 	{
-		return !this.OnlyUnshifted || monster.Shift == EMonsterShift.None;
+		return !this.OnlyUnshifted || monster.Shift == EShift.None;
 	}
 
 	public override void Initialize()

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SimpleJSON;
 public class EquipmentAddBuff : Equipment
 {
 	public override void OnCombatStart(Monster monster)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJSON;
 public class EquipmentBuffStacks : Equipment
 {
 	public override int GetBuffStackCountIncrease(BuffManager.BuffType buffType)

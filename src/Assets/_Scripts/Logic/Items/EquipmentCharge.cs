@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 public class EquipmentCharge : Equipment
 {
 	public override void OnTurnStart(Monster monster)

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SimpleJSON;
 public class EquipmentDamageHit : Equipment
 {
 	public override void OnActionDamageStarted(ActionDamage action, float intensity)

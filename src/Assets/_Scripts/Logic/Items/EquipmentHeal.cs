@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SimpleJSON;
 public class EquipmentHeal : Equipment
 {
 	public override void OnCriticalHit(ActionDamage action, float multiplier)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 public class EquipmentImproveDebuffs : Equipment
 {
 	public override void CalculateEnemyStats(Monster monster)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 public class EquipmentShield : Equipment
 {
 	public override void OnCombatStart(Monster monster)

@@ -1,8 +1,7 @@
-using SimpleJSON;
 using UnityEngine;
 public class Food : Consumable
 {
-	public override string GetTooltip(int variation)
+	public override string GetTooltip(int variation = 0)
 	{
 		string value = this.Amount.ToString();
 		if (this.Stat == EStat.CritDamage || this.Stat == EStat.CritChance)

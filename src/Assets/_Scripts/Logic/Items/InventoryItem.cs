@@ -1,5 +1,4 @@
 using System;
-using SimpleJSON;
 [Serializable]
 public class InventoryItem : IMenuListDisplayable
 {

@@ -73,7 +73,7 @@ public class SkillManager : MonoBehaviour
 		{
 			for (int j = 0; j < SkillTree.TierCount; j++)
 			{
-				SkillTreeEntry[] skillsByTier = skillTree.GetSkillsByTier(j);
+				List<SkillTreeEntry> skillsByTier = skillTree.GetSkillsByTier(j);
 				foreach (SkillTreeEntry skillTreeEntry in skillsByTier)
 				{
 					if (skillTreeEntry.Learned)
@@ -232,7 +232,7 @@ public class SkillManager : MonoBehaviour
 		SkillTree[] skillTrees = SkillTrees;
 		foreach (SkillTree skillTree in skillTrees)
 		{
-			SkillTreeEntry[] firstAvailableTier = skillTree.GetFirstAvailableTier();
+			List<SkillTreeEntry> firstAvailableTier = skillTree.GetFirstAvailableTier();
 			foreach (SkillTreeEntry skillTreeEntry in firstAvailableTier)
 			{
 				if (skillTreeEntry.Skill != null && BaseSkills.Contains(skillTreeEntry.Skill.gameObject) && learnBaseActions)
@@ -254,7 +254,7 @@ public class SkillManager : MonoBehaviour
 				{
 					continue;
 				}
-				SkillTreeEntry[] skillsByTier = skillTree.GetSkillsByTier(i);
+				List<SkillTreeEntry> skillsByTier = skillTree.GetSkillsByTier(i);
 				foreach (SkillTreeEntry skillTreeEntry in skillsByTier)
 				{
 					BaseAction baseAction = skillTreeEntry.Skill as BaseAction;
@@ -275,7 +275,7 @@ public class SkillManager : MonoBehaviour
 		{
 			for (int i = 0; i < SkillTree.TierCount; i++)
 			{
-				SkillTreeEntry[] skillsByTier = skillTree.GetSkillsByTier(i);
+				List<SkillTreeEntry> skillsByTier = skillTree.GetSkillsByTier(i);
 				foreach (SkillTreeEntry skillTreeEntry in skillsByTier)
 				{
 					if (skillTreeEntry.Learned)
@@ -1322,7 +1322,7 @@ public class SkillManager : MonoBehaviour
 			passiveOccurances.Clear();
 			for (int j = 0; j < SkillTree.TierCount; j++)
 			{
-				SkillTreeEntry[] skillsByTier = skillTree.GetSkillsByTier(j);
+				List<SkillTreeEntry> skillsByTier = skillTree.GetSkillsByTier(j);
 				foreach (SkillTreeEntry skillTreeEntry in skillsByTier)
 				{
 					if (!(skillTreeEntry.Skill is PassiveSkill))
@@ -1404,7 +1404,7 @@ public class SkillManager : MonoBehaviour
 		{
 			for (int j = 0; j < SkillTree.TierCount; j++)
 			{
-				SkillTreeEntry[] skillsByTier = skillTree.GetSkillsByTier(j);
+				List<SkillTreeEntry> skillsByTier = skillTree.GetSkillsByTier(j);
 				foreach (SkillTreeEntry skillTreeEntry in skillsByTier)
 				{
 					if (skillTreeEntry.Skill == action)
@@ -1429,7 +1429,7 @@ public class SkillManager : MonoBehaviour
 			{
 				for (int j = 0; j < 3; j++)
 				{
-					SkillTreeEntry[] skillsByTier = skillTree.GetSkillsByTier(j);
+					List<SkillTreeEntry> skillsByTier = skillTree.GetSkillsByTier(j);
 					foreach (SkillTreeEntry skillTreeEntry in skillsByTier)
 					{
 						if (skillTreeEntry.Skill != null && skillTreeEntry.Skill.ID == passive.SkillId)
@@ -1451,7 +1451,7 @@ public class SkillManager : MonoBehaviour
 			SkillTree skillTree2 = SkillTrees[passive.SkillTreeNr];
 			for (int k = 0; k < SkillTree.TierCount; k++)
 			{
-				SkillTreeEntry[] skillsByTier2 = skillTree2.GetSkillsByTier(k);
+				List<SkillTreeEntry> skillsByTier2 = skillTree2.GetSkillsByTier(k);
 				foreach (SkillTreeEntry skillTreeEntry2 in skillsByTier2)
 				{
 					if (skillTreeEntry2.Skill != null && skillTreeEntry2.Skill.ID == passive.SkillId)
@@ -1498,7 +1498,7 @@ public class SkillManager : MonoBehaviour
 			SkillTree skillTree = SkillTrees[passive.SkillTreeNr];
 			for (int i = 0; i < SkillTree.TierCount; i++)
 			{
-				SkillTreeEntry[] skillsByTier = skillTree.GetSkillsByTier(i);
+				List<SkillTreeEntry> skillsByTier = skillTree.GetSkillsByTier(i);
 				foreach (SkillTreeEntry skillTreeEntry in skillsByTier)
 				{
 					if (skillTreeEntry.Skill != null && skillTreeEntry.Skill.ID == passive.SkillId)
@@ -1522,7 +1522,7 @@ public class SkillManager : MonoBehaviour
 		{
 			for (int j = 1; j < SkillTree.TierCount; j++)
 			{
-				SkillTreeEntry[] skillsByTier = skillTree.GetSkillsByTier(j);
+				List<SkillTreeEntry> skillsByTier = skillTree.GetSkillsByTier(j);
 				foreach (SkillTreeEntry skillTreeEntry in skillsByTier)
 				{
 					if (skillTreeEntry.Learned && !skillTree.HasPrerequisiteSkill(skillTreeEntry.Skill, j - 1))

@@ -17,7 +17,7 @@ public class MonsterButton : MonsterMenuItem
 		
 	}
 
-	public override void SetMonster(Monster monster, int direction, bool switchWithPrevious = false)
+	public override void SetMonster(Monster monster, int direction = 1, bool switchWithPrevious = false)
 	{
 		if (switchWithPrevious)
 		{

@@ -603,7 +603,7 @@ public class CombatController : MonoBehaviour
 		Vector3 combatPos = new Vector3(x, (float)PlayerPos.y + (monster.Sprite.GetUntrimmedBounds().size.y + monster.Sprite.GetUntrimmedBounds().size.y % 2f) / 2f + monster.FlyingOffset, (float)index * -0.1f);
 		monster.CombatPos = combatPos;
 		monster.transform.position = combatPos;
-		ParticleSystem[] particleEffects = monster.ParticleEffects;
+		List<ParticleSystem> particleEffects = monster.ParticleEffects;
 		foreach (ParticleSystem particleSystem in particleEffects)
 		{
 			particleSystem.Play();

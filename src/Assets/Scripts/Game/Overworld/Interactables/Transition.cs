@@ -49,7 +49,7 @@ public class Transition : Interactable
 			{
 				if (data.IsIndoor == PlayerController.Instance.Minimap.CurrentEntry.MapData.IsIndoor && data.Contains(newMapPos))
 				{
-					GameController.SceneChangeType changeType = Invisible ? GameController.SceneChangeType.SlowFade : GameController.SceneChangeType.FastFade;
+					GameController.SceneChangeType changeType = Invisible ? GameController.SceneChangeType.HiddenTransition : GameController.SceneChangeType.Transition;
 					GameController.Instance.StartSceneChange(data.SceneName, pos, changeType, 0.3f);
 					UIController.Instance.ShowSavingSign();
 					float realRelativeY;

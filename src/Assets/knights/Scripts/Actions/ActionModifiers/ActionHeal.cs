@@ -15,7 +15,7 @@ public class ActionHeal : ActionModifier
 
     public List<float> HealTimings = new List<float>();
     public EConditionType ConditionType = EConditionType.None;
-    public BuffManager.DebuffType EnemyHasDebuff = BuffManager.DebuffType.None;
+    public BuffManager.DebuffType EnemyHasDebuff = BuffManager.DebuffType.Weakness;
 
     public GameObject HealAnimElement;
     public float AnimElementDelay = 0;

@@ -217,7 +217,7 @@ public class PlayerController : MonoBehaviour
 
 	private void StartCharacterVisualsChoice()
 	{
-		UIController.Instance.ChooseCharacter.Open();
+		UIController.Instance.ChooseCharacter.Open(true);
 		GameController.Instance.GameState.StartCinematic(UIController.Instance.ChooseCharacter);
 	}
 

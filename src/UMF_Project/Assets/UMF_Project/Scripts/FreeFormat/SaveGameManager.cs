@@ -430,7 +430,7 @@ public class SaveGameManager : MonoBehaviour
         CurrentlyLoadedData = saveData;
         GameController.Instance.IsStoryMode = true;
 
-        GameController.Instance.ClearPlayerData(copyOutside: false);
+        GameController.Instance.ClearPlayerData(addDefaultValues: false);
         SaveGameSlot = saveGameSlot;
         GameController.Instance.ChangeType = GameController.SceneChangeType.LoadGame;
 

@@ -119,7 +119,7 @@ public class CameraController : MonoBehaviour {
 
 				Vector3 targetPos = GetTargetPos();
 				if (GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Combat)
-					&& GameController.Instance.Combat.State.CurrentState.ID <= Combat.CombatState.EStateId.CE_CE2E_StayImmobile) {
+					&& GameController.Instance.Combat.State.CurrentState.ID <= CombatController.CombatStates.Intro) {
 					var combatTime = Mathf.Pow(Mathf.Clamp(Time.time - startCombatTime - 0.5f, 0, 1), 2);
 					CurrentPos = Vector3.Lerp(posBeforeCombat, targetPos, combatTime);
 				}
@@ -156,7 +156,7 @@ public class CameraController : MonoBehaviour {
 		Vector3 pos;
 		if (GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Combat) ||
 			GameStateManager.Instance.IsCombatPopupOpen()) {
-			if (GameController.Instance.Combat.State.CurrentState.ID <= Combat.CombatState.EStateId.CE_CE2E_StayImmobile) {
+			if (GameController.Instance.Combat.State.CurrentState.ID <= CombatController.CombatStates.Intro) {
 				pos = (PlayerController.Instance.CombatPosition + GameController.Instance.Combat.EnemyPos) / 2 + Vector3.up * 64;
 			}
 			else {

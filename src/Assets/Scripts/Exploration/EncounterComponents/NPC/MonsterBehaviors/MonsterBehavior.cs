@@ -1,5 +1,4 @@
 using UnityEngine;
-using PixelCrushers.DialogueSystem;
 
 public class MonsterBehavior : MonoBehaviour 
 {

@@ -6,7 +6,7 @@ public class TradeAction : ScriptAction {
 	
 	public int PreselectIndex = 0;
 	
-	public override void StartNode(ScriptImpulse impulse) {
+	public override void StartNode(ScriptImpulse impulse = null) {
 		
 		if (GameController.Instance.CurrentSceneName == "MountainPath_Center3")
 		{

@@ -1,0 +1,14 @@
+public enum EStat
+{
+	Attack,
+	Magic,
+	Defense,
+	Health,
+	Mana,
+	CritChance,
+	CritDamage,
+	ManaRegen,
+	AttackMagic,
+	Damage,
+	DamageReduction
+}

@@ -1,0 +1,11 @@
+public enum EEncounterType
+{
+	Normal,
+	Champion,
+	ChampionChallenge,
+	KeeperBattle,
+	KeeperBattleChallenge,
+	OnlineBattle,
+	GuaranteedEggDrop,
+	InfinityArena
+}

@@ -1,0 +1,6 @@
+public enum EControllerGlyphPreference
+{
+	Automatic,
+	PlayStation,
+	Xbox
+}

@@ -1,0 +1,12 @@
+public enum ELanguage
+{
+	English,
+	Chinese,
+	French,
+	German,
+	Italian,
+	Russian,
+	Spanish,
+	Japanese,
+	Unknown
+}

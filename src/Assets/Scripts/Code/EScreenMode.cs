@@ -1,0 +1,6 @@
+public enum EScreenMode
+{
+	FullScreen,
+	FullBorderless,
+	Windowed
+}

@@ -1,0 +1,9 @@
+public enum EMonsterType
+{
+	None,
+	All,
+	Aquatic,
+	Beast,
+	Mechanical,
+	Slime
+}

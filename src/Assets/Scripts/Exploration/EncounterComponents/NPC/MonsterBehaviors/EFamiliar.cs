@@ -1,0 +1,6 @@
+public enum EFamiliar
+{
+	Keeper,
+	Wolf,
+	Eagle
+}

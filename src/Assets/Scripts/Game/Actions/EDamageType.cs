@@ -1,0 +1,5 @@
+public enum EDamageType
+{
+	Physical,
+	Magical
+}

@@ -1,0 +1,13 @@
+public enum EElement
+{
+	Neutral,
+	Earth,
+	Fire,
+	Water,
+	Wind,
+	Physical,
+	Magical,
+	Debuff,
+	NoElement,
+	None = Neutral
+}

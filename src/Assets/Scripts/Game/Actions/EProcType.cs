@@ -1,0 +1,7 @@
+public enum EProcType
+{
+	None,
+	Sidekick,
+	Shock,
+	DoubleStrike
+}

@@ -1,0 +1,7 @@
+public enum EDirection
+{
+	Right,
+	Left,
+	Top,
+	Bottom
+}

@@ -1,0 +1,5 @@
+public enum ERating
+{
+	Victories = 7,
+	Losses = 8
+}

@@ -1,0 +1,19 @@
+public enum AnimElementOverrideType
+{
+	ParticleDelay,
+	ParticleDuration,
+	ProjectileDuration,
+	ProjectileCurve,
+	ScaleX,
+	ScaleY,
+	Alpha,
+	PositionTweenDuration,
+	ScaleTweenDuration,
+	ColorTweenDuration,
+	ScaleTweenMultiplicatorY,
+	PositionTweenJumpOffset,
+	SubElementRotation,
+	Fadeout,
+	RandomXOffset,
+	RandomYOffset
+}

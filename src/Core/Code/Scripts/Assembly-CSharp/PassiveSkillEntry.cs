@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public struct PassiveSkillEntry
+{
+	public int SkillId;
+	public int OccurenceNr;
+	public int SkillTreeNr;
+	public int SkillTreeOccurence;
+}

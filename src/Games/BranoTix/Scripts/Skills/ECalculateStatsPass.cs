@@ -1,0 +1,6 @@
+public enum ECalculateStatsPass
+{
+	Pass1,
+	Pass2,
+	Pass3
+}

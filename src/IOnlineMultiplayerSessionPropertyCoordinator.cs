@@ -1,0 +1,7 @@
+namespace Pellatia.Online
+{
+	public interface IOnlineMultiplayerSessionPropertyCoordinator
+	{
+		OnlineMultiplayerSessionProperty FindProperty(OnlineMultiplayerSessionPropertyId id);
+	}
+}

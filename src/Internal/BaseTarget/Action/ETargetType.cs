@@ -1,0 +1,9 @@
+public enum ETargetType
+{
+	SingleEnemy,
+	AllEnemies,
+	SingleAlly,
+	Self,
+	AllAllies,
+	DeadAlly
+}

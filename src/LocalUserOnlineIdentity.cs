@@ -1,0 +1,7 @@
+namespace Pellatia.Online
+{
+	public class LocalUserOnlineIdentity
+	{
+		public Steamworks.CSteamID m_steamID;
+	}
+}

@@ -1,0 +1,8 @@
+namespace Pellatia.Online
+{
+	public enum OnlineMultiplayerEventStatus
+	{
+		eNone,
+		ePendingInviteToPrimaryUser
+	}
+}

@@ -1,0 +1,4 @@
+namespace Pellatia.Online
+{
+	public delegate void OnlineMultiplayerPrivilegeCheckCallback(OnlineMultiplayerReturnCode<OnlineMultiplayerPrivilegeCheckResult> result, OnlineMultiplayerLocalUserId localOnlineUser);
+}

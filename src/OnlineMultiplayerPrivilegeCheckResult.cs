@@ -1,0 +1,8 @@
+namespace Pellatia.Online
+{
+	public enum OnlineMultiplayerPrivilegeCheckResult
+	{
+		eSuccess,
+		eNotSignedIn
+	}
+}

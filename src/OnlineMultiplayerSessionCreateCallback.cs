@@ -1,0 +1,4 @@
+namespace Pellatia.Online
+{
+	public delegate void OnlineMultiplayerSessionCreateCallback(OnlineMultiplayerReturnCode<OnlineMultiplayerSessionCreateResult> result);
+}

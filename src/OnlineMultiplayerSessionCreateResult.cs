@@ -1,0 +1,7 @@
+namespace Pellatia.Online
+{
+	public enum OnlineMultiplayerSessionCreateResult
+	{
+		eSuccess
+	}
+}

@@ -1,0 +1,9 @@
+namespace Pellatia.Online
+{
+	public enum OnlineMultiplayerSessionJoinResult
+	{
+		eSuccess,
+		eSessionUnavailable,
+		eRejected
+	}
+}

@@ -1,0 +1,8 @@
+namespace Pellatia.Online
+{
+	public class OnlineMultiplayerSessionPropertyValue
+	{
+		public OnlineMultiplayerSessionProperty m_property;
+		public uint m_value;
+	}
+}

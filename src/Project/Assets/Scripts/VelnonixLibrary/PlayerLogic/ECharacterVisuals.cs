@@ -1,0 +1,6 @@
+public enum ECharacterVisuals
+{
+	None,
+	Male,
+	Female
+}

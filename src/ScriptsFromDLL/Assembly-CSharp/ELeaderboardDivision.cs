@@ -1,0 +1,8 @@
+public enum ELeaderboardDivision
+{
+	Bronze,
+	Silver,
+	Gold,
+	Diamond,
+	Master
+}

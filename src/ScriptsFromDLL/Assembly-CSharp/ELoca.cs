@@ -1,0 +1,9 @@
+public enum ELoca
+{
+	UI,
+	Dialogue,
+	Buffs,
+	BuffDescription,
+	ItemDescription,
+	KeeperRank
+}

@@ -1,0 +1,6 @@
+public enum EMovementType
+{
+	Linear,
+	Accelerated,
+	Decelerated
+}

@@ -1,0 +1,19 @@
+public enum AchievementID
+{
+	None,
+	HatchMonster,
+	ShiftMonster,
+	EvolveMonster,
+	HatchMonsterTypes,
+	ReceiveTanukiEgg,
+	ReceiveMonsterArmyReward,
+	GrowMonsterArmy,
+	ComboHits,
+	DamageInOneHit,
+	UpgradeEquipment,
+	FindHiddenTransition,
+	FiveStarBattle,
+	PerfectChampions,
+	KeeperMaster,
+	ExploreMapAreas
+}

@@ -1,0 +1,10 @@
+public interface IMenuListDisplayable
+{
+    string GetName();
+
+    string GetIcon();
+
+    string GetInfoText();
+
+    string GetIconInfo();
+}

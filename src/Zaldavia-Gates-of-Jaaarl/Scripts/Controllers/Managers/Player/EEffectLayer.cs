@@ -1,0 +1,4 @@
+public enum EEffectLayer
+{
+	ObjectForeground = 3
+}

@@ -1,0 +1,12 @@
+public enum EKeeperRank
+{
+	KeeperAspirant,
+	KeeperNovice,
+	KeeperSeeker,
+	KeeperLancer,
+	KeeperRanger,
+	KeeperKnight,
+	KeeperChampion,
+	KeeperDragoon,
+	KeeperMaster
+}

@@ -1,0 +1,4 @@
+public enum EUniqueItemId
+{
+	DoubleJumpBoots = 1
+}

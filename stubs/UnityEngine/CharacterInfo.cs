@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine: CharacterInfo, a font glyph's metrics.
+namespace UnityEngine
+{
+	public struct CharacterInfo
+	{
+		public int index;
+		public int size;
+		public FontStyle style;
+		public int advance { get; set; }
+	}
+}

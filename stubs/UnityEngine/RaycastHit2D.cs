@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine: RaycastHit2D, what a 2D ray query hit (false when it hit nothing).
+namespace UnityEngine
+{
+	public struct RaycastHit2D
+	{
+		public Collider2D collider { get; internal set; }
+		public Vector2 point { get; internal set; }
+		public Vector2 normal { get; internal set; }
+		public float distance { get; internal set; }
+		/// <summary>distance as a fraction of the ray's length.</summary>
+		public float fraction { get; internal set; }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+
+		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
+	}
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine: SystemLanguage, the operating system's language (the members the game uses, with Unity's values).
+namespace UnityEngine
+{
+	public enum SystemLanguage
+	{
+		Chinese = 6,
+		English = 10,
+		French = 14,
+		German = 15,
+		Italian = 21,
+		Japanese = 22,
+		Korean = 23,
+		Portuguese = 28,
+		Russian = 30,
+		Spanish = 34,
+		ChineseSimplified = 40,
+		ChineseTraditional = 41,
+		Unknown = 42
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for 2D Toolkit: PixelCamera2D, the pixel camera that blurs the picture (the combat start) and renders through a second camera.
+using UnityEngine;
+
+public class PixelCamera2D : MonoBehaviour
+{
+	/// <summary>Blur amount the game last set, 0..1.</summary>
+	public float Blur { get; private set; }
+
+	public void SetBlur(float blur) { Blur = blur; }
+
+	/// <summary>Fits the second camera to a new screen size; nothing is drawn here, so there is nothing to fit.</summary>
+	public void UpdateSecondCam() { }
+}
