@@ -33,18 +33,18 @@ namespace UnityEngine
 		{
 			bool active = gameObject.activeInHierarchy;
 			if (active && !wasActive && playOnAwake)
-				Start();
+				Begin();
 			else if (!active && wasActive)
 				started = paused = false;
 			wasActive = active;
 		}
 
-		void Start()
+		void Begin()
 		{
 			started = true;
 			stopped = paused = false;
 			emitEnd = looping ? float.PositiveInfinity : Time.time + duration;
-			aliveUntil = emitEnd + startLifetime.constantMax;
+			aliveUntil = emitEnd + startLifetime.constant;
 		}
 
 		List<ParticleSystem> Systems(bool withChildren)
@@ -65,7 +65,7 @@ namespace UnityEngine
 					ps.paused = false;
 				}
 				else if (!ps.isPlaying)
-					ps.Start();
+					ps.Begin();
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace UnityEngine
 					ps.Play(false);
 				ps.stopped = true;
 				ps.emitEnd = Math.Min(ps.emitEnd, Time.time);
-				ps.aliveUntil = Math.Min(ps.aliveUntil, Time.time + ps.startLifetime.constantMax);
+				ps.aliveUntil = Math.Min(ps.aliveUntil, Time.time + ps.startLifetime.constant);
 			}
 		}
 
@@ -168,7 +168,6 @@ namespace UnityEngine
 			public MinMaxCurve(float constant) { this.constant = constant; }
 
 			public float constant { get; set; }
-			public float constantMax { get { return constant; } }
 
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
 		}

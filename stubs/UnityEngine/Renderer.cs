@@ -21,8 +21,6 @@ namespace UnityEngine
 			set { customLocalBounds = value; hasLocalBounds = true; }
 		}
 
-		public void ResetLocalBounds() { hasLocalBounds = false; }
-
 		/// <summary>World-space bounds: the local bounds moved and scaled by the transform (rotation is ignored).</summary>
 		public Bounds bounds
 		{

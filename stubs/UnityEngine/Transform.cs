@@ -14,7 +14,7 @@ namespace UnityEngine
 		public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
 
 		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+		internal Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
@@ -31,9 +31,6 @@ namespace UnityEngine
 			set { localRotation = parentTransform == null ? value : Multiply(Inverse(parentTransform.rotation), value); }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
 		public Vector3 lossyScale
 		{
 			get
@@ -46,14 +43,14 @@ namespace UnityEngine
 		/// <summary>Rotates by the given Euler angles (degrees) around the object's own axes.</summary>
 		public void Rotate(Vector3 eulers) { localRotation = Multiply(localRotation, Quaternion.Euler(eulers)); }
 
-		public Vector3 TransformPoint(Vector3 local)
+		internal Vector3 TransformPoint(Vector3 local)
 		{
 			Vector3 p = Rotate(rotation, Scale(lossyScale, local, false));
 			Vector3 origin = position;
 			return new Vector3(origin.x + p.x, origin.y + p.y, origin.z + p.z);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 world)
+		internal Vector3 InverseTransformPoint(Vector3 world)
 		{
 			Vector3 origin = position;
 			Vector3 d = new Vector3(world.x - origin.x, world.y - origin.y, world.z - origin.z);

@@ -53,6 +53,7 @@ public class ExpScreen : MonoBehaviour
 		this.state.GetState(States.AddExp).UpdateFunction = this.AddExp;
 		this.state.GetState(States.AddExp).FollowUpState = States.Idle;
 		this.state.GetState(States.Closing).StateDefaultDuration = 0.2f;
+		this.state.GetState(States.Closing).TimeoutFunction = this.ClosingStateTimeout;
 	}
 
 
