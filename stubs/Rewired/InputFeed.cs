@@ -32,6 +32,13 @@ namespace Rewired
 			Set(Get(actions, actionName), value);
 		}
 
+		/// <summary>Lets go of every action and key at once, with no release to read (for a host that boots again).</summary>
+		public void Clear()
+		{
+			actions.Clear();
+			keys.Clear();
+		}
+
 		public void Release(string actionName) { Set(Get(actions, actionName), 0f); }
 
 		public void PressKey(string keyName)

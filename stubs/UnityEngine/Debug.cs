@@ -8,7 +8,6 @@ namespace UnityEngine
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
 	}

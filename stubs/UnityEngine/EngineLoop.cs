@@ -12,6 +12,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -26,8 +27,8 @@ namespace UnityEngine
 		public static int FrameCount { get; private set; }
 
 		internal const int DontDestroyOnLoadHandle = -1;
-		internal sealed class SceneInfo { public string name; public bool loaded; }
-		internal static readonly Dictionary<int, SceneInfo> scenes = new Dictionary<int, SceneInfo> { { DontDestroyOnLoadHandle, new SceneInfo { name = "DontDestroyOnLoad", loaded = true } } };
+		internal sealed class SceneInfo { public string name; }
+		internal static readonly Dictionary<int, SceneInfo> scenes = new Dictionary<int, SceneInfo> { { DontDestroyOnLoadHandle, new SceneInfo { name = "DontDestroyOnLoad" } } };
 		internal static int activeScene;
 		static int nextSceneHandle;
 		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
@@ -42,6 +43,50 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Object> pendingDestroys = new List<Object>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+		/// <summary>For a host that boots again in the same process: every object is destroyed (without messages), and the
+		/// scenes, builders, pending loads and destroys, coroutines, exceptions, quit request, game time and sceneLoaded handlers
+		/// are forgotten. FrameCount goes on counting.</summary>
+		public static void Reset()
+		{
+			foreach (GameObject go in objects)
+			{
+				go.isDestroyed = true;
+				foreach (Component c in go.components)
+					c.isDestroyed = true;
+			}
+			foreach (Coroutine co in coroutines)
+				co.finished = true;
+			objects.Clear();
+			behaviours.Clear();
+			pendingDestroys.Clear();
+			coroutines.Clear();
+			pendingLoads.Clear();
+			pendingUnloads.Clear();
+			sceneBuilders.Clear();
+			foreach (int handle in new List<int>(scenes.Keys))
+				if (handle != DontDestroyOnLoadHandle)
+					scenes.Remove(handle);
+			activeScene = 0;
+			scope = null;
+			Exceptions.Clear();
+			QuitRequested = false;
+			Time.time = 0f;
+			Time.deltaTime = 0f;
+			Time.timeScale = 1f;
+			Time.levelLoadTime = 0f;
+			SceneManager.ClearHandlers();
+		}
+
+		/// <summary>Unity's script execution order (a project setting, given by the host): scripts of a listed type get Start, Update
+		/// and LateUpdate before (negative) or after (positive) the unlisted ones (0); equals keep their order.</summary>
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
+		static MonoBehaviour[] Ordered()
+		{
+			int order;
+			return behaviours.OrderBy(mb => ExecutionOrder.TryGetValue(mb.GetType(), out order) ? order : 0).ToArray();
+		}
 
 		/// <summary>Registers what a scene holds: the builder creates its GameObjects when the scene is loaded.</summary>
 		public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
@@ -60,16 +105,14 @@ namespace UnityEngine
 			FrameCount++;
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			while (pendingLoads.Count > 0)
-			{
-				KeyValuePair<string, LoadSceneMode> load = pendingLoads[0];
-				pendingLoads.RemoveAt(0);
+			var loads = pendingLoads.ToArray();
+			pendingLoads.Clear();
+			foreach (KeyValuePair<string, LoadSceneMode> load in loads)
 				LoadNow(load.Key, load.Value);
-			}
 			for (bool any = true; any; )
 			{
 				any = false;
-				foreach (MonoBehaviour mb in behaviours.ToArray())
+				foreach (MonoBehaviour mb in Ordered())
 					if (!mb.started && mb.onEnabled && !mb.isDestroyed)
 					{
 						mb.started = any = true;
@@ -92,11 +135,13 @@ namespace UnityEngine
 				foreach (int handle in unloads)
 					UnloadNow(handle);
 			}
+			objects.RemoveAll(go => go.isDestroyed);
+			behaviours.RemoveAll(mb => mb.isDestroyed);
 		}
 
 		static void RunPhase(Message message)
 		{
-			foreach (MonoBehaviour mb in behaviours.ToArray())
+			foreach (MonoBehaviour mb in Ordered())
 				if (mb.started && mb.onEnabled && !mb.isDestroyed)
 					Send(mb, message);
 		}
@@ -326,10 +371,7 @@ namespace UnityEngine
 						Kill(c);
 				go.transform.DetachFromParent();
 				foreach (GameObject g in tree)
-				{
 					g.isDestroyed = true;
-					objects.Remove(g);
-				}
 			}
 			else if (component != null)
 			{
@@ -346,10 +388,7 @@ namespace UnityEngine
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && mb.awoken && !mb.isDestroyed)
-			{
 				Send(mb, Message.OnDestroy);
-				behaviours.Remove(mb);
-			}
 			c.isDestroyed = true;
 		}
 
@@ -410,7 +449,7 @@ namespace UnityEngine
 						scenes.Remove(handle);
 			}
 			int sceneHandle = ++nextSceneHandle;
-			scenes[sceneHandle] = new SceneInfo { name = name, loaded = true };
+			scenes[sceneHandle] = new SceneInfo { name = name };
 			if (mode == LoadSceneMode.Single || !scenes.ContainsKey(activeScene))
 				activeScene = sceneHandle;
 			BuildScope outer = scope;

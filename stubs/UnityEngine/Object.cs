@@ -26,13 +26,12 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
-		/// <summary>A copy of a GameObject (with its children) or of a component's GameObject; see Cloner.</summary>
+		/// <summary>A copy of a GameObject with its children (for a component: the copy of it in such a copy), or of an asset; see Cloner.</summary>
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 
 		/// <summary>Destroys the object at the end of the current frame.</summary>
 		public static void Destroy(Object obj) { EngineLoop.QueueDestroy(obj); }
-		public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { EngineLoop.DontDestroyOnLoad(target); }
 
 		public static T FindObjectOfType<T>() where T : Object { List<Object> found = EngineLoop.FindObjects(typeof(T)); return found.Count > 0 ? (T)found[0] : null; }

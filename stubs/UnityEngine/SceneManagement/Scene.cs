@@ -9,6 +9,6 @@ namespace UnityEngine.SceneManagement
 
 		EngineLoop.SceneInfo Info { get { EngineLoop.SceneInfo info; return EngineLoop.scenes.TryGetValue(handle, out info) ? info : null; } }
 		public string name { get { return Info == null ? null : Info.name; } }
-		public bool isLoaded { get { return Info != null && Info.loaded; } }
+		public bool isLoaded { get { return Info != null; } }
 	}
 }

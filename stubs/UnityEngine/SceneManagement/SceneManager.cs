@@ -8,6 +8,8 @@ namespace UnityEngine.SceneManagement
 		/// <summary>Raised after a loaded scene's objects got Awake/OnEnable and before their Start.</summary>
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
+		internal static void ClearHandlers() { sceneLoaded = null; }
+
 		internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)
 		{
 			if (sceneLoaded != null)

@@ -1,0 +1,108 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>The prefab assets the boot paths need, in the plainest form the game accepts: nine test monsters (the
+	/// GameController's MonsterJournalList), their skills, a default weapon, a reward item, the five combat default
+	/// actions, the follower and the test area's map data. Every Referenceable has its own ID.</summary>
+	public sealed class Content
+	{
+		public const string TestArea = "KeeperStronghold_CenterStairwell";
+
+		public readonly List<GameObject> Monsters = new List<GameObject>();
+		public readonly List<GameObject> DefaultActions = new List<GameObject>();
+		public readonly List<Referenceable> Referenceables = new List<Referenceable>();
+		public readonly List<MapData> Maps = new List<MapData>();
+		public GameObject Weapon;
+		public GameObject Reward;
+		public GameObject Follower;
+		public MapData TestAreaMap;
+
+		public Content()
+		{
+			string[] defaults = { "Attack", "Item", "Enemy Info", "Switch", "Forfeit" };
+			for (int i = 0; i < defaults.Length; i++)
+				DefaultActions.Add(Skill(4001 + i, defaults[i], i == 0, true));
+			GameObject strike = Skill(2001, "Strike", true, false);
+			GameObject heavyStrike = Skill(2002, "Heavy Strike", true, false);
+			Weapon = Asset("Test Weapon", typeof(Equipment));
+			Equipment weapon = Weapon.GetComponent<Equipment>();
+			weapon.ID = 3001;
+			weapon.Name = "Test Weapon";
+			weapon.Type = Equipment.EquipmentType.Weapon;
+			Reward = Asset("Test Material", typeof(CraftMaterial));
+			CraftMaterial reward = Reward.GetComponent<CraftMaterial>();
+			reward.ID = 3002;
+			reward.Name = "Test Material";
+			Referenceables.Add(weapon);
+			Referenceables.Add(reward);
+			for (int i = 0; i < 9; i++)
+				Monsters.Add(Monster(1001 + i, "Testling " + (i + 1), strike, heavyStrike));
+			Follower = Asset("Follower", typeof(PlayerFollower), typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(NPC));
+			PlayerFollower follower = Follower.GetComponent<PlayerFollower>();
+			follower.Sprite = Follower.GetComponent<tk2dSprite>();
+			follower.Animator = Follower.GetComponent<tk2dSpriteAnimator>();
+			GameObject mapArea = Asset("Keeper Stronghold", typeof(MapArea));
+			mapArea.GetComponent<MapArea>().Name = "Keeper Stronghold";
+			TestAreaMap = new MapData { SceneName = TestArea, Size = Vector2.one, MapArea = mapArea, MapIcons = new List<MapIconData>(),
+				Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() };
+			Maps.Add(TestAreaMap);
+		}
+
+		GameObject Skill(int id, string name, bool damage, bool isDefault)
+		{
+			GameObject go = damage ? Asset(name, typeof(BaseAction), typeof(ActionDamage)) : Asset(name, typeof(BaseAction));
+			BaseAction action = go.GetComponent<BaseAction>();
+			action.ID = id;
+			action.Name = name;
+			action.TargetType = ETargetType.SingleEnemy;
+			action.Duration = 1f;
+			action.IsDefaultAction = isDefault;
+			if (damage)
+			{
+				ActionDamage hit = go.GetComponent<ActionDamage>();
+				hit.HitTimings = new List<float> { 0.3f };
+				hit.DamageMultiplicator = 1f;
+			}
+			Referenceables.Add(action);
+			return go;
+		}
+
+		GameObject Monster(int id, string name, GameObject baseSkill, GameObject treeSkill)
+		{
+			GameObject go = EngineLoop.BuildAsset(() =>
+			{
+				GameObject m = Blueprint.Build(name, typeof(Monster), typeof(MonsterStateManager), typeof(SkillManager), typeof(SkillTree),
+					typeof(EquipmentManager), typeof(tk2dClippedSprite), typeof(tk2dSpriteAnimator), typeof(MonsterGroundBehavior), typeof(BoxCollider2D));
+				GameObject explore = Blueprint.Build("ExploreAction", typeof(AttackAbility));
+				explore.transform.SetParent(m.transform, false);
+				m.GetComponent<Monster>().ExploreAction = explore;
+				return m;
+			});
+			go.layer = MainScene.InteractLayer;
+			go.GetComponent<BoxCollider2D>().size = new Vector2(24f, 24f);
+			go.GetComponent<tk2dClippedSprite>().dimensions = new Vector2(32f, 32f);
+			Monster monster = go.GetComponent<Monster>();
+			monster.ID = id;
+			monster.Name = name;
+			var stats = new MonsterBaseStats { health = 30, attack = 10, magic = 10, defense = 10, mana = 20 };
+			monster.baseStats = stats;
+			monster.lightShift = stats;
+			monster.darkShift = stats;
+			monster.RewardsCommon = new List<GameObject> { Reward };
+			monster.RewardsRare = new List<GameObject> { Reward, Reward, Reward };
+			SkillManager skills = go.GetComponent<SkillManager>();
+			skills.BaseSkills = new List<GameObject> { baseSkill };
+			skills.AISkills = new List<GameObject> { baseSkill };
+			go.GetComponent<SkillTree>().Tier1Skills = new List<GameObject> { treeSkill };
+			Referenceables.Add(monster);
+			return go;
+		}
+
+		static GameObject Asset(string name, params System.Type[] components)
+		{
+			return EngineLoop.BuildAsset(() => Blueprint.Build(name, components));
+		}
+	}
+}
