@@ -14,7 +14,8 @@ namespace Host
 		{
 			{ "Summaries", 6 }, { "Monsters", 6 }, { "Enemies", 6 }, { "Stars", 6 }, { "monsterPortraits", 3 }, { "manaBars", 3 },
 			{ "Credits.Content", 2 }, { "SaveGameSlot.Monsters", 6 }, { "ExpScreen.ExpSummaries", 6 },
-			{ "NameMenu.CharacterKeys", NameMenuKeys.Characters.Length },
+			{ "NameMenu.CharacterKeys", NameMenuKeys.Characters.Length }, { "MonsterTeamMenuItem.Portraits", 6 },
+			{ "EquipmentMenu.InventoryItems", 6 }, { "SkillTreeView.Icons", 5 },
 		};
 
 		// "Via/Field", "Owner.Field" or "Field" -> components of the GameObject a GameObject field names (Via: the field the
@@ -25,13 +26,23 @@ namespace Host
 			{ "CombatMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },
 			{ "LevelSelectMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },
 			{ "MonsterSelector.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(MonsterSelectorView) } },
-			{ "ChampionChallengeMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(ChampionSummary) } },
+			{ "UIController.ChampionChallenge/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(ChampionSummary) } },  // its list is on its object
+			{ "DuelChallengeMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(DuelChallengeMenuItem) } },
+			{ "SkillMenu.SkillBackgroundPrefab", new[] { typeof(SkillTreeView) } },
+			{ "CombatController.ChampionHealthBarPrefab", new[] { typeof(HealthBar) } },
+			{ "BuffView.IconPrefab", new[] { typeof(SpecialBuffView) } },
+			{ "MonsterShiftMenu.LightShiftAnim", new[] { typeof(AnimElement) } },
+			{ "MonsterShiftMenu.DarkShiftAnim", new[] { typeof(AnimElement) } },
 			{ "SaveGameMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(SaveGameSlot) } },
 			{ "StatusMenu.SkillMenu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(StatusSkillMenuItem) } },
 			{ "StatusMenu.BaseSkillMenu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(StatusSkillMenuItem) } },
-			{ "MonsterTeamMenu.Menu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(MonsterTeamMenuItem) } },
+			{ "IngameMenuController.TeamMenu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(MonsterTeamMenuItem) } },  // its list is on its object
+			{ "MinimapTileView.Teleporter", new[] { typeof(TeleportSelectable) } },
 			{ "Pager", new[] { typeof(Pager) } },
 			{ "SelectionArrow", new[] { typeof(tk2dSprite) } },
+			{ "NameMenu.PlayerSprite", new[] { typeof(tk2dSpriteAnimator) } },
+			{ "DialogueView.Portrait", new[] { typeof(MonsterPortrait) } },
+			{ "UpgradeMenu.ItemList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(UpgradeMenuItem) } },
 			{ "Prefabs.DamageNormal", new[] { typeof(DamageNumber) } },
 			{ "Prefabs.DamageCritical", new[] { typeof(DamageNumber) } },
 			{ "Prefabs.DamageHeal", new[] { typeof(DamageNumber) } },
@@ -46,6 +57,7 @@ namespace Host
 		{
 			{ "CombatMenu.MenuList/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
 			{ "LevelSelectMenu.MenuList/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
+			{ "MonsterArmyMenu.DonateMonsterMenu/MenuItemPrefab", go => new Wiring().Fill(Add(go.GetComponent<MenuListItem>().IconGO, typeof(MonsterPortrait))) },
 		};
 
 		// "Owner.Field" of GameObject fields that name the owner's own object.
@@ -69,12 +81,31 @@ namespace Host
 			{ typeof(BuffInfo), new[] { typeof(tk2dBaseSprite) } },
 			{ typeof(TextFontAdjuster), new[] { typeof(tk2dTextMesh) } },
 			{ typeof(TextLengthLimiter), new[] { typeof(tk2dTextMesh) } },
+			{ typeof(ChooseCharacterMenu), new[] { typeof(MenuList) } },
+			{ typeof(NameMenu), new[] { typeof(MenuList) } },
+			{ typeof(OptionsMenu), new[] { typeof(UIOpeningAnim) } },
+			{ typeof(DialogueView), new[] { typeof(UIOpeningAnim) } },
+			{ typeof(MonsterMenuItem), new[] { typeof(MenuListItem) } },
+			{ typeof(TradePopup), new[] { typeof(MenuList) } },
+			{ typeof(TalkMenu), new[] { typeof(MenuList) } },
+			{ typeof(MonsterTeamMenu), new[] { typeof(MenuList) } },
+			{ typeof(ChampionChallengeMenu), new[] { typeof(MenuList) } },
+			{ typeof(InventoryMenu), new[] { typeof(MenuList) } },
+			{ typeof(MonsterShiftMenu), new[] { typeof(MenuList) } },
+			{ typeof(SkillMenu), new[] { typeof(UIOpeningAnim) } },
+			{ typeof(EquipmentMenu), new[] { typeof(UIOpeningAnim) } },
 		};
 
 		// Base field types -> the plain kind made for them.
 		static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>
 		{
 			{ typeof(tk2dBaseSprite), typeof(tk2dSprite) },
+		};
+
+		// Field names -> the kind its users need (MenuListItem.background: its Background is the sliced sprite that lists size).
+		static readonly Dictionary<string, Type> fieldKinds = new Dictionary<string, Type>
+		{
+			{ "background", typeof(tk2dSlicedSprite) },
 		};
 
 		// Gameplay types the game assigns at run time (never made up).
@@ -114,7 +145,14 @@ namespace Host
 
 		public static bool IsPrefabField(Type owner, string field)
 		{
-			return owner == typeof(Prefabs) || field.Contains("Prefab") || field.EndsWith("Effect", StringComparison.Ordinal) || field == "FollowerClass";
+			return owner == typeof(Prefabs) || field.Contains("Prefab") || field.EndsWith("Effect", StringComparison.Ordinal) || field == "FollowerClass"
+				|| owner == typeof(MonsterShiftMenu) && field.EndsWith("ShiftAnim", StringComparison.Ordinal);
+		}
+
+		/// <summary>The owner's list field a paged list field pages: PagedX pages X, unless the scene pairs them otherwise.</summary>
+		public static string PagedListField(Type owner, string field)
+		{
+			return owner == typeof(EquipmentMenu) && field == "PagedInventoryMenu" ? "InventoryEquipment" : field.Substring("Paged".Length);
 		}
 
 		/// <summary>The menus of the UI controllers (game types, not their texts and sprites): one of each, which every field of
@@ -146,7 +184,7 @@ namespace Host
 				return named != null && typeof(Component).IsAssignableFrom(named) && !named.IsAbstract && !LeftNull(named) ? new[] { named } : Type.EmptyTypes;
 			}
 			Type made;
-			if (concrete.TryGetValue(t, out made))
+			if (fieldKinds.TryGetValue(field, out made) && t.IsAssignableFrom(made) || concrete.TryGetValue(t, out made))
 				return new[] { made };
 			return t.IsAbstract ? null : new[] { t };
 		}

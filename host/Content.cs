@@ -39,6 +39,9 @@ namespace Host
 			Referenceables.Add(reward);
 			for (int i = 0; i < 9; i++)
 				Monsters.Add(Monster(1001 + i, "Testling " + (i + 1), strike, heavyStrike));
+			MonsterFamiliar familiar = Blueprint.Add<MonsterFamiliar>(Monsters[0]);   // the first monster a game gets is its familiar
+			familiar.FamiliarType = EFamiliar.Wolf;
+			familiar.FamiliarTypeName = "Spectral Wolf";
 			Follower = Asset("Follower", typeof(PlayerFollower), typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(NPC));
 			PlayerFollower follower = Follower.GetComponent<PlayerFollower>();
 			follower.Sprite = Follower.GetComponent<tk2dSprite>();

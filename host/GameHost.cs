@@ -32,6 +32,11 @@ namespace Host
 		{
 			EngineLoop.Reset();
 			ReInput.Feed.Clear();
+			ReInput.players.GetPlayer(0).controllers.maps.LoadDefaultMaps(ControllerType.Keyboard);
+			InputMapper.Default.Clear();
+			// The project's script execution order: input and game state are read fresh before anything else updates.
+			EngineLoop.ExecutionOrder[typeof(InputController)] = -2;
+			EngineLoop.ExecutionOrder[typeof(GameStateManager)] = -1;
 			GameController.CameFromScene = null;
 			MenuList.MenuStack.Clear();
 			var host = new GameHost(output);

@@ -21,7 +21,7 @@ namespace Host
 			menu.ButtonExit = Button(menu.MenuList, "Exit");
 			menu.SaveGameMenu = Blueprint.Child<SaveGameMenu>(go, "SaveGameMenu");
 			menu.SaveGameMenu.MainMenu = menu;
-			menu.SaveGameMenu.MenuList = Blueprint.Child<MenuList>(menu.SaveGameMenu.gameObject, "MenuList");
+			menu.SaveGameMenu.MenuList = Blueprint.Add<MenuList>(menu.SaveGameMenu.gameObject);
 			menu.SaveGameMenu.MenuList.MenuItemPrefab = EngineLoop.BuildAsset(() =>
 			{
 				GameObject slot = Blueprint.Build("SaveGameSlot", typeof(MenuListItem), typeof(SaveGameSlot));

@@ -33,6 +33,15 @@ namespace Host
 				rest.AddRange(go.GetComponentsInChildren<Component>(true));
 			wiring.Fill(rest);
 			NameMenuKeys.Label(ui.NameMenu);
+			ui.ChooseCharacter.MenuList.MaxItemsPerList = 1;     // the two looks side by side
+			ui.OptionsMenu.CategoryMenu.MaxItemsPerList = 1;     // the categories are tabs
+			ui.OptionsMenu.BaseOptions.MaxItemsPerList = 7;      // a page's rows (the input page: 14 actions in two columns)
+			ui.OptionsMenu.Captions.MaxItemsPerList = 7;
+			ui.IngameMenu.BaseMenu.MenuList.MaxItemsPerList = 10;  // the in-game menu's ten entries in one column
+			foreach (tk2dSprite sprite in ui.IngameMenu.TeamMenu.Tooltip.Monsters)
+				Blueprint.Add<tk2dSpriteAnimator>(sprite.gameObject);  // the team tooltip animates its monsters
+			Blueprint.Add<tk2dSlicedSprite>(ui.IngameMenu.Equipment.InventoryEquipment.gameObject);  // the equipment list's frame, sized to its page
+			ui.PopupController.FromMonsterAnimator = Blueprint.Add<tk2dSpriteAnimator>(ui.PopupController.FromMonster.gameObject);  // evolving clones it
 		}
 
 		static PlayerController BuildPlayer(Content content)

@@ -143,7 +143,7 @@ namespace Host
 			Type[] components = Blueprint.ComponentsFor(owner.Via, ownerType, fieldName, t);
 			if (components == null)
 				return null;
-			Component paired = PairedSprite(owner.Target, fieldName, t);
+			Component paired = PairedSprite(owner.Target, fieldName, t) ?? PagedList(owner.Target, fieldName, t);
 			if (paired != null)
 				return Blueprint.Add(paired.gameObject, t);
 			GameObject go;
@@ -185,6 +185,20 @@ namespace Host
 				{
 					var sprite = (Component)f.GetValue(owner);
 					return sprite != null && sprite.GetComponent<tk2dSpriteAnimator>() == null ? sprite : null;
+				}
+			return null;
+		}
+
+		/// <summary>A paged list goes on the object of the list it pages (PagedX beside the owner's MenuList X): it pages its own list.</summary>
+		static Component PagedList(object owner, string fieldName, Type t)
+		{
+			if (t != typeof(PagedMenuList) || !fieldName.StartsWith("Paged", StringComparison.Ordinal))
+				return null;
+			foreach (FieldInfo f in FieldsOf(owner.GetType()))
+				if (f.Name == Blueprint.PagedListField(owner.GetType(), fieldName) && f.FieldType == typeof(MenuList))
+				{
+					var list = (Component)f.GetValue(owner);
+					return list != null && list.GetComponent<PagedMenuList>() == null ? list : null;
 				}
 			return null;
 		}

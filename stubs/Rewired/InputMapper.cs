@@ -60,6 +60,15 @@ namespace Rewired
 
 		internal bool Listening { get { return context != null; } }
 
+		/// <summary>Stops listening and forgets every listener (for a host that boots again: the menus that listened are gone).</summary>
+		public void Clear()
+		{
+			context = null;
+			InputMappedEvent = null;
+			StoppedEvent = null;
+			ConflictFoundEvent = null;
+		}
+
 		public void Start(Context mappingContext)
 		{
 			context = mappingContext;

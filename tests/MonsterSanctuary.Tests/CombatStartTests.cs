@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Shared set-up of the combat tests: the test game walks into the test area's wild encounter (two level-12 test
+/// monsters), and the fight is played with presses on the combat menu.</summary>
+static class Fight
+{
+	public static CombatController Combat { get { return CombatController.Instance; } }
+
+	/// <summary>Boots the test game and walks right into the wild monsters; returns with the start menu open.</summary>
+	public static GameHost Encounter()
+	{
+		GameHost host = GameHost.Boot(null);
+		host.RunFrames(5);
+		Rewired.ReInput.Feed.Press("Horizontal", 1f);
+		bool met = RunUntil(host, () => GameStateManager.Instance.IsCombat(), 600);
+		Rewired.ReInput.Feed.Release("Horizontal");
+		Assert.True(met, "walking right meets the wild monsters");
+		Assert.True(RunUntil(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120));
+		host.RunFrames(30);
+		return host;
+	}
+
+	/// <summary>Encounter, then Start: returns on the first monster's action menu.</summary>
+	public static GameHost Start()
+	{
+		GameHost host = Encounter();
+		host.Press("Confirm");
+		Assert.True(RunUntil(host, PlayerChooses, 300), "the first player turn starts");
+		return host;
+	}
+
+	public static bool PlayerChooses()
+	{
+		return Combat.State.IsState(CombatController.CombatStates.MonsterTurn) && Combat.IsPlayerTurn
+			&& CombatUIController.Instance.Menu.MenuList.IsSelecting && !CombatUIController.Instance.Menu.MenuList.IsLocked;
+	}
+
+	public static bool Ended() { return Combat.State.CurrentState.ID >= CombatController.CombatStates.VictoryScreen; }
+
+	/// <summary>The current monster uses the highlighted action on the highlighted target; returns when the action is over.</summary>
+	public static void Act(GameHost host)
+	{
+		Monster actor = Combat.CurrentMonster;
+		Keys(host, "Confirm", "Confirm");
+		Assert.True(RunUntil(host, () => actor.FinishedTurn && (PlayerChooses() || !Combat.IsPlayerTurn || Ended()), 600));
+	}
+
+	public static void PlayerTurn(GameHost host)
+	{
+		while (Combat.IsPlayerTurn && !Ended())
+			Act(host);
+	}
+
+	/// <summary>Presses each action for a frame, with time for the menus between.</summary>
+	public static void Keys(GameHost host, params string[] actions)
+	{
+		foreach (string action in actions)
+		{
+			host.Press(action);
+			host.RunFrames(10);
+		}
+	}
+
+	/// <summary>A skill prefab: a one-second BaseAction plus the modifiers (set up by the caller).</summary>
+	public static GameObject Skill(string name, ETargetType target, int mana, params Type[] modifiers)
+	{
+		GameObject go = EngineLoop.BuildAsset(() => Blueprint.Build(name, new[] { typeof(BaseAction) }.Concat(modifiers).ToArray()));
+		BaseAction action = go.GetComponent<BaseAction>();
+		action.Name = name;
+		action.TargetType = target;
+		action.Mana = mana;
+		action.Duration = 1f;
+		return go;
+	}
+
+	public static bool RunUntil(GameHost host, Func<bool> done, int frames)
+	{
+		for (int i = 0; i < frames && !done(); i++)
+			host.RunFrames(1);
+		return done();
+	}
+
+	public static void NoExceptions(GameHost host)
+	{
+		Assert.True(host.Exceptions.Count == 0, string.Join("\n", host.Exceptions));
+	}
+}
+
+public class CombatStartTests
+{
+	[Fact]
+	public void TouchingAWildMonsterStartsCombatAndStartSendsTheFirstThreeMonstersIn()
+	{
+		GameHost host = Fight.Encounter();
+		MonsterManager party = PlayerController.Instance.Monsters;
+		Assert.Equal(2, Fight.Combat.Enemies.Count);
+		Assert.All(Fight.Combat.Enemies, e => Assert.Equal(12, e.Level));   // the area's spawn level beats the encounter's 5
+		Assert.Contains("Retreat (x0)", host.ScreenText());
+		Assert.True(CombatUIController.Instance.StartMenu.BtnRetreat.IsDisabled, "no smoke bomb, no retreat");
+
+		host.Press("Confirm");
+		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));
+		Assert.Equal(party.Active.Take(3), Fight.Combat.PlayerMonsters);
+		Assert.Equal(party.Active.Skip(3), Fight.Combat.BackupPlayerMonsters);
+		Assert.All(Fight.Combat.PlayerMonsters, m => Assert.True(m.gameObject.activeSelf && m.CurrentHealth == m.MaxHealth));
+		Assert.Same(Fight.Combat.PlayerMonsters[0], Fight.Combat.CurrentMonster);
+		Assert.Contains("Strike", host.ScreenText());
+		Fight.NoExceptions(host);
+	}
+}

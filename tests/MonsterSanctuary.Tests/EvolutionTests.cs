@@ -1,0 +1,58 @@
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class EvolutionTests
+{
+	[Fact]
+	public void TheTreeEvolvesTheCatalystsMonsterIntoItsFormKeepingLevelAndEquipment()
+	{
+		GameHost host = JobKit.Boot();
+		Monster monster = JobKit.Player.Monsters.Active[0];
+		Equipment weapon = monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon);
+		GameObject evolved = host.Content.Monsters[8];
+		Catalyst catalyst = JobKit.Asset<Catalyst>(3301, c =>
+		{
+			c.BaseMonster = host.Content.Monsters.Find(m => m.GetComponent<Monster>().ID == monster.ID);
+			c.EvolveMonster = evolved;
+		});
+		JobKit.Player.Inventory.AddItem(catalyst);
+		JobKit.Put<TreeOfEvolution>(new Vector3(120f, 40f), t => { }).Interact();
+		host.RunFrames(30);
+		JobKit.Press(host, "Confirm");   // "Present a Catalyst ..."
+		JobKit.Press(host, "Confirm");   // the catalyst: choose a monster
+		JobKit.Press(host, "Right");     // the second one is not the catalyst's
+		JobKit.Press(host, "Confirm");
+		Assert.Contains("No effect on that monster!", host.ScreenText());
+		JobKit.Press(host, "Confirm");
+		JobKit.Press(host, "Left");
+		JobKit.Press(host, "Confirm");   // "Evolve the monster into Testling 9?"
+		JobKit.Press(host, "Confirm", 300);
+		JobKit.Press(host, "Confirm");   // "Evolved into Testling 9!"
+
+		Monster result = JobKit.Player.Monsters.Active[0];
+		Assert.Equal(evolved.GetComponent<Monster>().ID, result.ID);
+		Assert.Equal(monster.Level, result.Level);
+		Assert.Same(weapon, result.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
+		Assert.DoesNotContain(monster, JobKit.Player.Monsters.Inactive);
+		Assert.Equal(0, JobKit.Player.Inventory.GetItemQuantity(catalyst));
+		JobKit.NoExceptions(host);
+	}
+
+	[Fact]
+	public void AShiftStoneShiftsTheChosenMonsterToTheChosenSide()
+	{
+		GameHost host = JobKit.Boot();
+		Monster monster = JobKit.Player.Monsters.Active[0];
+		ShiftStone stone = JobKit.Asset<ShiftStone>(3302, s => s.StoneType = ShiftStone.EStoneType.ShiftStone);
+		InventoryTests.Open(host, stone, 1);
+		JobKit.Press(host, "Confirm");        // the stone: choose a monster
+		JobKit.Press(host, "Confirm");        // the first: light or dark
+		JobKit.Press(host, "Confirm");        // light: "Shift to Light?"
+		JobKit.Press(host, "Confirm", 420);   // the shifting
+		Assert.Equal(EShift.Light, monster.Shift);
+		JobKit.Press(host, "Confirm");        // "... has successfully light-shifted!"
+		Assert.Equal(0, JobKit.Player.Inventory.GetItemQuantity(stone));
+		JobKit.NoExceptions(host);
+	}
+}

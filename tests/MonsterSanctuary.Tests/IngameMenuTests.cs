@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class IngameMenuTests
+{
+	static List<Monster> Active { get { return PlayerController.Instance.Monsters.Active; } }
+
+	/// <summary>Opens the in-game menu and confirms its entry (0 Inventory ... 3 Party ... 6 Talk ... 8 Options).</summary>
+	public static void Open(Host.GameHost host, int entry)
+	{
+		NpcStage.Press(host, "Menu");
+		Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.IngameMenu));
+		NpcStage.Press(host, "Down", entry);
+		NpcStage.Press(host, "Confirm");
+	}
+
+	[Fact]
+	public void ThePartyMenuSwapsTwoMonsters()
+	{
+		Host.GameHost host = NpcStage.Boot();
+		Monster first = Active[0], fourth = Active[3];
+
+		Open(host, 3);                              // Party: the first monster's summary is selected
+		NpcStage.Press(host, "Confirm");
+		NpcStage.Press(host, "Down");               // the summary below it: the fourth
+		NpcStage.Press(host, "Confirm");
+		NpcStage.Press(host, "Cancel", 2);          // leave the party, close the menu
+
+		Assert.Same(fourth, Active[0]);
+		Assert.Same(first, Active[3]);
+		Assert.True(GameStateManager.Instance.IsExploring());
+		NpcStage.NoExceptions(host);
+	}
+
+	[Fact]
+	public void ALoadedTeamPresetRestoresTheSavedParty()
+	{
+		Host.GameHost host = NpcStage.Boot();
+		var saved = new List<Monster>(Active);
+		Open(host, 3);
+		NpcStage.Press(host, "Up");                 // Save Team
+		NpcStage.Press(host, "Confirm", 2);         // - New Team -
+		Input.Type("Six\n");
+		host.RunFrames(12);
+		NpcStage.Press(host, "Confirm");            // "Name Six?"
+		PlayerController.Instance.Monsters.SwitchMonsters(Active[0], PlayerController.Instance.Monsters.Inactive[0]);
+		NpcStage.Press(host, "Right");              // Load Team
+		NpcStage.Press(host, "Confirm", 3);         // Six, "Load Team?"
+
+		Assert.Equal("Six", PlayerController.Instance.MonsterTeams.MonsterTeams[0].Name);
+		Assert.Equal(saved, Active);
+		NpcStage.NoExceptions(host);
+	}
+
+	[Fact]
+	public void TalkListsTheViableMissionsAndRunsTheChosenOne()
+	{
+		Host.GameHost host = NpcStage.Boot();
+		var hidden = new MissionTrigger { MissionTitle = "Hidden" };
+		hidden.Then(new BoolCondition { VariableName = "Never" }).Then(new SetBoolAction { VariableName = "HiddenRan" });
+		var mission = new MissionTrigger { MissionTitle = "Find the key" };
+		mission.Then(new DialogueAction { Text = "The key is in the tower." });
+		foreach (MissionTrigger node in new[] { hidden, mission })
+		{
+			node.ScriptOwner = GameController.Instance.GlobalScript;
+			GameController.Instance.GlobalScript.Nodes.Add(node);
+		}
+
+		Open(host, 6);                              // Talk
+		NpcStage.Shows(host, "Find the key");
+		Assert.DoesNotContain("Hidden", host.ScreenText());
+		NpcStage.Press(host, "Confirm");
+		NpcStage.Shows(host, "The key is in the tower.");
+		NpcStage.NoExceptions(host);
+	}
+}

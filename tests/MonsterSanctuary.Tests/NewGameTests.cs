@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Host;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+namespace MonsterSanctuary.Tests
+{
+	/// <summary>Job 2: a new game from the title, through slot, look and name, to the intro area and the familiar.</summary>
+	public class NewGameTests : IDisposable
+	{
+		public NewGameTests() { Play.FreshData(); }
+		public void Dispose() { Play.Clear(); }
+
+		[Fact]
+		public void NewGameTakesSlotLookAndNameIntoTheIntroArea()
+		{
+			GameHost host = Play.ToMainMenu();
+			Play.NewGame(host, 1, true, "Aria");
+
+			Assert.Empty(host.Exceptions);
+			Assert.True(GameController.Instance.IsStoryMode);
+			Assert.Equal(1, SaveGameManager.Instance.SaveGameSlot);
+			Assert.Equal(ECharacterVisuals.Female, PlayerController.Instance.CharacterVisuals);
+			Assert.Equal("Aria", PlayerController.Instance.PlayerName);
+			Assert.Equal(100, PlayerController.Instance.Gold);
+			Assert.Equal(4, ProgressManager.Instance.MonsterDatabase.Count);
+			Assert.Equal(Play.IntroArea, GameController.Instance.CurrentSceneName);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<MainMenu>());
+			Assert.False(PlayerController.Instance.gameObject.activeSelf);
+			Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Exploring));
+		}
+
+		[Fact]
+		public void TheChosenFamiliarJoinsFirstAndTakesItsName()
+		{
+			GameHost host = Play.ToMainMenu();
+			Play.NewGame(host, 0, false, "Aria");
+			Play.ChooseFamiliar(host);
+			Monster familiar = PlayerController.Instance.Monsters.Familiar;
+			Assert.Same(familiar, PlayerController.Instance.Monsters.Active[0]);
+			Assert.Equal(host.Content.Monsters[1].GetComponent<Monster>().ID, familiar.ID);
+			Assert.True(ProgressManager.Instance.GetBool("FamiliarChoiceCompleted"));
+
+			new NameFamiliarAction().StartNode(null);   // the intro script's naming node
+			host.RunFrames(5);
+			Assert.Contains("Wolfy_", host.ScreenText());
+			Play.Type(host, "\b\b\b\b\bRex\n");
+			Play.Do(host, "Confirm 5");
+
+			Assert.Empty(host.Exceptions);
+			Assert.Equal("Rex", familiar.Name);
+			Assert.Equal("Rex", PlayerController.Instance.Follower.GetComponent<NPC>().NameOverride);
+		}
+	}
+
+	/// <summary>Shared by the menu jobs' tests: a fresh data folder per test, the title, the new game up to the intro area.</summary>
+	static class Play
+	{
+		public const string IntroArea = "MountainPath_Intro";
+
+		/// <summary>A fresh data folder, also the working folder (the "My Documents" save paths resolve there).</summary>
+		public static void FreshData()
+		{
+			string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ms-jobsmenu-" + Guid.NewGuid().ToString("N"))).FullName;
+			Directory.SetCurrentDirectory(dir);
+			Environment.SetEnvironmentVariable("MONSTER_SANCTUARY_DATA", dir);
+		}
+
+		/// <summary>The data folder goes back to its default.</summary>
+		public static void Clear()
+		{
+			Environment.SetEnvironmentVariable("MONSTER_SANCTUARY_DATA", null);
+		}
+
+		/// <summary>Boots the title (the intro area registered, its map among the world's) and skips to the open main menu.</summary>
+		public static GameHost ToMainMenu()
+		{
+			GameHost host = GameHost.Boot("MainMenu");
+			EngineLoop.RegisterScene(IntroArea, () => BuildIntroArea(host.Content));
+			host.RunFrames(1);                          // the main scene: its world's maps are read when the title reads the saves
+			GameController.Instance.WorldData.Maps.Add(new MapData { SceneName = IntroArea, Size = Vector2.one, MapArea = host.Content.TestAreaMap.MapArea,
+				MapIcons = new List<MapIconData>(), Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() });
+			Do(host, "150 Confirm 30");
+			return host;
+		}
+
+		/// <summary>Presses the actions in turn; a number runs that many frames.</summary>
+		public static void Do(GameHost host, string script)
+		{
+			int frames;
+			foreach (string step in script.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				if (int.TryParse(step, out frames))
+					host.RunFrames(frames);
+				else
+					host.Press(step);
+		}
+
+		/// <summary>Types on the keyboard (the name menu takes it directly while the keyboard is in use).</summary>
+		public static void Type(GameHost host, string text)
+		{
+			Input.Type(text);
+			host.RunFrames(20);
+		}
+
+		/// <summary>From the open main menu: New Game (above Continue once there are saves), the slot, the look, the name.</summary>
+		public static void NewGame(GameHost host, int slot, bool female, string name)
+		{
+			bool saves = !UnityEngine.Object.FindObjectOfType<MainMenu>().ButtonContinue.IsDisabled;
+			Do(host, (saves ? "Up " : "") + "Confirm 20 " + string.Concat(System.Linq.Enumerable.Repeat("Down ", slot)) + "Confirm 20");
+			if (PopupController.Instance.IsOpen)
+				Do(host, "Confirm 20");                 // "Delete existing progress?"
+			Do(host, (female ? "Right " : "") + "Confirm 60");
+			Type(host, name + "\n");
+			Do(host, "Confirm 120");
+		}
+
+		/// <summary>The intro script's cue opens the familiar choice: the second familiar is picked and confirmed.</summary>
+		public static void ChooseFamiliar(GameHost host)
+		{
+			ProgressManager.Instance.SetBool("StartFamiliarChoice", true);
+			Do(host, "20 Down Confirm 20 Confirm 150");
+		}
+
+		/// <summary>"MountainPath_Intro": a plain area like the test area, and the keepers' intro offering three familiars.</summary>
+		static void BuildIntroArea(Content content)
+		{
+			TestAreaScene.Build(content);
+			UnityEngine.Object.FindObjectOfType<MapSettings>().MapData = GameController.Instance.WorldData.GetMapDataBySceneName(IntroArea);
+			KeepersIntro intro = Blueprint.Build("KeepersIntro", typeof(KeepersIntro)).GetComponent<KeepersIntro>();
+			intro.FamiliarButtons = new List<SelectFamiliarButton>();
+			for (int i = 0; i < 3; i++)
+			{
+				Blueprint.Add<MonsterFamiliar>(content.Monsters[i]).PredefinedName = "Wolfy";
+				SelectFamiliarButton button = Blueprint.Child<SelectFamiliarButton>(intro.gameObject, "Familiar" + i);
+				button.FamiliarPrefab = content.Monsters[i];
+				button.MenuItem = Blueprint.Add<MenuListItem>(button.gameObject);
+				intro.FamiliarButtons.Add(button);
+			}
+			new Wiring().Fill(intro.GetComponentsInChildren<Component>(true));
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace MonsterSanctuary.Tests
+{
+	/// <summary>Job 4: options changed in the options menu apply at once and are kept in the settings files for the next start.</summary>
+	public class OptionsTests : IDisposable
+	{
+		public OptionsTests() { Play.FreshData(); }
+		public void Dispose() { Play.Clear(); }
+
+		[Fact]
+		public void OptionsChangedInTheMenuApplyAndAreKeptForTheNextStart()
+		{
+			GameHost host = Play.ToMainMenu();
+			Play.Do(host, "Down Down Confirm 20 Confirm");                // Options, Gameplay
+			Play.Do(host, "Confirm 10 Down Down Down Confirm 10");        // Language: English, Chinese, French, German
+			Play.Do(host, "Down Right Cancel");                           // Combat Speed x 1.25
+			Play.Do(host, "Right Right Confirm Right Cancel");            // Audio, Music Volume 41%
+			Play.Do(host, "Right Confirm Down Confirm 10 Down Down Confirm 10");   // Video, Screen Mode: Windowed
+			Play.Do(host, "Cancel Cancel 10");                            // back: applied and saved
+			Assert.Empty(host.Exceptions);
+			Assert.False(UnityEngine.Object.FindObjectOfType<MainMenu>().MenuList.IsLocked);
+			Assert.Equal(0.41f, AudioController.Instance.GetAudioSource(true).volume);
+			Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
+
+			Play.ToMainMenu();
+			OptionsManager options = OptionsManager.Instance;
+			Assert.Equal(ELanguage.German, options.GetLanguage());
+			Assert.Equal(1.25f, options.GetCombatSpeedMultiplicator());
+			Assert.Equal(0.41f, options.OptionsData.VolumeBGM);
+			Assert.Equal((int)EScreenMode.Windowed, options.VideoOptionsData.ScreenMode);
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using Host;
+using Xunit;
+
+public class SkillTreeTests
+{
+	static List<string> Actions(Monster monster) { return monster.SkillManager.Actions.ConvertAll(a => a.Name); }
+
+	[Fact]
+	public void LearningATierSkillSpendsAPointAndItsUpgradeReplacesItOnlyAfterIt()
+	{
+		GameHost host = JobKit.Boot();
+		SkillTree tree = host.Content.Monsters[0].GetComponent<SkillTree>();   // tier 1: Heavy Strike
+		BaseAction heavier = JobKit.Asset<BaseAction>(2003, a => { a.Name = "Heavier Strike"; a.ParentAction = tree.Tier1Skills[0].GetComponent<BaseAction>(); });
+		tree.Tier2Skills = new List<UnityEngine.GameObject> { heavier.gameObject };
+		Monster monster = JobKit.Player.Monsters.AddMonsterByPrefab(host.Content.Monsters[0], EShift.Normal);
+		JobKit.Player.Monsters.SwitchMonsters(JobKit.Player.Monsters.Active[0], monster);
+		int points = monster.SkillManager.SkillPoints;
+		JobKit.Menu(host, 2);            // its skill tree, on Heavy Strike
+
+		JobKit.Press(host, "Down");      // Heavier Strike, whose parent is not learned yet
+		JobKit.Press(host, "Confirm");
+		Assert.Contains("Didn't learn prerequisite skill", host.ScreenText());
+		JobKit.Press(host, "Confirm");
+		JobKit.Press(host, "Up");
+		JobKit.Press(host, "Confirm");
+		Assert.Contains("Learn Heavy Strike?", host.ScreenText());
+		JobKit.Press(host, "Confirm");
+		Assert.Equal(new[] { "Strike", "Heavy Strike" }, Actions(monster));
+		JobKit.Press(host, "Down");
+		JobKit.Press(host, "Confirm");
+		JobKit.Press(host, "Confirm");
+		Assert.Equal(new[] { "Strike", "Heavier Strike" }, Actions(monster));
+		Assert.Equal(new[] { "Heavy Strike" }, monster.SkillManager.ParentActions.ConvertAll(a => a.Name));
+		Assert.Equal(points - 2, monster.SkillManager.SkillPoints);
+		JobKit.NoExceptions(host);
+	}
+}
