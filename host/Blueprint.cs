@@ -33,11 +33,23 @@ namespace Host
 			{ "BuffView.IconPrefab", new[] { typeof(SpecialBuffView) } },
 			{ "MonsterShiftMenu.LightShiftAnim", new[] { typeof(AnimElement) } },
 			{ "MonsterShiftMenu.DarkShiftAnim", new[] { typeof(AnimElement) } },
+			{ "BackupMonsterList.MonsterViewPrefab", new[] { typeof(BackupMonsterView) } },
+			// played through AnimElement.PlayAnimElement
+			{ "Prefabs.BleedProcEffect", new[] { typeof(AnimElement) } },
+			{ "Prefabs.BurnProcEffect", new[] { typeof(AnimElement) } },
+			{ "Prefabs.CongealProcEffect", new[] { typeof(AnimElement) } },
+			{ "Prefabs.RemoveBuffVisual", new[] { typeof(AnimElement) } },
+			{ "Prefabs.ShieldProc", new[] { typeof(AnimElement) } },
+			{ "Prefabs.ShockProcAnimElement", new[] { typeof(AnimElement) } },
+			{ "Prefabs.SidekickProcEffect", new[] { typeof(AnimElement) } },
+			{ "Prefabs.SmokeBomb", new[] { typeof(AnimElement) } },
+			{ "Prefabs.TanukiAppearEffect", new[] { typeof(AnimElement) } },
 			{ "SaveGameMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(SaveGameSlot) } },
 			{ "StatusMenu.SkillMenu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(StatusSkillMenuItem) } },
 			{ "StatusMenu.BaseSkillMenu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(StatusSkillMenuItem) } },
 			{ "IngameMenuController.TeamMenu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(MonsterTeamMenuItem) } },  // its list is on its object
 			{ "MinimapTileView.Teleporter", new[] { typeof(TeleportSelectable) } },
+			{ "Leaderboard.Menu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(LeaderboardEntryView) } },
 			{ "Pager", new[] { typeof(Pager) } },
 			{ "SelectionArrow", new[] { typeof(tk2dSprite) } },
 			{ "NameMenu.PlayerSprite", new[] { typeof(tk2dSpriteAnimator) } },
@@ -72,7 +84,8 @@ namespace Host
 			{ typeof(tk2dBaseSprite), new[] { typeof(MeshRenderer) } },
 			{ typeof(Localizer), new[] { typeof(tk2dTextMesh) } },
 			{ typeof(tk2dSpriteAnimator), new[] { typeof(tk2dBaseSprite) } },
-			{ typeof(MonsterStartCombatSummary), new[] { typeof(ColorTweenOverwriter) } },
+			{ typeof(MonsterStartCombatSummary), new[] { typeof(ColorTweenOverwriter), typeof(MenuListItem) } },   // its MenuItem is itself
+			{ typeof(CombatItemMenu), new[] { typeof(MenuList) } },   // its list is on its object (Open never activates it)
 			{ typeof(CombatMenuItem), new[] { typeof(MenuListItem) } },
 			{ typeof(CombatMenu), new[] { typeof(tk2dSlicedSprite) } },
 			{ typeof(ResultScreen), new[] { typeof(tk2dSprite) } },
@@ -94,6 +107,8 @@ namespace Host
 			{ typeof(MonsterShiftMenu), new[] { typeof(MenuList) } },
 			{ typeof(SkillMenu), new[] { typeof(UIOpeningAnim) } },
 			{ typeof(EquipmentMenu), new[] { typeof(UIOpeningAnim) } },
+			{ typeof(Leaderboard), new[] { typeof(UIOpeningAnim) } },
+			{ typeof(OnlineArenaMenu), new[] { typeof(MenuList) } },   // its list is on its object; the popup's list is set apart in MainScene
 		};
 
 		// Base field types -> the plain kind made for them.

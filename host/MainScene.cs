@@ -41,6 +41,13 @@ namespace Host
 			foreach (tk2dSprite sprite in ui.IngameMenu.TeamMenu.Tooltip.Monsters)
 				Blueprint.Add<tk2dSpriteAnimator>(sprite.gameObject);  // the team tooltip animates its monsters
 			Blueprint.Add<tk2dSlicedSprite>(ui.IngameMenu.Equipment.InventoryEquipment.gameObject);  // the equipment list's frame, sized to its page
+			ui.OnlineArena.PopupMenuList = Blueprint.Child<MenuList>(ui.OnlineArena.gameObject, "PopupMenuList");  // the popup's own list
+			wiring.Fill(ui.OnlineArena.PopupMenuList);
+			foreach (tk2dSprite sprite in ui.Leaderboard.Tooltip.Monsters)
+			{
+				Blueprint.Add<tk2dSpriteAnimator>(sprite.gameObject);  // the leaderboard tooltip shows an entry's team
+				Blueprint.Add<MonsterVisuals>(sprite.gameObject);
+			}
 			ui.PopupController.FromMonsterAnimator = Blueprint.Add<tk2dSpriteAnimator>(ui.PopupController.FromMonster.gameObject);  // evolving clones it
 		}
 

@@ -44,54 +44,6 @@ static class OnlineArena
 		result.CommonRewards = new List<GameObject> { reward };
 		result.RareRewards = new List<GameObject> { reward };
 		result.SkillPotion = reward;
-		MendUi();
-	}
-
-	/// <summary>TEMP, until the host's UI has them (reported to the lead): the arena menu's list out from under the menu's object,
-	/// which the menu's Start turns off (the game has the list on that object); the start menu's monster items on their summaries
-	/// (MonsterSelected reads the summary off the item); the backup lists' views (BackupMonsterView); the leaderboard's opening
-	/// animation on its own object (Open shows it through it), its entry items (LeaderboardEntryView) and the tooltip's monster
-	/// sprites' animator and visuals.</summary>
-	static void MendUi()
-	{
-		UIController.Instance.OnlineArena.MenuList.transform.SetParent(UIController.Instance.transform, false);
-		StartCombatMenu start = CombatUIController.Instance.StartMenu;
-		foreach (MonsterStartCombatSummary summary in start.Monsters)
-		{
-			MenuListItem old = summary.MenuItem;
-			summary.MenuItem = Blueprint.Add<MenuListItem>(summary.gameObject);
-			new Wiring().Fill(summary.MenuItem);
-			foreach (List<MenuListItem> list in start.MonsterMenu.Lists)
-				if (list.IndexOf(old) >= 0)
-					list[list.IndexOf(old)] = summary.MenuItem;
-		}
-		foreach (BackupMonsterList list in new[] { CombatUIController.Instance.PlayerBackupMonsters, CombatUIController.Instance.EnemyBackupMonsters })
-		{
-			var views = new List<BackupMonsterView>();
-			for (int i = 0; i < list.MaxMonsterCount; i++)
-			{
-				BackupMonsterView view = Blueprint.Build("BackupMonsterView", typeof(BackupMonsterView)).GetComponent<BackupMonsterView>();
-				new Wiring().Fill(view);
-				view.transform.SetParent(list.transform, false);
-				view.gameObject.SetActive(false);
-				views.Add(view);
-			}
-			Fields.Set(list, "MonsterViews", views);
-		}
-		Leaderboard board = UIController.Instance.Leaderboard;
-		board.OpeningAnim = Blueprint.Add<UIOpeningAnim>(board.gameObject);
-		new Wiring().Fill(board.OpeningAnim);
-		foreach (tk2dSprite monster in board.Tooltip.Monsters)
-			foreach (Type part in new[] { typeof(tk2dSpriteAnimator), typeof(MonsterVisuals) })
-				if (monster.GetComponent(part) == null)
-					Blueprint.Add(monster.gameObject, part);
-		board.Menu.MenuItemPrefab = EngineLoop.BuildAsset(() =>
-		{
-			GameObject item = Blueprint.Build("LeaderboardEntry", typeof(MenuListItem), typeof(LeaderboardEntryView));
-			new Wiring().Fill(item.GetComponent<LeaderboardEntryView>());
-			new Wiring().Fill(item.GetComponent<MenuListItem>());
-			return item;
-		});
 	}
 }
 
@@ -215,13 +167,15 @@ sealed class OnlineGame : IDisposable
 		throw new TimeoutException("the game did not answer:\n" + Output);
 	}
 
-	/// <summary>Both games press Confirm (choosing monsters, striking, closing the result) until the condition holds.</summary>
-	public static bool Play(OnlineGame a, OnlineGame b, Func<bool> until, int rounds = 1500)
+	/// <summary>Both games press Confirm (choosing monsters, striking, closing the result), or only wait (in the queue, where
+	/// Confirm would cancel the search), until the condition holds.</summary>
+	public static bool Play(OnlineGame a, OnlineGame b, Func<bool> until, int rounds = 1500, bool press = true)
 	{
 		for (int i = 0; i < rounds && !until(); i++)
 			foreach (OnlineGame game in b == null ? new[] { a } : new[] { a, b })
 			{
-				game.Send("Confirm");
+				if (press)
+					game.Send("Confirm");
 				game.Run(20);
 			}
 		return until();
@@ -272,7 +226,7 @@ public class OnlineArenaTests : IDisposable
 			strong.Queue(30);
 			Assert.True(strong.Saw("InSession"), strong.Output);  // no one waits: it opens a session
 			weak.Queue(5);
-			Assert.True(OnlineGame.Play(strong, weak, () => strong.Saw("Exploring -> Combat") && weak.Saw("Exploring -> Combat"), 50), weak.Output);
+			Assert.True(OnlineGame.Play(strong, weak, () => strong.Saw("Exploring -> Combat") && weak.Saw("Exploring -> Combat"), 50, false), weak.Output);
 			Assert.True(strong.Saw("Keeper 7002") && weak.Saw("Keeper 7001"), "each sees the other keeper");
 			Assert.True(OnlineGame.Play(strong, weak, () => strong.Saw("Combat -> Exploring") && weak.Saw("Combat -> Exploring")), strong.Output);
 			Assert.True(strong.Saw("Won Keeper Battle!") && weak.Saw("Lost Keeper Battle"));
@@ -299,6 +253,7 @@ public class OnlineArenaTests : IDisposable
 		{
 			a.Queue(5);
 			b.Queue(5);
+			Assert.True(OnlineGame.Play(a, b, () => a.Saw("Exploring -> Combat") && b.Saw("Exploring -> Combat"), 50, false), a.Output);
 			Assert.True(OnlineGame.Play(a, b, () => a.Saw("ReceiveData: 2") || b.Saw("ReceiveData: 2"), 300), a.Output);   // an action went over
 			b.Kill();
 			Assert.True(OnlineGame.Play(a, null, () => a.Saw("Combat -> Exploring"), 100), a.Output);

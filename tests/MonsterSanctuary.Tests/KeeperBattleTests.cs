@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class KeeperBattleTests
+{
+	[Fact]
+	public void AKeeperBattleLetsThePlayerPickThreeBringsInBackupsAndCanBeForfeited()
+	{
+		GameHost host = GameHost.Boot(null);
+		host.RunFrames(5);
+		var go = new GameObject("Keeper");                       // six level-10 keeper monsters next to the player
+		go.SetActive(false);
+		go.transform.position = new Vector3(160f, 40f, 0f);
+		MonsterEncounter keeper = go.AddComponent<MonsterEncounter>();
+		keeper.EncounterType = EEncounterType.KeeperBattleChallenge;
+		keeper.AutoStart = keeper.VariableLevel = false;
+		keeper.PredefinedMonsters = new MonsterEncounter.EncounterConfig { Monster = new GameObject[0] };
+		for (int i = 0; i < 6; i++)
+			go.AddComponent<NPCKeeperMonster>().MonsterPrefab = host.Content.Monsters[3 + i];
+		go.SetActive(true);
+		host.RunFrames(2);
+		keeper.StartCombat();                                    // as a script's StartCombatAction does
+		CombatController combat = Fight.Combat;
+		Assert.True(Fight.RunUntil(host, () => CombatUIController.Instance.StartMenu.MonsterMenu.IsSelecting, 200));
+		Assert.Equal(3, combat.BackupEnemies.Count);
+		Fight.Keys(host, "Down", "Confirm", "Down", "Confirm", "Up", "Up", "Confirm");     // second, third, then first
+		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));
+		List<Monster> active = PlayerController.Instance.Monsters.Active;
+		Assert.Equal(new[] { active[1], active[2], active[0] }, combat.PlayerMonsters);
+
+		Monster doomed = combat.Enemies[0], backup = combat.BackupEnemies[0];
+		doomed.CurrentHealth = 1;
+		Fight.Act(host);
+		Fight.Act(host);
+		Assert.False(combat.IsPlayerTurn, "on a keeper's first turn only two monsters act");
+		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 900));
+		Assert.Same(backup, combat.Enemies[0]);
+		Assert.Contains(doomed, combat.DeadEnemies);
+
+		Fight.Keys(host, "Left", "Down", "Down", "Down", "Down");
+		Assert.Same(combat.DefaultActions[4].GetComponent<BaseAction>(), CombatUIController.Instance.Menu.MenuList.CurrentSelected.Displayable);
+		Fight.Keys(host, "Confirm");
+		host.RunFrames(20);
+		Fight.Keys(host, "Confirm");                             // "Forfeit Battle?" yes
+		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 200));
+		Assert.False(combat.WonCombat || keeper.IsCompleted);
+		Fight.NoExceptions(host);
+	}
+
+	[Fact]
+	public void APotionHealsASwitchBringsInABackupAndASmokeBombRetreatsWithoutLosingGold()
+	{
+		GameHost host = Fight.Encounter();
+		CombatController combat = Fight.Combat;
+		InventoryManager inventory = PlayerController.Instance.Inventory;
+		GameObject mend = Fight.Skill("Potion", ETargetType.SingleAlly, 0, typeof(ActionHeal));
+		mend.GetComponent<ActionHeal>().HealTimings = new List<float> { 0.3f };
+		CombatConsumable potion = Item("Potion", mend), bomb = Item("Smoke Bomb", null);
+		bomb.RetreatItem = true;
+		inventory.AddItem(potion);
+		inventory.AddItem(bomb);                                 // listed first: the newest item comes first
+		host.Press("Confirm");
+		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));
+		Monster first = combat.PlayerMonsters[0];
+		first.CurrentHealth = 1;
+		Fight.Keys(host, "Left", "Down", "Confirm", "Down", "Confirm", "Confirm");   // Item, the potion, on the first ally
+		Assert.True(Fight.RunUntil(host, () => first.FinishedTurn && Fight.PlayerChooses(), 300));
+		Assert.True(first.CurrentHealth > 1);
+		Assert.Equal(0, inventory.GetItemQuantity(potion));
+
+		Monster second = combat.CurrentMonster;
+		Fight.Keys(host, "Left", "Down", "Down", "Down", "Confirm");                 // Switch: the backups to choose from
+		Monster backup = CombatUIController.Instance.StartMenu.MonsterMenu.CurrentSelected.GetComponent<MonsterStartCombatSummary>().Monster;
+		Fight.Keys(host, "Confirm");
+		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));
+		Assert.Same(backup, combat.PlayerMonsters[1]);
+		Assert.Contains(second, combat.BackupPlayerMonsters);
+
+		int gold = PlayerController.Instance.Gold;
+		Fight.Keys(host, "Left", "Down", "Confirm", "Confirm");                      // Item, the smoke bomb
+		host.RunFrames(20);
+		Fight.Keys(host, "Confirm");                                                 // "Use Smoke Bomb to retreat?" yes
+		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 300));
+		Assert.Equal(0, inventory.GetItemQuantity(bomb));
+		Assert.Equal(gold, PlayerController.Instance.Gold);
+		Assert.Equal(2, GameController.Instance.EnemiesSpawned.Count(e => e != null && !e.IsDead()));
+		Fight.NoExceptions(host);
+	}
+
+	static CombatConsumable Item(string name, GameObject effect)
+	{
+		CombatConsumable item = EngineLoop.BuildAsset(() => Blueprint.Build(name, typeof(CombatConsumable))).GetComponent<CombatConsumable>();
+		item.Name = item.Description = name;
+		item.EffectAction = effect;
+		return item;
+	}
+}
