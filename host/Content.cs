@@ -9,6 +9,7 @@ namespace Host
 	public sealed class Content
 	{
 		public const string TestArea = "KeeperStronghold_CenterStairwell";
+		public const string IntroArea = "MountainPath_Intro";
 
 		public readonly List<GameObject> Monsters = new List<GameObject>();
 		public readonly List<GameObject> DefaultActions = new List<GameObject>();
@@ -18,6 +19,7 @@ namespace Host
 		public GameObject Reward;
 		public GameObject Follower;
 		public MapData TestAreaMap;
+		public MapData IntroAreaMap;
 
 		public Content()
 		{
@@ -51,6 +53,9 @@ namespace Host
 			TestAreaMap = new MapData { SceneName = TestArea, Size = Vector2.one, MapArea = mapArea, MapIcons = new List<MapIconData>(),
 				Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() };
 			Maps.Add(TestAreaMap);
+			IntroAreaMap = new MapData { SceneName = IntroArea, Size = Vector2.one, MapArea = mapArea, MapIcons = new List<MapIconData>(),
+				Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() };
+			Maps.Add(IntroAreaMap);
 		}
 
 		GameObject Skill(int id, string name, bool damage, bool isDefault)

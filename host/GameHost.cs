@@ -46,6 +46,7 @@ namespace Host
 			EngineLoop.RegisterScene("MainScene", () => MainScene.Build(content));
 			EngineLoop.RegisterScene("MainMenu", MainMenuScene.Build);
 			EngineLoop.RegisterScene(Content.TestArea, () => TestAreaScene.Build(content));
+			EngineLoop.RegisterScene(Content.IntroArea, () => IntroAreaScene.Build(content));
 			SceneManager.sceneLoaded += host.OnSceneLoaded;
 			SceneManager.LoadScene(string.IsNullOrEmpty(path) ? "MainScene" : path);
 			host.RunFrames(1);

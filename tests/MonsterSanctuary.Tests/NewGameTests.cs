@@ -27,7 +27,7 @@ namespace MonsterSanctuary.Tests
 			Assert.Equal("Aria", PlayerController.Instance.PlayerName);
 			Assert.Equal(100, PlayerController.Instance.Gold);
 			Assert.Equal(4, ProgressManager.Instance.MonsterDatabase.Count);
-			Assert.Equal(Play.IntroArea, GameController.Instance.CurrentSceneName);
+			Assert.Equal(Content.IntroArea, GameController.Instance.CurrentSceneName);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<MainMenu>());
 			Assert.False(PlayerController.Instance.gameObject.activeSelf);
 			Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Exploring));
@@ -59,8 +59,6 @@ namespace MonsterSanctuary.Tests
 	/// <summary>Shared by the menu jobs' tests: a fresh data folder per test, the title, the new game up to the intro area.</summary>
 	static class Play
 	{
-		public const string IntroArea = "MountainPath_Intro";
-
 		/// <summary>A fresh data folder, also the working folder (the "My Documents" save paths resolve there).</summary>
 		public static void FreshData()
 		{
@@ -75,15 +73,11 @@ namespace MonsterSanctuary.Tests
 			Environment.SetEnvironmentVariable("MONSTER_SANCTUARY_DATA", null);
 		}
 
-		/// <summary>Boots the title (the intro area registered, its map among the world's) and skips to the open main menu.</summary>
+		/// <summary>Boots the title and skips to the open main menu.</summary>
 		public static GameHost ToMainMenu()
 		{
 			GameHost host = GameHost.Boot("MainMenu");
-			EngineLoop.RegisterScene(IntroArea, () => BuildIntroArea(host.Content));
-			host.RunFrames(1);                          // the main scene: its world's maps are read when the title reads the saves
-			GameController.Instance.WorldData.Maps.Add(new MapData { SceneName = IntroArea, Size = Vector2.one, MapArea = host.Content.TestAreaMap.MapArea,
-				MapIcons = new List<MapIconData>(), Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() });
-			Do(host, "150 Confirm 30");
+			Do(host, "151 Confirm 30");
 			return host;
 		}
 
@@ -122,24 +116,6 @@ namespace MonsterSanctuary.Tests
 		{
 			ProgressManager.Instance.SetBool("StartFamiliarChoice", true);
 			Do(host, "20 Down Confirm 20 Confirm 150");
-		}
-
-		/// <summary>"MountainPath_Intro": a plain area like the test area, and the keepers' intro offering three familiars.</summary>
-		static void BuildIntroArea(Content content)
-		{
-			TestAreaScene.Build(content);
-			UnityEngine.Object.FindObjectOfType<MapSettings>().MapData = GameController.Instance.WorldData.GetMapDataBySceneName(IntroArea);
-			KeepersIntro intro = Blueprint.Build("KeepersIntro", typeof(KeepersIntro)).GetComponent<KeepersIntro>();
-			intro.FamiliarButtons = new List<SelectFamiliarButton>();
-			for (int i = 0; i < 3; i++)
-			{
-				Blueprint.Add<MonsterFamiliar>(content.Monsters[i]).PredefinedName = "Wolfy";
-				SelectFamiliarButton button = Blueprint.Child<SelectFamiliarButton>(intro.gameObject, "Familiar" + i);
-				button.FamiliarPrefab = content.Monsters[i];
-				button.MenuItem = Blueprint.Add<MenuListItem>(button.gameObject);
-				intro.FamiliarButtons.Add(button);
-			}
-			new Wiring().Fill(intro.GetComponentsInChildren<Component>(true));
 		}
 	}
 }

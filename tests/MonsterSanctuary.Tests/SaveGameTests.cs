@@ -38,7 +38,7 @@ namespace MonsterSanctuary.Tests
 			Play.Do(host, "Confirm 30 Confirm 200");
 			Assert.Empty(host.Exceptions);
 			Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Exploring));
-			Assert.Equal(Play.IntroArea, GameController.Instance.CurrentSceneName);
+			Assert.Equal(Content.IntroArea, GameController.Instance.CurrentSceneName);
 			Assert.Equal(2, SaveGameManager.Instance.SaveGameSlot);
 			Assert.Equal(familiarId, PlayerController.Instance.Monsters.Familiar.ID);
 			Assert.Same(PlayerController.Instance.Monsters.Familiar, PlayerController.Instance.Monsters.Active[0]);
@@ -61,7 +61,7 @@ namespace MonsterSanctuary.Tests
 			host = Play.ToMainMenu();
 			Assert.False(UnityEngine.Object.FindObjectOfType<MainMenu>().ButtonContinue.IsDisabled);
 			Play.Do(host, "Confirm 30 Confirm 200");
-			Assert.Equal(Play.IntroArea, GameController.Instance.CurrentSceneName);
+			Assert.Equal(Content.IntroArea, GameController.Instance.CurrentSceneName);
 			Assert.Single(PlayerController.Instance.Monsters.Active);
 		}
 	}
