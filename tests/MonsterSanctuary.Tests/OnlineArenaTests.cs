@@ -246,7 +246,7 @@ public class OnlineArenaTests : IDisposable
 	}
 
 	[Fact]
-	public void WhenTheOpponentsGameGoesAwayMidBattleTheBattleIsCalledOffAsALossForTheUnverifiedConnection()
+	public void WhenTheOpponentsGameGoesAwayMidBattleTheGameThatStillAnswersWins()
 	{
 		using (var a = new OnlineGame(steam, 7011))
 		using (var b = new OnlineGame(steam, 7012))
@@ -257,8 +257,8 @@ public class OnlineArenaTests : IDisposable
 			Assert.True(OnlineGame.Play(a, b, () => a.Saw("ReceiveData: 2") || b.Saw("ReceiveData: 2"), 300), a.Output);   // an action went over
 			b.Kill();
 			Assert.True(OnlineGame.Play(a, null, () => a.Saw("Combat -> Exploring"), 100), a.Output);
-			Assert.True(a.Saw("Disconnected from the session!"));   // no ping is answered here: this game takes itself for the one cut off
-			Assert.Equal(new[] { 1000, 0, 1 }, Board()[7011].Where((v, i) => i == 0 || i >= 8).ToArray());
+			Assert.True(a.Saw("Opponent disconnected from the session!"));   // its own connection check is answered
+			Assert.Equal(new[] { 1010, 1, 0 }, Board()[7011].Where((v, i) => i == 0 || i >= 8).ToArray());
 			Assert.True(a.Quit() == 0, a.Exceptions);
 		}
 	}
