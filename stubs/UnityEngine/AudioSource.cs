@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: AudioSource, a player of one clip. Nothing is heard; the play position advances with the
-// game clock (Time.time) times pitch, loops or ends with the clip, and can be paused, resumed and moved.
+// game clock (Time.time) times pitch, ends with the clip, and can be paused, resumed and moved.
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
@@ -12,7 +12,6 @@ namespace UnityEngine
 		public AudioClip clip { get { return currentClip; } set { currentClip = value; Seek(0f); } }
 		public float volume { get { return soundVolume; } set { soundVolume = Mathf.Clamp01(value); } }
 		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
 
 		public bool isPlaying { get { return playing && Position() >= 0f; } }
 
@@ -23,16 +22,14 @@ namespace UnityEngine
 			set { Seek(value); }
 		}
 
-		/// <summary>Where playback is now; negative once a clip that does not loop has ended.</summary>
+		/// <summary>Where playback is now; negative once the clip has ended.</summary>
 		float Position()
 		{
 			if (!playing || currentClip == null)
 				return startSamples;
 			float p = startSamples + (Time.time - startTime) * pitch * currentClip.frequency;
 			int length = currentClip.samples;
-			if (length > 0 && p >= length)
-				return loop ? p % length : -1f;
-			return p;
+			return length > 0 && p >= length ? -1f : p;
 		}
 
 		void Seek(float samples)

@@ -12,17 +12,11 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 center { get { return m_Center; } }
 		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
-
-		public void SetMinMax(Vector3 min, Vector3 max)
-		{
-			m_Extents = (max - min) * 0.5f;
-			m_Center = min + m_Extents;
-		}
+		public Vector3 size { get { return m_Extents * 2f; } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
 
 		/// <summary>True when the point lies inside or on the box.</summary>
 		public bool Contains(Vector3 point)
@@ -31,10 +25,12 @@ namespace UnityEngine
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
 		}
 
-		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-
-		public static bool operator ==(Bounds a, Bounds b) { return a.m_Center == b.m_Center && a.m_Extents == b.m_Extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
+		public void Encapsulate(Vector3 point)
+		{
+			Vector3 lo = Vector3.Min(min, point), hi = Vector3.Max(max, point);
+			m_Extents = (hi - lo) * 0.5f;
+			m_Center = lo + m_Extents;
+		}
 
 		public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
 		public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }

@@ -33,7 +33,7 @@ namespace UnityEngine
 			distance = 0f;
 			normal = -direction;
 			if (origin.x > min.x && origin.x < max.x && origin.y > min.y && origin.y < max.y)
-				return Physics2D.queriesStartInColliders;
+				return true;
 			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
 			for (int axis = 0; axis < 2; axis++)
 			{

@@ -3,9 +3,6 @@ namespace UnityEngine
 {
 	public struct CharacterInfo
 	{
-		public int index;
-		public int size;
-		public FontStyle style;
 		public int advance { get; set; }
 	}
 }

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Component, a part attached to a GameObject (forwards look-ups to its GameObject).
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -13,9 +11,7 @@ namespace UnityEngine
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 	}
 }

@@ -109,21 +109,27 @@ namespace UnityEngine
 			pendingLoads.Clear();
 			foreach (KeyValuePair<string, LoadSceneMode> load in loads)
 				LoadNow(load.Key, load.Value);
-			for (bool any = true; any; )
+			// The last Start pass starts nothing, so its snapshot is the started behaviours in order; behaviours that wake later
+			// this frame are not started and get no Update or LateUpdate.
+			MonoBehaviour[] ordered;
+			bool any;
+			do
 			{
 				any = false;
-				foreach (MonoBehaviour mb in Ordered())
+				ordered = Ordered();
+				foreach (MonoBehaviour mb in ordered)
 					if (!mb.started && mb.onEnabled && !mb.isDestroyed)
 					{
 						mb.started = any = true;
 						Send(mb, Message.Start);
 					}
 			}
-			RunPhase(Message.Update);
+			while (any);
+			RunPhase(ordered, Message.Update);
 			foreach (Coroutine co in coroutines.ToArray())
 				if (!co.finished && co.lastStep != FrameCount && (co.waitingFor == null || co.waitingFor.finished))
 					Step(co);
-			RunPhase(Message.LateUpdate);
+			RunPhase(ordered, Message.LateUpdate);
 			while (pendingDestroys.Count > 0 || pendingUnloads.Count > 0)
 			{
 				Object[] doomed = pendingDestroys.ToArray();
@@ -139,9 +145,9 @@ namespace UnityEngine
 			behaviours.RemoveAll(mb => mb.isDestroyed);
 		}
 
-		static void RunPhase(Message message)
+		static void RunPhase(MonoBehaviour[] ordered, Message message)
 		{
-			foreach (MonoBehaviour mb in Ordered())
+			foreach (MonoBehaviour mb in ordered)
 				if (mb.started && mb.onEnabled && !mb.isDestroyed)
 					Send(mb, message);
 		}
@@ -255,18 +261,22 @@ namespace UnityEngine
 			var tree = new List<GameObject>();
 			Collect(go, tree);
 			if (wasActive)
-			{
-				foreach (GameObject g in tree)
-					foreach (Component c in g.components.ToArray())
-						if (c is MonoBehaviour)
-							Disable((MonoBehaviour)c, true);
-			}
+				Leave(tree);
 			else
 			{
 				foreach (GameObject g in tree)
 					if (g.activeInHierarchy)
 						Activate(g);
 			}
+		}
+
+		/// <summary>Every script of the objects leaves the hierarchy (see Disable).</summary>
+		static void Leave(List<GameObject> tree)
+		{
+			foreach (GameObject g in tree)
+				foreach (Component c in g.components.ToArray())
+					if (c is MonoBehaviour)
+						Disable((MonoBehaviour)c, true);
 		}
 
 		internal static void EnabledChanged(Behaviour b)
@@ -362,10 +372,7 @@ namespace UnityEngine
 			{
 				var tree = new List<GameObject>();
 				Collect(go, tree);
-				foreach (GameObject g in tree)
-					foreach (Component c in g.components.ToArray())
-						if (c is MonoBehaviour)
-							Disable((MonoBehaviour)c, true);
+				Leave(tree);
 				foreach (GameObject g in tree)
 					foreach (Component c in g.components.ToArray())
 						Kill(c);

@@ -16,7 +16,7 @@ namespace UnityEngine
 		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal)
 		{
 			int glyphSize = size > 0 ? size : fontSize;
-			info = new CharacterInfo { index = ch, size = size, style = style, advance = HasCharacter(ch) ? glyphSize : 0 };
+			info = new CharacterInfo { advance = HasCharacter(ch) ? glyphSize : 0 };
 			return HasCharacter(ch);
 		}
 	}

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public class HeaderAttribute : PropertyAttribute
 	{
-		public readonly string header;
-
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) { }
 	}
 }

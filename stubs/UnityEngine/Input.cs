@@ -18,8 +18,6 @@ namespace UnityEngine
 		/// <summary>Characters typed during this frame ('\b' is backspace, '\n' return).</summary>
 		public static string inputString { get { return typedFrame == EngineLoop.FrameCount ? typed : ""; } }
 
-		public static bool GetMouseButton(int button) { return Get(mouseButtons, button).held; }
-		public static bool GetMouseButtonDown(int button) { State s = Get(mouseButtons, button); return s.held && s.changeFrame == EngineLoop.FrameCount; }
 		public static bool GetMouseButtonUp(int button) { State s = Get(mouseButtons, button); return !s.held && s.changeFrame == EngineLoop.FrameCount; }
 
 		public static bool GetKeyDown(KeyCode key) { State s = Get(keys, key); return s.held && s.changeFrame == EngineLoop.FrameCount; }

@@ -21,8 +21,6 @@ namespace UnityEngine
 
 		int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
@@ -30,20 +28,6 @@ namespace UnityEngine
 		public static int NameToLayer(string layerName)
 		{
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(layerNames, layerName);
-		}
-
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? layerNames[layer] ?? "" : ""; }
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int layer = NameToLayer(n);
-				if (layer != -1)
-					mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 }

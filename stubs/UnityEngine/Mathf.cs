@@ -17,17 +17,14 @@ namespace UnityEngine
 		public static float Log10(float f) { return (float)Math.Log10(f); }
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Min(params float[] values) { float m = values.Length > 0 ? values[0] : 0f; foreach (float v in values) if (v < m) m = v; return m; }
-		public static int Min(params int[] values) { int m = values.Length > 0 ? values[0] : 0; foreach (int v in values) if (v < m) m = v; return m; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Max(params float[] values) { float m = values.Length > 0 ? values[0] : 0f; foreach (float v in values) if (v > m) m = v; return m; }
-		public static int Max(params int[] values) { int m = values.Length > 0 ? values[0] : 0; foreach (int v in values) if (v > m) m = v; return m; }
 
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
@@ -38,7 +35,6 @@ namespace UnityEngine
 		// Unity rounds halves to even, like Math.Round.
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }

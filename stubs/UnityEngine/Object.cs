@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
 		/// <summary>A copy of a GameObject with its children (for a component: the copy of it in such a copy), or of an asset; see Cloner.</summary>
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 
 		/// <summary>Destroys the object at the end of the current frame.</summary>

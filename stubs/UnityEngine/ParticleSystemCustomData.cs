@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public enum ParticleSystemCustomData
 	{
-		Custom1 = 0,
-		Custom2 = 1
+		Custom1 = 0
 	}
 }

@@ -8,9 +8,6 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		/// <summary>Whether a ray that starts inside a collider hits it (at distance 0).</summary>
-		public static bool queriesStartInColliders { get; set; } = true;
-
 		static List<Collider2D> Candidates(int layerMask)
 		{
 			var list = new List<Collider2D>();
@@ -35,7 +32,7 @@ namespace UnityEngine
 				if (c.Cast(origin, dir, distance, out d, out normal) && d < nearest)
 				{
 					nearest = d;
-					best = new RaycastHit2D { collider = c, point = origin + dir * d, normal = normal, distance = d, fraction = distance > 0f ? d / distance : 0f };
+					best = new RaycastHit2D { collider = c, point = origin + dir * d, normal = normal, distance = d };
 				}
 			}
 			return best;

@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public Ping(string address)
 		{
-			ip = address;
 			string target = Environment.GetEnvironmentVariable("UNITY_PING_ADDRESS");
 			echo = Echo(string.IsNullOrEmpty(target) ? "127.0.0.1" : target);
 		}
@@ -36,7 +35,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string ip { get; private set; }
 		public bool isDone { get { return echo.IsCompleted; } }
 		/// <summary>Round-trip time in milliseconds; -1 while no answer has come.</summary>
 		public int time { get { return echo.IsCompleted ? echo.Result : -1; } }

@@ -14,8 +14,6 @@ namespace UnityEngine
 
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			Vector3 n = axis.normalized;
@@ -61,8 +59,6 @@ namespace UnityEngine
 			return d >= 360f ? 0f : d + 0f; // + 0f turns -0 into 0
 		}
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
@@ -79,9 +75,6 @@ namespace UnityEngine
 			Vector3 t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - 1e-6f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }

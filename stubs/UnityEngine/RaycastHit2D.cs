@@ -7,9 +7,6 @@ namespace UnityEngine
 		public Vector2 point { get; internal set; }
 		public Vector2 normal { get; internal set; }
 		public float distance { get; internal set; }
-		/// <summary>distance as a fraction of the ray's length.</summary>
-		public float fraction { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}

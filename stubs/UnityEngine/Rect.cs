@@ -16,27 +16,20 @@ namespace UnityEngine
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
 		public float width { get { return m_Width; } set { m_Width = value; } }
 		public float height { get { return m_Height; } set { m_Height = value; } }
-		public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } set { m_XMin = value.x; m_YMin = value.y; } }
-		public Vector2 size { get { return new Vector2(m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
-		public Vector2 center
-		{
-			get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
-			set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-		}
+		public Vector2 size { get { return new Vector2(m_Width, m_Height); } }
 
-		public float xMin { get { return m_XMin; } set { float oldMax = xMax; m_XMin = value; m_Width = oldMax - m_XMin; } }
-		public float yMin { get { return m_YMin; } set { float oldMax = yMax; m_YMin = value; m_Height = oldMax - m_YMin; } }
-		public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
-		public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
-		public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
+		public float xMin { get { return m_XMin; } }
+		public float yMin { get { return m_YMin; } }
+		public float xMax { get { return m_XMin + m_Width; } }
+		public float yMax { get { return m_YMin + m_Height; } }
+		public Vector2 min { get { return new Vector2(xMin, yMin); } }
+		public Vector2 max { get { return new Vector2(xMax, yMax); } }
 
 		/// <summary>True when the point lies inside; the lower edges are inside, the upper edges outside.</summary>
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}
-		public bool Contains(Vector3 point) { return Contains((Vector2)point); }
 
 		public static bool operator ==(Rect a, Rect b) { return a.m_XMin == b.m_XMin && a.m_YMin == b.m_YMin && a.m_Width == b.m_Width && a.m_Height == b.m_Height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }

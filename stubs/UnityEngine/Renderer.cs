@@ -3,30 +3,16 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		bool hasLocalBounds;
-		Bounds customLocalBounds;
-
 		public bool enabled { get; set; } = true;
 
-		/// <summary>Bounds in the object's own space: as set, else those of a TextMesh on the object, else an empty box at the origin.</summary>
-		public Bounds localBounds
-		{
-			get
-			{
-				if (hasLocalBounds)
-					return customLocalBounds;
-				TextMesh textMesh = GetComponent<TextMesh>();
-				return textMesh != null ? textMesh.GetLocalBounds() : new Bounds(Vector3.zero, Vector3.zero);
-			}
-			set { customLocalBounds = value; hasLocalBounds = true; }
-		}
-
-		/// <summary>World-space bounds: the local bounds moved and scaled by the transform (rotation is ignored).</summary>
+		/// <summary>World-space bounds: those of a TextMesh on the object (else an empty box at the origin) moved and scaled by the
+		/// transform (rotation is ignored).</summary>
 		public Bounds bounds
 		{
 			get
 			{
-				Bounds local = localBounds;
+				TextMesh textMesh = GetComponent<TextMesh>();
+				Bounds local = textMesh != null ? textMesh.GetLocalBounds() : new Bounds(Vector3.zero, Vector3.zero);
 				Vector3 scale = transform.lossyScale;
 				Vector3 center = transform.position + Vector3.Scale(local.center, scale);
 				Vector3 size = Vector3.Scale(local.size, scale);

@@ -9,12 +9,6 @@ namespace UnityEngine
 		public static int height { get; private set; } = 1080;
 		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
 
-		public static bool fullScreen
-		{
-			get { return fullScreenMode != FullScreenMode.Windowed; }
-			set { fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
-		}
-
 		/// <summary>The display's own mode.</summary>
 		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
 
@@ -35,11 +29,6 @@ namespace UnityEngine
 			Screen.width = width;
 			Screen.height = height;
 			fullScreenMode = fullscreenMode;
-		}
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
 		}
 	}
 }

@@ -15,15 +15,14 @@ namespace UnityEngine
 		public TextAnchor anchor { get; set; }
 		public Color color { get; set; } = Color.white;
 		public float lineSpacing { get; set; } = 1f;
-		public float characterSize { get; set; } = 1f;
 
-		/// <summary>The box the text covers in local space: 0.1 units per glyph pixel times characterSize, placed by the anchor.</summary>
+		/// <summary>The box the text covers in local space: 0.1 units per glyph pixel, placed by the anchor.</summary>
 		internal Bounds GetLocalBounds()
 		{
 			string plain = Regex.Replace(text ?? "", "<[^<>]*>", "");
 			string[] lines = plain.Split('\n');
 			int glyphSize = fontSize > 0 ? fontSize : font != null ? font.fontSize : 16;
-			float unit = 0.1f * characterSize;
+			const float unit = 0.1f;
 			float width = 0f;
 			foreach (string line in lines)
 			{

@@ -13,7 +13,7 @@ namespace UnityEngine
 		public Quaternion localRotation { get; set; } = new Quaternion(0f, 0f, 0f, 1f);
 		public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
 
-		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
+		public Transform parent { get { return parentTransform; } }
 		internal Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }

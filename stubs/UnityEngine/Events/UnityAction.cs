@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine: UnityAction, the callbacks UnityEvents call.
+// Stand-in for the Unity engine: UnityAction<T0>, the callbacks UnityEvent<T0> calls.
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: UnityEvent, a list of callbacks invoked together (listeners added at run time are not copied by Instantiate).
+// Stand-in for the Unity engine: UnityEvent, a list of callbacks invoked together. The game only invokes it; its listeners
+// would be set in the editor, so here it has none.
 using System;
 
 namespace UnityEngine.Events
@@ -6,11 +7,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent
 	{
-		UnityAction calls;
-
-		public void AddListener(UnityAction call) { calls += call; }
-		public void RemoveListener(UnityAction call) { calls -= call; }
-		public void RemoveAllListeners() { calls = null; }
-		public void Invoke() { if (calls != null) calls(); }
+		public void Invoke() { }
 	}
 }
