@@ -93,8 +93,8 @@ namespace Steamworks
 			{
 				foreach (string line in File.ReadAllLines(BoardPath(board)))
 				{
-					int[] numbers = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(int.Parse).ToArray();
-					entries.Add(new SteamLeaderboardEntry { User = new CSteamID(ulong.Parse(line.Split(' ')[0])), Score = numbers[0], Details = numbers.Skip(1).ToArray() });
+					string[] fields = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					entries.Add(new SteamLeaderboardEntry { User = new CSteamID(ulong.Parse(fields[0])), Score = int.Parse(fields[1]), Details = fields.Skip(2).Select(int.Parse).ToArray() });
 				}
 			}
 			return entries.OrderByDescending(entry => entry.Score).ToList();

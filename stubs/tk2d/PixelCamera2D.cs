@@ -3,10 +3,8 @@ using UnityEngine;
 
 public class PixelCamera2D : MonoBehaviour
 {
-	/// <summary>Blur amount the game last set, 0..1.</summary>
-	public float Blur { get; private set; }
-
-	public void SetBlur(float blur) { Blur = blur; }
+	/// <summary>Blurs the picture by an amount 0..1; nothing is drawn here, so there is nothing to blur.</summary>
+	public void SetBlur(float blur) { }
 
 	/// <summary>Fits the second camera to a new screen size; nothing is drawn here, so there is nothing to fit.</summary>
 	public void UpdateSecondCam() { }

@@ -20,9 +20,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public bool IsPlaying(string name) { return Playing && CurrentClip != null && CurrentClip.name == name; }
 
-	/// <summary>Plays the current clip, or else the library's first, unless it is already playing.</summary>
-	public void Play() { Play(CurrentClip ?? (Library != null ? Library.FirstValidClip : null)); }
-
 	/// <summary>Starts the named clip from its first frame; a clip already playing goes on.</summary>
 	public void Play(string name) { Play(GetClipByName(name)); }
 
