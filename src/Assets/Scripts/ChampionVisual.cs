@@ -35,7 +35,7 @@ public class ChampionVisual : MonoBehaviour
 		}
 
 		float pulse = 0.6f + 0.4f * Mathf.Sin(Time.time * PulseSpeed);
-		outline.UpdateColor(new Color(OutlineColor.r, OutlineColor.g, OutlineColor.b, pulse * alpha));
+		outline.UpdateColor(OutlineColor.ColorChangeAlpha(pulse * alpha));
 	}
 
 	public void StartDying()

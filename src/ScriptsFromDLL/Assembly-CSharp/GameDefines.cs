@@ -44,7 +44,7 @@ public static class GameDefines
 
 	public static Color ColorAlpha(Color color, float alpha)
 	{
-		return new Color(color.r, color.g, color.b, alpha);
+		return color.ColorChangeAlpha(alpha);
 	}
 
 	public static Color GrayAlpha(float alpha)
