@@ -50,12 +50,17 @@ namespace Host
 			follower.Animator = Follower.GetComponent<tk2dSpriteAnimator>();
 			GameObject mapArea = Asset("Keeper Stronghold", typeof(MapArea));
 			mapArea.GetComponent<MapArea>().Name = "Keeper Stronghold";
-			TestAreaMap = new MapData { SceneName = TestArea, Size = Vector2.one, MapArea = mapArea, MapIcons = new List<MapIconData>(),
-				Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() };
+			TestAreaMap = Map(TestArea, mapArea);
 			Maps.Add(TestAreaMap);
-			IntroAreaMap = new MapData { SceneName = IntroArea, Size = Vector2.one, MapArea = mapArea, MapIcons = new List<MapIconData>(),
-				Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() };
+			IntroAreaMap = Map(IntroArea, mapArea);
 			Maps.Add(IntroAreaMap);
+		}
+
+		/// <summary>The map data of a one-screen area of the map area, with no icons, doors or encounters.</summary>
+		public static MapData Map(string scene, GameObject mapArea)
+		{
+			return new MapData { SceneName = scene, Size = Vector2.one, MapArea = mapArea, MapIcons = new List<MapIconData>(),
+				Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() };
 		}
 
 		GameObject Skill(int id, string name, bool damage, bool isDefault)

@@ -25,22 +25,10 @@ public class AudioTests
 		return Audio.GetAudioSource(true).clip == clip ? Audio.GetAudioSource(true) : Audio.GetAudioSource(false);
 	}
 
-	/// <summary>Runs frames (pressing the action each frame, if given) until the condition holds; false if it never does.</summary>
-	static bool Until(GameHost host, System.Func<bool> done, int frames, string press = null)
-	{
-		for (int i = 0; i < frames && !done(); i++)
-			if (press != null)
-				host.Press(press);
-			else
-				host.RunFrames(1);
-		return done();
-	}
-
 	[Fact]
 	public void AreaMusicFadesIntoTheBattleThemeAndResumesWhereItStoppedAfterTheFight()
 	{
-		GameHost host = GameHost.Boot(null);
-		host.RunFrames(5);
+		GameHost host = World.Boot();
 		AudioClip area = Clip("Area", 600), battle = Clip("Battle", 600);
 		Audio.Combat = battle;
 		Audio.PlayLevelBGM(area);                                  // as the area's MapSettings does on entering
@@ -50,9 +38,7 @@ public class AudioTests
 		Assert.Equal(0f, Volume(areaMusic));
 		Assert.Equal(-80f, Volume(Source(null)));
 
-		Rewired.ReInput.Feed.Press("Horizontal", 1f);
-		Assert.True(Until(host, () => GameStateManager.Instance.IsCombat(), 600), "walking right meets the wild monsters");
-		Rewired.ReInput.Feed.Release("Horizontal");
+		Fight.WalkIntoTheWildMonsters(host);
 		host.RunFrames(45);                                        // the battle theme comes in half a second into the fight
 		AudioSource battleMusic = Source(battle);
 		Assert.True(battleMusic.isPlaying && !areaMusic.isPlaying);
@@ -60,12 +46,12 @@ public class AudioTests
 		Assert.Equal(-80f, Volume(areaMusic));
 		int pausedAt = areaMusic.timeSamples;
 
-		Assert.True(Until(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120), "the start menu opens");
+		Assert.True(Fight.RunUntil(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120), "the start menu opens");
 		host.RunFrames(30);
 		host.Press("Confirm");
 		foreach (Monster enemy in CombatController.Instance.Enemies)
 			enemy.CurrentHealth = 1;
-		Assert.True(Until(host, () => GameStateManager.Instance.IsExploring(), 3000, "Confirm"), "the fight is won");
+		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 3000, "Confirm"), "the fight is won");
 		host.RunFrames(63);                                        // a fade of one second back to the area's music
 		Assert.True(areaMusic.isPlaying);
 		Assert.InRange(areaMusic.timeSamples, pausedAt + 1000, pausedAt + 1100);
@@ -76,8 +62,7 @@ public class AudioTests
 	[Fact]
 	public void ALoopedThemeJumpsBackToItsLoopAndAConnectedThemeTakesOverAtTheSamePlace()
 	{
-		GameHost host = GameHost.Boot(null);
-		host.RunFrames(5);
+		GameHost host = World.Boot();
 		AudioClip day = Clip("Day", 600), night = Clip("Night", 600);
 		Audio.LoopDefines.Add(new AudioController.AudioLoopDefine { Clip = day, IntroDuration = 1f, LoopDuration = 2f });
 		Audio.ConnectedAudios.Add(new AudioController.ConnectedAudioClips { Clip1 = day, Clip2 = night });
@@ -98,8 +83,7 @@ public class AudioTests
 	[Fact]
 	public void ASoundEffectPlaysOnceAFrameAndPitchedOnesGetTheirOwnSource()
 	{
-		GameHost host = GameHost.Boot(null);
-		host.RunFrames(5);
+		GameHost host = World.Boot();
 		SFXController sfx = SFXController.Instance;
 		AudioClip hit = Clip("Hit", 1);
 		int sources = sfx.GetComponents<AudioSource>().Length;

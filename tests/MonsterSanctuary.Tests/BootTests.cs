@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -10,14 +9,10 @@ using Xunit;
 namespace MonsterSanctuary.Tests
 {
 	/// <summary>Job 1, the start: each boot path reaches what Unity would show.</summary>
-	public class BootTests
+	public class BootTests : IDisposable
 	{
-		public BootTests()
-		{
-			string dir = Path.Combine(Path.GetTempPath(), "ms-tests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			Directory.SetCurrentDirectory(dir);
-		}
+		public BootTests() { Play.FreshData(); }
+		public void Dispose() { Play.Clear(); }
 
 		[Fact]
 		public void MainSceneOpenedDirectlyStartsATestGameInTheTestArea()

@@ -36,6 +36,6 @@ public class BuffTests
 		int health = poisoned.CurrentHealth;
 		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 900));
 		Assert.Equal(health - Mathf.RoundToInt(poisoned.MaxHealth * 0.1f), poisoned.CurrentHealth);   // at the enemies' upkeep
-		Fight.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

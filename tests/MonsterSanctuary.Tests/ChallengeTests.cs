@@ -4,19 +4,10 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Shared set-up of the challenge, arena, skill, equipment, inventory and evolution tests: the test game in the test
-/// area (six active monsters, three more inactive), objects and item prefabs made for a test, and menu presses.</summary>
+/// <summary>Shared set-up of the challenge, arena, skill, equipment, inventory and evolution tests (in the test game that World
+/// boots: six active monsters, three more inactive): objects and item prefabs made for a test, and menu presses.</summary>
 static class JobKit
 {
-	public static PlayerController Player { get { return PlayerController.Instance; } }
-
-	public static GameHost Boot()
-	{
-		GameHost host = GameHost.Boot(null);
-		host.RunFrames(5);
-		return host;
-	}
-
 	/// <summary>A scene object at the position carrying T, set up, then woken.</summary>
 	public static T Put<T>(Vector3 position, Action<T> setup) where T : Component
 	{
@@ -74,11 +65,6 @@ static class JobKit
 	}
 
 	public static List<string> Names(List<Monster> monsters) { return monsters.ConvertAll(m => m.Name); }
-
-	public static void NoExceptions(GameHost host)
-	{
-		Assert.True(host.Exceptions.Count == 0, string.Join("\n", host.Exceptions));
-	}
 }
 
 public class ChallengeTests
@@ -119,7 +105,7 @@ public class ChallengeTests
 	[Fact]
 	public void DuelMenuStartsTheChosenKeeperTeamAndKeepsLaterTeamsLocked()
 	{
-		GameHost host = JobKit.Boot();
+		GameHost host = World.Boot();
 		DuelChallengeNPC npc = Duelist(host);
 		MenuList menu = UIController.Instance.DuelChallenge.MenuList;
 
@@ -135,31 +121,31 @@ public class ChallengeTests
 		Assert.Equal(new[] { "Testling 2", "Testling 3", "Testling 4" }, JobKit.Names(cc.Enemies));
 		Assert.Equal(new[] { "Testling 5", "Testling 6", "Testling 7" }, JobKit.Names(cc.BackupEnemies));
 		Assert.All(cc.Enemies, m => Assert.Equal(20, m.Level));
-		JobKit.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void AWonDuelGivesItsRewardAndUnlocksTheNextTeam()
 	{
-		GameHost host = JobKit.Boot();
+		GameHost host = World.Boot();
 		DuelChallengeNPC npc = Duelist(host);
 		BaseItem reward = host.Content.Reward.GetComponent<BaseItem>();
 
 		npc.OnEncounterCompleted(true);   // what the end of the won fight (CombatController.CleanupCombat) hands the trainer
 		Read(host, 2);                    // "You defeated my Monster team! ...", "... take your reward"
 		Assert.True(ProgressManager.Instance.GetBool("DuelTeam0"));
-		Assert.Equal(2, JobKit.Player.Inventory.GetItemQuantity(reward));
+		Assert.Equal(2, World.Player.Inventory.GetItemQuantity(reward));
 		JobKit.Press(host, "Confirm");    // the treasure popup
 		npc.Open();
 		host.RunFrames(30);
 		Assert.False(UIController.Instance.DuelChallenge.MenuList.Lists[0][1].IsDisabled);
-		JobKit.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void ChampionChallengeRefightsABeatenChampionWithItsEncounterMonsters()
 	{
-		GameHost host = JobKit.Boot();
+		GameHost host = World.Boot();
 		List<GameObject> monsters = host.Content.Monsters;
 		Monster champion = monsters[8].GetComponent<Monster>();
 		PassiveChampion passive = JobKit.Asset<PassiveChampion>(5001, p =>
@@ -181,6 +167,6 @@ public class ChallengeTests
 		Assert.Equal(new[] { "Testling 4", "Testling 9", "Testling 5" }, JobKit.Names(cc.Enemies));
 		Assert.All(cc.Enemies, m => Assert.Equal(30, m.Level));
 		Assert.True(cc.Enemies[1].IsChampion);
-		JobKit.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

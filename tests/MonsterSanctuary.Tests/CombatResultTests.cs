@@ -42,7 +42,7 @@ public class CombatResultTests
 		Assert.True(encounter.IsCompleted);
 		Assert.True(ProgressManager.Instance.ContainsSolvedEncounter(GameController.Instance.CurrentSceneName, encounter.ID));
 		Assert.All(enemies, e => Assert.True(e == null));
-		Fight.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
@@ -68,6 +68,6 @@ public class CombatResultTests
 		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 120));
 		Assert.False(encounter.IsCompleted);
 		Assert.Equal(2, GameController.Instance.EnemiesSpawned.Count(e => e != null && !e.IsDead()));
-		Fight.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

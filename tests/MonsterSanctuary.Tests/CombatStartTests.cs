@@ -4,8 +4,8 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Shared set-up of the combat tests: the test game walks into the test area's wild encounter (two level-12 test
-/// monsters), and the fight is played with presses on the combat menu.</summary>
+/// <summary>Shared set-up of the combat tests: the test game (as World boots it) walks into the test area's wild encounter (two
+/// level-12 test monsters), and the fight is played with presses on the combat menu.</summary>
 static class Fight
 {
 	public static CombatController Combat { get { return CombatController.Instance; } }
@@ -13,15 +13,20 @@ static class Fight
 	/// <summary>Boots the test game and walks right into the wild monsters; returns with the start menu open.</summary>
 	public static GameHost Encounter()
 	{
-		GameHost host = GameHost.Boot(null);
-		host.RunFrames(5);
+		GameHost host = World.Boot();
+		WalkIntoTheWildMonsters(host);
+		Assert.True(RunUntil(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120));
+		host.RunFrames(30);
+		return host;
+	}
+
+	/// <summary>Holds Right until the combat with the test area's wild monsters starts.</summary>
+	public static void WalkIntoTheWildMonsters(GameHost host)
+	{
 		Rewired.ReInput.Feed.Press("Horizontal", 1f);
 		bool met = RunUntil(host, () => GameStateManager.Instance.IsCombat(), 600);
 		Rewired.ReInput.Feed.Release("Horizontal");
 		Assert.True(met, "walking right meets the wild monsters");
-		Assert.True(RunUntil(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120));
-		host.RunFrames(30);
-		return host;
 	}
 
 	/// <summary>Encounter, then Start: returns on the first monster's action menu.</summary>
@@ -77,16 +82,15 @@ static class Fight
 		return go;
 	}
 
-	public static bool RunUntil(GameHost host, Func<bool> done, int frames)
+	/// <summary>Runs frames (pressing the action each frame, if given) until the condition holds; false if it never does.</summary>
+	public static bool RunUntil(GameHost host, Func<bool> done, int frames, string press = null)
 	{
 		for (int i = 0; i < frames && !done(); i++)
-			host.RunFrames(1);
+			if (press != null)
+				host.Press(press);
+			else
+				host.RunFrames(1);
 		return done();
-	}
-
-	public static void NoExceptions(GameHost host)
-	{
-		Assert.True(host.Exceptions.Count == 0, string.Join("\n", host.Exceptions));
 	}
 }
 
@@ -109,6 +113,6 @@ public class CombatStartTests
 		Assert.All(Fight.Combat.PlayerMonsters, m => Assert.True(m.gameObject.activeSelf && m.CurrentHealth == m.MaxHealth));
 		Assert.Same(Fight.Combat.PlayerMonsters[0], Fight.Combat.CurrentMonster);
 		Assert.Contains("Strike", host.ScreenText());
-		Fight.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

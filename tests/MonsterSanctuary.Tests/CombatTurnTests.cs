@@ -19,6 +19,6 @@ public class CombatTurnTests
 		Fight.Act(host);
 		Assert.False(combat.IsPlayerTurn);
 		Assert.True(target.CurrentHealth < health - 2 * firstHit, "later hits gain from the combo");
-		Fight.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

@@ -15,6 +15,6 @@ public class EnemyAITests
 		Assert.Equal(1, combat.TurnCount);
 		Assert.All(combat.Enemies, e => Assert.True(e.MonsterActed && e.FinishedTurn));
 		Assert.True(combat.PlayerMonsters.Sum(m => m.CurrentHealth) < health);
-		Fight.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

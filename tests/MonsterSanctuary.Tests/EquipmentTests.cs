@@ -6,17 +6,17 @@ public class EquipmentTests
 	static Equipment Weapon(int id, int attack, int magic)
 	{
 		Equipment weapon = JobKit.Asset<Equipment>(id, e => { e.Name = "Weapon" + id; e.Type = Equipment.EquipmentType.Weapon; e.Attack = attack; e.Magic = magic; });
-		JobKit.Player.Inventory.AddItem(weapon);
+		World.Player.Inventory.AddItem(weapon);
 		return weapon;
 	}
 
 	[Fact]
 	public void AFilteredWeaponIsSwappedWithTheWornOneAndUnequipReturnsIt()
 	{
-		GameHost host = JobKit.Boot();
+		GameHost host = World.Boot();
 		Weapon(3101, 20, 0);
 		Equipment wand = Weapon(3102, 0, 20);
-		Monster monster = JobKit.Player.Monsters.Active[0];
+		Monster monster = World.Player.Monsters.Active[0];
 		Equipment worn = monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon);
 		int magic = monster.CurrentStats.magic;
 		PagedMenuList list = IngameMenuController.Instance.Equipment.PagedInventoryMenu;
@@ -31,11 +31,11 @@ public class EquipmentTests
 		JobKit.Press(host, "Confirm");
 		Assert.Same(wand, monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
 		Assert.True(monster.CurrentStats.magic > magic);
-		Assert.Equal(0, JobKit.Player.Inventory.GetItemQuantity(wand));
-		Assert.Equal(1, JobKit.Player.Inventory.GetItemQuantity(worn));
+		Assert.Equal(0, World.Player.Inventory.GetItemQuantity(wand));
+		Assert.Equal(1, World.Player.Inventory.GetItemQuantity(worn));
 		JobKit.Press(host, "Interact");  // unequip
 		Assert.Null(monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
-		Assert.Equal(1, JobKit.Player.Inventory.GetItemQuantity(wand));
-		JobKit.NoExceptions(host);
+		Assert.Equal(1, World.Player.Inventory.GetItemQuantity(wand));
+		World.NoExceptions(host);
 	}
 }

@@ -7,8 +7,8 @@ public class EvolutionTests
 	[Fact]
 	public void TheTreeEvolvesTheCatalystsMonsterIntoItsFormKeepingLevelAndEquipment()
 	{
-		GameHost host = JobKit.Boot();
-		Monster monster = JobKit.Player.Monsters.Active[0];
+		GameHost host = World.Boot();
+		Monster monster = World.Player.Monsters.Active[0];
 		Equipment weapon = monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon);
 		GameObject evolved = host.Content.Monsters[8];
 		Catalyst catalyst = JobKit.Asset<Catalyst>(3301, c =>
@@ -16,7 +16,7 @@ public class EvolutionTests
 			c.BaseMonster = host.Content.Monsters.Find(m => m.GetComponent<Monster>().ID == monster.ID);
 			c.EvolveMonster = evolved;
 		});
-		JobKit.Player.Inventory.AddItem(catalyst);
+		World.Player.Inventory.AddItem(catalyst);
 		JobKit.Put<TreeOfEvolution>(new Vector3(120f, 40f), t => { }).Interact();
 		host.RunFrames(30);
 		JobKit.Press(host, "Confirm");   // "Present a Catalyst ..."
@@ -30,20 +30,20 @@ public class EvolutionTests
 		JobKit.Press(host, "Confirm", 300);
 		JobKit.Press(host, "Confirm");   // "Evolved into Testling 9!"
 
-		Monster result = JobKit.Player.Monsters.Active[0];
+		Monster result = World.Player.Monsters.Active[0];
 		Assert.Equal(evolved.GetComponent<Monster>().ID, result.ID);
 		Assert.Equal(monster.Level, result.Level);
 		Assert.Same(weapon, result.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
-		Assert.DoesNotContain(monster, JobKit.Player.Monsters.Inactive);
-		Assert.Equal(0, JobKit.Player.Inventory.GetItemQuantity(catalyst));
-		JobKit.NoExceptions(host);
+		Assert.DoesNotContain(monster, World.Player.Monsters.Inactive);
+		Assert.Equal(0, World.Player.Inventory.GetItemQuantity(catalyst));
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void AShiftStoneShiftsTheChosenMonsterToTheChosenSide()
 	{
-		GameHost host = JobKit.Boot();
-		Monster monster = JobKit.Player.Monsters.Active[0];
+		GameHost host = World.Boot();
+		Monster monster = World.Player.Monsters.Active[0];
 		ShiftStone stone = JobKit.Asset<ShiftStone>(3302, s => s.StoneType = ShiftStone.EStoneType.ShiftStone);
 		InventoryTests.Open(host, stone, 1);
 		JobKit.Press(host, "Confirm");        // the stone: choose a monster
@@ -52,7 +52,7 @@ public class EvolutionTests
 		JobKit.Press(host, "Confirm", 420);   // the shifting
 		Assert.Equal(EShift.Light, monster.Shift);
 		JobKit.Press(host, "Confirm");        // "... has successfully light-shifted!"
-		Assert.Equal(0, JobKit.Player.Inventory.GetItemQuantity(stone));
-		JobKit.NoExceptions(host);
+		Assert.Equal(0, World.Player.Inventory.GetItemQuantity(stone));
+		World.NoExceptions(host);
 	}
 }

@@ -1,12 +1,12 @@
 using System;
-using System.Collections.Generic;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Set-up shared by the exploration, ability, interactable, transition and map tests: the test game in the test area
-/// (one screen, floor up to y 32, walls at x 0 and 480, the player at x 80), and objects placed into the current area.</summary>
+/// <summary>Set-up shared by the tests that play in the test game (exploration, abilities, interactables, transitions, map, and
+/// the kits NpcStage, JobKit, Fight and OnlineArena): the test game in the test area (one screen, floor up to y 32, walls at x 0
+/// and 480, the player at x 80), objects placed into the current area, and the check that no game script threw.</summary>
 static class World
 {
 	public static PlayerController Player { get { return PlayerController.Instance; } }
@@ -22,12 +22,12 @@ static class World
 		return host;
 	}
 
-	public static T Put<T>(Vector2 position, Vector2 size, int layer, Action<T> setup = null) where T : Component
+	public static T Put<T>(Vector3 position, Vector2 size, int layer, Action<T> setup = null) where T : Component
 	{ return (T)Put(typeof(T), position, size, layer, c => { if (setup != null) setup((T)c); }); }
 
 	/// <summary>An object of the current area (with a box collider of the size on the layer, unless zero) carrying the
 	/// component; setup and the host's wiring set its fields before it wakes.</summary>
-	public static Component Put(Type type, Vector2 position, Vector2 size, int layer, Action<Component> setup)
+	public static Component Put(Type type, Vector3 position, Vector2 size, int layer, Action<Component> setup)
 	{
 		Scene active = SceneManager.GetActiveScene();
 		SceneManager.SetActiveScene(SceneManager.GetSceneByName(GameController.Instance.CurrentSceneName));
@@ -49,8 +49,9 @@ static class World
 	/// floor, and what build adds. Its map data joins the world's maps.</summary>
 	public static MapData Area(GameHost host, string scene, Vector2 position, bool indoor, Action build)
 	{
-		var data = new MapData { SceneName = scene, Position = position, IsIndoor = indoor, Size = Vector2.one, MapArea = host.Content.TestAreaMap.MapArea,
-			MapIcons = new List<MapIconData>(), Doors = new List<DoorEntry>(), Encounters = new List<EncounterEntry>() };
+		MapData data = Content.Map(scene, host.Content.TestAreaMap.MapArea);
+		data.Position = position;
+		data.IsIndoor = indoor;
 		GameController.Instance.WorldData.Maps.Add(data);
 		EngineLoop.RegisterScene(scene, () =>
 		{

@@ -8,7 +8,7 @@ public class InfinityArenaTests
 	[Fact]
 	public void ArenaRunFightsRoundsFromTheUnlockedPoolAndRewardsTheLevelReached()
 	{
-		GameHost host = JobKit.Boot();
+		GameHost host = World.Boot();
 		List<GameObject> monsters = host.Content.Monsters;
 		foreach (GameObject m in monsters)
 			m.GetComponent<Monster>().DifficultyRating = 2;   // three make a round of difficulty 6, within the arena's 4..6
@@ -51,8 +51,8 @@ public class InfinityArenaTests
 		cc.OnEndCombatFinished();
 		JobKit.Press(host, "Confirm");   // "You reached level 19"
 		JobKit.Press(host, "Confirm");   // the rewards
-		Assert.Equal(1, JobKit.Player.Inventory.GetItemQuantity(host.Content.Reward.GetComponent<BaseItem>()));
+		Assert.Equal(1, World.Player.Inventory.GetItemQuantity(host.Content.Reward.GetComponent<BaseItem>()));
 		Assert.True(GameStateManager.Instance.IsExploring());
-		JobKit.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

@@ -18,7 +18,7 @@ public class IngameMenuTests
 	[Fact]
 	public void ThePartyMenuSwapsTwoMonsters()
 	{
-		Host.GameHost host = NpcStage.Boot();
+		Host.GameHost host = World.Boot();
 		Monster first = Active[0], fourth = Active[3];
 
 		Open(host, 3);                              // Party: the first monster's summary is selected
@@ -30,13 +30,13 @@ public class IngameMenuTests
 		Assert.Same(fourth, Active[0]);
 		Assert.Same(first, Active[3]);
 		Assert.True(GameStateManager.Instance.IsExploring());
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void ALoadedTeamPresetRestoresTheSavedParty()
 	{
-		Host.GameHost host = NpcStage.Boot();
+		Host.GameHost host = World.Boot();
 		var saved = new List<Monster>(Active);
 		Open(host, 3);
 		NpcStage.Press(host, "Up");                 // Save Team
@@ -50,13 +50,13 @@ public class IngameMenuTests
 
 		Assert.Equal("Six", PlayerController.Instance.MonsterTeams.MonsterTeams[0].Name);
 		Assert.Equal(saved, Active);
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void TalkListsTheViableMissionsAndRunsTheChosenOne()
 	{
-		Host.GameHost host = NpcStage.Boot();
+		Host.GameHost host = World.Boot();
 		var hidden = new MissionTrigger { MissionTitle = "Hidden" };
 		hidden.Then(new BoolCondition { VariableName = "Never" }).Then(new SetBoolAction { VariableName = "HiddenRan" });
 		var mission = new MissionTrigger { MissionTitle = "Find the key" };
@@ -72,6 +72,6 @@ public class IngameMenuTests
 		Assert.DoesNotContain("Hidden", host.ScreenText());
 		NpcStage.Press(host, "Confirm");
 		NpcStage.Shows(host, "The key is in the tower.");
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

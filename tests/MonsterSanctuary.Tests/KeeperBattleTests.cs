@@ -9,18 +9,13 @@ public class KeeperBattleTests
 	[Fact]
 	public void AKeeperBattleLetsThePlayerPickThreeBringsInBackupsAndCanBeForfeited()
 	{
-		GameHost host = GameHost.Boot(null);
-		host.RunFrames(5);
-		var go = new GameObject("Keeper");                       // six level-10 keeper monsters next to the player
-		go.SetActive(false);
-		go.transform.position = new Vector3(160f, 40f, 0f);
-		MonsterEncounter keeper = go.AddComponent<MonsterEncounter>();
-		keeper.EncounterType = EEncounterType.KeeperBattleChallenge;
-		keeper.AutoStart = keeper.VariableLevel = false;
-		keeper.PredefinedMonsters = new MonsterEncounter.EncounterConfig { Monster = new GameObject[0] };
-		for (int i = 0; i < 6; i++)
-			go.AddComponent<NPCKeeperMonster>().MonsterPrefab = host.Content.Monsters[3 + i];
-		go.SetActive(true);
+		GameHost host = World.Boot();
+		MonsterEncounter keeper = JobKit.Encounter(EEncounterType.KeeperBattleChallenge, e =>
+		{
+			e.transform.position = new Vector3(160f, 40f, 0f);      // six level-10 keeper monsters next to the player
+			for (int i = 0; i < 6; i++)
+				e.gameObject.AddComponent<NPCKeeperMonster>().MonsterPrefab = host.Content.Monsters[3 + i];
+		});
 		host.RunFrames(2);
 		keeper.StartCombat();                                    // as a script's StartCombatAction does
 		CombatController combat = Fight.Combat;
@@ -47,7 +42,7 @@ public class KeeperBattleTests
 		Fight.Keys(host, "Confirm");                             // "Forfeit Battle?" yes
 		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 200));
 		Assert.False(combat.WonCombat || keeper.IsCompleted);
-		Fight.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
@@ -87,7 +82,7 @@ public class KeeperBattleTests
 		Assert.Equal(0, inventory.GetItemQuantity(bomb));
 		Assert.Equal(gold, PlayerController.Instance.Gold);
 		Assert.Equal(2, GameController.Instance.EnemiesSpawned.Count(e => e != null && !e.IsDead()));
-		Fight.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	static CombatConsumable Item(string name, GameObject effect)

@@ -11,7 +11,7 @@ public class LocalisationTests
 	[Fact]
 	public void ChoosingGermanInTheOptionsTranslatesTheUi()
 	{
-		Host.GameHost host = NpcStage.Boot();
+		Host.GameHost host = World.Boot();
 		OptionsManager.Instance.SetLanguage(ELanguage.English);   // the options file of an earlier game may say otherwise
 		Translate("Language", "Sprache");
 		Translate("Talk", "Sprechen");
@@ -27,13 +27,13 @@ public class LocalisationTests
 		NpcStage.Shows(host, "Sprache");
 		NpcStage.Press(host, "Cancel", 3);          // back to the game
 		NpcStage.Shows(host, "Sprechen");
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void UntranslatedTextStaysAsWritten()
 	{
-		NpcStage.Boot();
+		World.Boot();
 		Translate("Buy", "Kaufen");
 		Translate("Sell", string.Empty);
 		OptionsManager.Instance.SetLanguage(ELanguage.German);

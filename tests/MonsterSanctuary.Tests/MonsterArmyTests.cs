@@ -7,7 +7,7 @@ public class MonsterArmyTests
 	[Fact]
 	public void DonatingAMonsterPaysAndTheFirstGoalGrantsItsReward()
 	{
-		Host.GameHost host = NpcStage.Boot();
+		Host.GameHost host = World.Boot();
 		CraftMaterial prize = NpcStage.Item<CraftMaterial>("Army Prize");
 		UIController.Instance.MonsterArmy.Rewards = new List<RewardData>
 		{
@@ -39,6 +39,6 @@ public class MonsterArmyTests
 		Assert.Equal(2, PlayerController.Instance.Inventory.GetItemQuantity(prize));
 		Assert.Equal(1, ProgressManager.Instance.MonsterArmyRewardsClaimed);
 		Assert.True(GameStateManager.Instance.IsExploring());
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

@@ -10,7 +10,7 @@ public class NpcServiceTests
 	[Fact]
 	public void TheTraderSellsAtItsPriceAndBuysBackAtThirtyPercent()
 	{
-		GameHost host = NpcStage.Boot();
+		GameHost host = World.Boot();
 		CraftMaterial potion = NpcStage.Item<CraftMaterial>("Test Potion", 150);
 		var talk = new InteractTrigger();
 		talk.Then(new TradeAction());
@@ -35,13 +35,13 @@ public class NpcServiceTests
 		Assert.Equal(gold - 300 + 45, PlayerController.Instance.Gold);
 		Assert.Equal(1, Inventory.GetItemQuantity(potion));
 		Assert.True(GameStateManager.Instance.IsExploring());
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void TheBlacksmithUpgradesEquipmentForItsMaterials()
 	{
-		GameHost host = NpcStage.Boot();
+		GameHost host = World.Boot();
 		CraftMaterial ore = NpcStage.Item<CraftMaterial>("Ore");
 		Equipment sword = NpcStage.Item<Equipment>("Sword"), sword2 = NpcStage.Item<Equipment>("Sword");
 		sword.UpgradesTo = sword2.gameObject;
@@ -64,13 +64,13 @@ public class NpcServiceTests
 		Assert.Same(sword2, monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon));
 		Assert.Equal(1, Inventory.GetItemQuantity(ore));
 		Assert.True(GameStateManager.Instance.IsExploring());
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void TheRenamerGivesAMonsterTheTypedName()
 	{
-		GameHost host = NpcStage.Boot();
+		GameHost host = World.Boot();
 		NpcStage.Npc<MonsterRenamerNPC>();
 		Monster monster = PlayerController.Instance.Monsters.Active[0];
 
@@ -87,13 +87,13 @@ public class NpcServiceTests
 
 		Assert.Equal("Rex", monster.GetName());
 		Assert.True(GameStateManager.Instance.IsExploring());
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void TheFarmKeepsAMonsterLeftThere()
 	{
-		GameHost host = NpcStage.Boot();
+		GameHost host = World.Boot();
 		ProgressManager.Instance.SetBool("SpokeToFarmer", true);
 		NpcStage.Npc<FarmNPC>();
 		Monster monster = PlayerController.Instance.Monsters.Inactive[0];
@@ -109,6 +109,6 @@ public class NpcServiceTests
 		Assert.DoesNotContain(monster, PlayerController.Instance.Monsters.Inactive);
 		Assert.True(monster.gameObject.activeInHierarchy);
 		Assert.True(GameStateManager.Instance.IsExploring());
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

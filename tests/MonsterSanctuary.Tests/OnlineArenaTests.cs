@@ -14,28 +14,19 @@ static class OnlineArena
 	public static void Put(Vector3 at)
 	{
 		NPC opponent = Blueprint.Build("Opponent", typeof(NPC), typeof(tk2dSprite), typeof(tk2dSpriteAnimator)).GetComponent<NPC>();
-		var encounterObject = new GameObject("OnlineEncounter");
-		encounterObject.SetActive(false);
-		encounterObject.transform.position = new Vector3(240f, 40f, 0f);
-		MonsterEncounter encounter = Blueprint.Add<MonsterEncounter>(encounterObject);
-		encounter.EncounterType = EEncounterType.OnlineBattle;
-		encounter.AutoStart = false;
-		encounter.VariableLevel = false;
-		encounter.PredefinedMonsters = new MonsterEncounter.EncounterConfig { Monster = new GameObject[0] };
-		encounter.Trainer = opponent;
-		new Wiring().Fill(encounter);
-		encounterObject.SetActive(true);
-
-		var npcObject = new GameObject("OnlineArenaNPC");
-		npcObject.SetActive(false);
-		npcObject.layer = MainScene.InteractLayer;
-		npcObject.transform.position = at;
-		npcObject.AddComponent<BoxCollider2D>().size = new Vector2(64f, 64f);
-		OnlineArenaNPC npc = Blueprint.Add<OnlineArenaNPC>(npcObject);
-		npc.Encounter = encounter;
-		npc.Opponent = opponent;
-		new Wiring().Fill(npc);
-		npcObject.SetActive(true);
+		MonsterEncounter encounter = World.Put<MonsterEncounter>(new Vector3(240f, 40f, 0f), Vector2.zero, 0, e =>
+		{
+			e.EncounterType = EEncounterType.OnlineBattle;
+			e.AutoStart = false;
+			e.VariableLevel = false;
+			e.PredefinedMonsters = new MonsterEncounter.EncounterConfig { Monster = new GameObject[0] };
+			e.Trainer = opponent;
+		});
+		World.Put<OnlineArenaNPC>(at, new Vector2(64f, 64f), MainScene.InteractLayer, npc =>
+		{
+			npc.Encounter = encounter;
+			npc.Opponent = opponent;
+		});
 
 		GameController.Instance.Matchmaking.RestartSearchTime = new FloatRange(20f, 30f);
 		Prefabs.Instance.FilterList = new TextAsset("");

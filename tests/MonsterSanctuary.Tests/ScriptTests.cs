@@ -3,39 +3,25 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Shared set-up of the script, NPC service, monster army, in-game menu and localisation tests: the test game,
-/// NPCs standing on the player (so Interact reaches them) with a script of nodes, item prefabs, and waiting for the UI.</summary>
+/// <summary>Shared set-up of the script, NPC service, monster army, in-game menu and localisation tests (in the test game that
+/// World boots): NPCs standing on the player (so Interact reaches them) with a script of nodes, item prefabs, and waiting for the UI.</summary>
 static class NpcStage
 {
 	static int nextId = 7000;
 
-	public static GameHost Boot()
-	{
-		GameHost host = GameHost.Boot(null);
-		host.RunFrames(5);
-		Assert.True(GameStateManager.Instance.IsExploring());
-		return host;
-	}
-
 	/// <summary>An NPC (a T) on the player's spot, so Interact reaches it; the nodes (and those they lead to) are its script.</summary>
 	public static T Npc<T>(params ScriptNode[] nodes) where T : Interactable
 	{
-		var go = new GameObject("NPC " + typeof(T).Name);
-		go.SetActive(false);
-		go.layer = MainScene.InteractLayer;
-		go.transform.position = PlayerController.Instance.PlayerPosition;
-		go.AddComponent<BoxCollider2D>().size = new Vector2(16f, 32f);
-		Blueprint.Add<tk2dSprite>(go);
-		Blueprint.Add<NPC>(go).Name = "Tester";
-		T npc = Blueprint.Add<T>(go);
-		var graph = new List<ScriptNode>(nodes);        // a script owner holds all of its graph's nodes
-		for (int i = 0; i < graph.Count; i++)
-			foreach (ConnectionSlot slot in graph[i].Connections ?? new List<ConnectionSlot>())
-				graph.AddRange(slot.Connections.FindAll(n => !graph.Contains(n)));
-		go.AddComponent<ScriptOwner>().Nodes.AddRange(graph);
-		new Wiring().Fill(npc);
-		go.SetActive(true);
-		return npc;
+		return World.Put<T>(PlayerController.Instance.PlayerPosition, new Vector2(16f, 32f), MainScene.InteractLayer, npc =>
+		{
+			Blueprint.Add<tk2dSprite>(npc.gameObject);
+			Blueprint.Add<NPC>(npc.gameObject).Name = "Tester";
+			var graph = new List<ScriptNode>(nodes);        // a script owner holds all of its graph's nodes
+			for (int i = 0; i < graph.Count; i++)
+				foreach (ConnectionSlot slot in graph[i].Connections ?? new List<ConnectionSlot>())
+					graph.AddRange(slot.Connections.FindAll(n => !graph.Contains(n)));
+			npc.gameObject.AddComponent<ScriptOwner>().Nodes.AddRange(graph);
+		});
 	}
 
 	public static GameObject Npc(params ScriptNode[] nodes) { return Npc<Interactable>(nodes).gameObject; }
@@ -50,11 +36,11 @@ static class NpcStage
 	/// <summary>An item prefab (a T) with a price.</summary>
 	public static T Item<T>(string name, int price = 100) where T : BaseItem
 	{
-		T item = EngineLoop.BuildAsset(() => Blueprint.Build(name, typeof(T))).GetComponent<T>();
-		item.ID = nextId++;
-		item.Name = name;
-		item.Price = price;
-		return item;
+		return JobKit.Asset<T>(nextId++, item =>
+		{
+			item.Name = name;
+			item.Price = price;
+		});
 	}
 
 	/// <summary>Presses the action, then lets the UI settle (menus take 0.1 s to accept input, timers run).</summary>
@@ -84,18 +70,9 @@ static class NpcStage
 	/// <summary>Asserts the text is on screen within two seconds (dialogues show their letters one by one).</summary>
 	public static void Shows(GameHost host, string text)
 	{
+		Fight.RunUntil(host, () => host.ScreenText().Exists(t => t.Contains(text)), 120);
 		List<string> shown = host.ScreenText();
-		for (int i = 0; i < 120 && !shown.Exists(t => t.Contains(text)); i++)
-		{
-			host.RunFrames(1);
-			shown = host.ScreenText();
-		}
 		Assert.True(shown.Exists(t => t.Contains(text)), "Not on screen: " + text + "\nScreen:\n" + string.Join("\n", shown) + "\n" + string.Join("\n", host.Exceptions));
-	}
-
-	public static void NoExceptions(GameHost host)
-	{
-		Assert.True(host.Exceptions.Count == 0, string.Join("\n", host.Exceptions));
 	}
 }
 
@@ -104,7 +81,7 @@ public class ScriptTests
 	[Fact]
 	public void TalkingToAnNpcPlaysItsDialogueAndTheChosenBranch()
 	{
-		GameHost host = NpcStage.Boot();
+		GameHost host = World.Boot();
 		var talk = new InteractTrigger();
 		ChoiceAction choice = talk.Then(new DialogueAction { Text = "Welcome, {PlayerName}." })
 			.Then(new ChoiceAction { Title = "Help us?", Options = new List<string> { "Yes", "No" } });
@@ -122,13 +99,13 @@ public class ScriptTests
 		Assert.True(ProgressManager.Instance.GetBool("SaidNo"));
 		Assert.False(ProgressManager.Instance.GetBool("SaidYes"));
 		Assert.True(GameStateManager.Instance.IsExploring());
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 
 	[Fact]
 	public void AConditionLeadsThroughItsFalseSlotUntilItHolds()
 	{
-		GameHost host = NpcStage.Boot();
+		GameHost host = World.Boot();
 		var talk = new InteractTrigger();
 		BoolCondition met = talk.Then(new BoolCondition { VariableName = "Met" });
 		met.Then(new SetVariableAction { VariableName = "Visits", Value = 2 });
@@ -140,6 +117,6 @@ public class ScriptTests
 		Assert.Equal(0, ProgressManager.Instance.GetInt("Visits"));
 		NpcStage.Press(host, "Interact");
 		Assert.Equal(2, ProgressManager.Instance.GetInt("Visits"));
-		NpcStage.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }

@@ -9,12 +9,12 @@ public class SkillTreeTests
 	[Fact]
 	public void LearningATierSkillSpendsAPointAndItsUpgradeReplacesItOnlyAfterIt()
 	{
-		GameHost host = JobKit.Boot();
+		GameHost host = World.Boot();
 		SkillTree tree = host.Content.Monsters[0].GetComponent<SkillTree>();   // tier 1: Heavy Strike
 		BaseAction heavier = JobKit.Asset<BaseAction>(2003, a => { a.Name = "Heavier Strike"; a.ParentAction = tree.Tier1Skills[0].GetComponent<BaseAction>(); });
 		tree.Tier2Skills = new List<UnityEngine.GameObject> { heavier.gameObject };
-		Monster monster = JobKit.Player.Monsters.AddMonsterByPrefab(host.Content.Monsters[0], EShift.Normal);
-		JobKit.Player.Monsters.SwitchMonsters(JobKit.Player.Monsters.Active[0], monster);
+		Monster monster = World.Player.Monsters.AddMonsterByPrefab(host.Content.Monsters[0], EShift.Normal);
+		World.Player.Monsters.SwitchMonsters(World.Player.Monsters.Active[0], monster);
 		int points = monster.SkillManager.SkillPoints;
 		JobKit.Menu(host, 2);            // its skill tree, on Heavy Strike
 
@@ -33,6 +33,6 @@ public class SkillTreeTests
 		Assert.Equal(new[] { "Strike", "Heavier Strike" }, Actions(monster));
 		Assert.Equal(new[] { "Heavy Strike" }, monster.SkillManager.ParentActions.ConvertAll(a => a.Name));
 		Assert.Equal(points - 2, monster.SkillManager.SkillPoints);
-		JobKit.NoExceptions(host);
+		World.NoExceptions(host);
 	}
 }
