@@ -44,7 +44,7 @@ namespace Host
 			return frames;
 		}
 
-		/// <summary>Gives a new art component its blank content: sprites the blank sprite (16 px square), animators the clips.</summary>
+		/// <summary>Gives a new art component its blank content: sprites the blank sprite (16 px square), animators the clips, particle effects a single play.</summary>
 		public static void Dress(Component c)
 		{
 			tk2dBaseSprite sprite = c as tk2dBaseSprite;
@@ -60,6 +60,12 @@ namespace Host
 			tk2dTextMesh text = c as tk2dTextMesh;
 			if (text != null && text.font == null)
 				text.font = Font;
+			ParticleSystem particles = c as ParticleSystem;
+			if (particles != null)
+			{
+				ParticleSystem.MainModule main = particles.main;
+				main.loop = false;   // a blank effect plays once, so ParticleAutoDestroyer sees it end
+			}
 		}
 	}
 }
