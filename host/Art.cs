@@ -44,7 +44,7 @@ namespace Host
 			return frames;
 		}
 
-		/// <summary>Gives a new art component its blank content: sprites the blank sprite (16 px square), animators the clips, particle effects a single play.</summary>
+		/// <summary>Gives a new art component its blank content: sprites the blank sprite (16 px square), animators the clips, text meshes a font, particle effects a single play.</summary>
 		public static void Dress(Component c)
 		{
 			tk2dBaseSprite sprite = c as tk2dBaseSprite;
@@ -60,6 +60,9 @@ namespace Host
 			tk2dTextMesh text = c as tk2dTextMesh;
 			if (text != null && text.font == null)
 				text.font = Font;
+			TextMesh mesh = c as TextMesh;
+			if (mesh != null && mesh.font == null)
+				mesh.font = new UnityEngine.Font("BlankFont");   // the Asian texts' font
 			ParticleSystem particles = c as ParticleSystem;
 			if (particles != null)
 			{
