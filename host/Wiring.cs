@@ -125,6 +125,8 @@ namespace Host
 				return t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null ? null : (Object)Activator.CreateInstance(t);
 			if (t == typeof(GameObject) && Blueprint.IsSelf(ownerType, fieldName))
 				return owner.Host;
+			if (t == ownerType && owner.Component != null)
+				return null;   // a link to a neighbouring piece of its kind (RopeBridge.LeftLink): the scene's, none on a lone piece
 			if (t != typeof(GameObject) && t != typeof(Transform))
 			{
 				Component existing = owner.Component != null ? owner.Host.GetComponent(t) : null;

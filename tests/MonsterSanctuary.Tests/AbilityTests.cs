@@ -70,4 +70,85 @@ public class AbilityTests
 		Assert.True(World.Player.PlayerPosition.y > y + 20f);
 		World.NoExceptions(host);
 	}
+
+	[Fact]
+	public void FlyingLiftsThePlayerAndGrapplingPullsItUpToAnAnchor()
+	{
+		GameHost host = World.Boot();
+		World.GiveAbility<FlyingAbility>(a => { a.FlyDuration = 0.5f; a.LiftVelocity = 150f; });
+		float ground = World.Player.PlayerPosition.y, top = ground;
+		host.Press("Interact");
+		for (int i = 0; i < 120; i++, host.RunFrames(1))
+			top = System.Math.Max(top, World.Player.PlayerPosition.y);
+		Assert.InRange(top - ground, 80f, 110f);   // lifted for half a second, then falls back
+		Assert.Equal(ground, World.Player.PlayerPosition.y);
+		World.GiveAbility<GrapplingAbility>(a => a.GrapplingVisuals = EngineLoop.BuildAsset(() => Blueprint.Build("Hook", typeof(tk2dTiledSprite))));
+		World.Put<GrapplingAnchor>(new Vector2(200f, 180f), Vector2.zero, 0);
+		host.RunFrames(2);
+		host.Press("Interact");
+		host.RunFrames(60);
+		Assert.Equal(new Vector2(200f, 164f), (Vector2)World.Player.PlayerPosition);   // hangs below the anchor
+		Assert.True(World.Player.Physics.IsLifted);
+		host.RunFrames(30);
+		Assert.False(World.Player.Physics.IsLifted);
+		World.NoExceptions(host);
+	}
+
+	[Fact]
+	public void RidingIsFasterUntilInteractAndGhostFormSlipsPastWildMonsters()
+	{
+		GameHost host = World.Boot();
+		World.GiveAbility<MountAbility>();
+		host.Press("Interact");
+		host.RunFrames(20);
+		Assert.True(World.Player.Physics.IsRiding);
+		float x = World.Player.PlayerPosition.x;
+		host.Press("Right", 30);
+		float ridden = World.Player.PlayerPosition.x - x;
+		host.Press("Interact");
+		host.RunFrames(20);
+		Assert.False(World.Player.Physics.IsRiding);
+		x = World.Player.PlayerPosition.x;
+		host.Press("Left", 30);
+		Assert.InRange(ridden / (x - World.Player.PlayerPosition.x), 1.2f, 1.3f);
+		World.GiveAbility<AvoidMonstersAbility>(a =>
+		{
+			a.GhostFormDuration = 4f;
+			a.Anim = EngineLoop.BuildAsset(() => Blueprint.Build("GhostAnim", typeof(AnimElement)));
+		});
+		host.Press("Interact");
+		host.RunFrames(70);
+		host.Press("Right", 150);
+		Assert.True(World.Player.PlayerPosition.x > TestAreaScene.EncounterPosition.x + 50f);   // walked through the wild monsters
+		Assert.True(GameStateManager.Instance.IsExploring());
+		host.RunFrames(100);
+		Assert.False(World.Player.GhostForm);
+		host.Press("Left", 150);
+		Assert.True(GameStateManager.Instance.IsCombat());
+		World.NoExceptions(host);
+	}
+
+	[Fact]
+	public void TheFollowerLightsADarkRoomAndSummonsAnObstacleThePlayerCannotPass()
+	{
+		GameHost host = World.Boot();
+		World.GiveAbility<LightAbility>(a => { a.TotalRadius = 4f; a.FalloffRadius = 2f; });
+		World.Put<DarkRoomLightManager>(Vector2.zero, Vector2.zero, 0, m => m.LightColor = Color.white);
+		host.RunFrames(2);
+		Vector3 follower = World.Player.Follower.transform.position;
+		tk2dRuntime.TileMap.ColorChannel light = CameraController.Instance.Map.ColorChannel;
+		Assert.Equal(Color.white, light.GetColor((int)(follower.x / 16f), (int)(follower.y / 16f)));
+		Assert.Equal(Color.black, light.GetColor(20, 10));
+		GameObject box = EngineLoop.BuildAsset(() => Blueprint.Build("Box", typeof(tk2dSprite), typeof(SummonedObstacle), typeof(BoxCollider2D)));
+		box.layer = MainScene.GroundLayer;
+		box.GetComponent<BoxCollider2D>().size = box.GetComponent<tk2dSprite>().dimensions = new Vector2(32f, 32f);
+		World.GiveAbility<SummonObstacleAbility>(a => a.Obstacle = box);
+		host.Press("Interact");
+		host.RunFrames(60);
+		Object[] summoned = Object.FindObjectsOfType(typeof(SummonedObstacle));
+		Assert.Single(summoned);
+		host.Press("Right", 40);
+		Assert.Equal(((SummonedObstacle)summoned[0]).transform.position.x - 22f, World.Player.PlayerPosition.x);   // blocked at its left side
+		World.NoExceptions(host);
+	}
 }

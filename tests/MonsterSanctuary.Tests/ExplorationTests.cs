@@ -11,9 +11,11 @@ static class World
 {
 	public static PlayerController Player { get { return PlayerController.Instance; } }
 
-	/// <summary>Boots; the test area loads in the next frame, so beforeArea may still change its content.</summary>
+	/// <summary>Boots in a fresh working and data folder (no settings or saves of an earlier test); the test area loads in the
+	/// next frame, so beforeArea may still change its content.</summary>
 	public static GameHost Boot(Action<GameHost> beforeArea = null)
 	{
+		MonsterSanctuary.Tests.Play.FreshData();
 		GameHost host = GameHost.Boot(null);
 		if (beforeArea != null)
 			beforeArea(host);

@@ -33,4 +33,18 @@ public class InteractableTests
 		Assert.True(again == null);
 		World.NoExceptions(host);
 	}
+
+	[Fact]
+	public void RopeBridgeSagsUnderThePlayerAndSpringsBack()
+	{
+		GameHost host = World.Boot();
+		RopeBridge bridge = World.Put<RopeBridge>(new Vector2(80f, 40f), new Vector2(16f, 16f), MainScene.InteractLayer);
+		float rest = bridge.transform.position.y;
+		host.RunFrames(30);
+		Assert.True(bridge.transform.position.y < rest - 0.3f);
+		World.StandAt(host, 300f);
+		host.RunFrames(60);
+		Assert.Equal(rest, bridge.transform.position.y, 1);
+		World.NoExceptions(host);
+	}
 }
