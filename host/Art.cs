@@ -13,6 +13,7 @@ namespace Host
 		public static tk2dSpriteCollectionData Collection { get; private set; }
 		public static tk2dSpriteAnimation Library { get; private set; }
 		public static tk2dFontData Font { get; private set; }
+		public static UnityEngine.Font TextMeshFont { get; private set; }
 
 		/// <summary>Builds the art assets (once per boot: a reset engine forgets them).</summary>
 		public static void Make()
@@ -20,6 +21,7 @@ namespace Host
 			Collection = EngineLoop.BuildAsset(() => new GameObject("BlankSprites").AddComponent<tk2dSpriteCollectionData>());
 			Collection.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "blank" } };
 			Font = EngineLoop.BuildAsset(() => new GameObject("BlankFont").AddComponent<tk2dFontData>());
+			TextMeshFont = new UnityEngine.Font("BlankFont");
 			Library = EngineLoop.BuildAsset(() => new GameObject("BlankAnimations").AddComponent<tk2dSpriteAnimation>());
 			var clips = new tk2dSpriteAnimationClip[loops.Length + once.Length];
 			for (int i = 0; i < clips.Length; i++)
@@ -62,7 +64,7 @@ namespace Host
 				text.font = Font;
 			TextMesh mesh = c as TextMesh;
 			if (mesh != null && mesh.font == null)
-				mesh.font = new UnityEngine.Font("BlankFont");   // the Asian texts' font
+				mesh.font = TextMeshFont;   // the Asian texts' font
 			ParticleSystem particles = c as ParticleSystem;
 			if (particles != null)
 			{
