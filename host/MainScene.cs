@@ -49,6 +49,16 @@ namespace Host
 				Blueprint.Add<MonsterVisuals>(sprite.gameObject);
 			}
 			ui.PopupController.FromMonsterAnimator = Blueprint.Add<tk2dSpriteAnimator>(ui.PopupController.FromMonster.gameObject);  // evolving clones it
+			MenuSettings(ui);
+		}
+
+		/// <summary>The menus' settings a scene file holds where the fields' defaults differ.</summary>
+		static void MenuSettings(UIController ui)
+		{
+			ui.OptionsMenu.BaseOptions.UseOpeningAnim = false;   // its values stay shown when a category is chosen again
+			ui.OptionsMenu.CategoryMenu.SpecialBehaviorOnVerticalBounds = true;   // Up and Down lead to the page and the footer
+			ui.OptionsMenu.BaseOptions.SpecialBehaviorOnVerticalBounds = true;
+			ui.OptionsMenu.FooterMenu.SpecialBehaviorOnVerticalBounds = true;
 		}
 
 		static PlayerController BuildPlayer(Content content)

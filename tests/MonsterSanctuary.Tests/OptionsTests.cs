@@ -33,5 +33,18 @@ namespace MonsterSanctuary.Tests
 			Assert.Equal(0.41f, options.OptionsData.VolumeBGM);
 			Assert.Equal((int)EScreenMode.Windowed, options.VideoOptionsData.ScreenMode);
 		}
+
+		[Fact]
+		public void APageShowsItsValuesAgainAfterBackingOutAndItsFooterIsReached()
+		{
+			GameHost host = Play.ToMainMenu();
+			Play.Do(host, "Down Down Confirm 20 Confirm 12 Down 12 Right 12");   // Options, Gameplay, Combat Speed x 1.25
+			Play.Do(host, "Cancel 12 Confirm 12");                              // back to the categories, Gameplay again
+			Assert.Contains("x 1.25", host.ScreenText());
+			Play.Do(host, "Up 12 Up 12 Down 12 Confirm 12");                    // the categories, the footer's Back, Undo
+			Assert.Contains("x 1", host.ScreenText());
+			Assert.Equal(1f, OptionsManager.Instance.GetCombatSpeedMultiplicator());
+			Assert.Empty(host.Exceptions);
+		}
 	}
 }
