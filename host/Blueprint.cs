@@ -16,6 +16,8 @@ namespace Host
 			{ "Credits.Content", 2 }, { "SaveGameSlot.Monsters", 6 }, { "ExpScreen.ExpSummaries", 6 },
 			{ "NameMenu.CharacterKeys", NameMenuKeys.Characters.Length }, { "MonsterTeamMenuItem.Portraits", 6 },
 			{ "EquipmentMenu.InventoryItems", 6 }, { "SkillTreeView.Icons", 5 },
+			{ "StatusMenu.Equipment", 5 }, { "StatusMenu.Food", 3 },   // a monster's five equipment slots, its three recent meals
+			{ "BaseStatIcon.bars", 40 },   // one bar a point: room for the test monsters' base stats (30 at most) and bonuses
 		};
 
 		// "Via/Field", "Owner.Field" or "Field" -> components of the GameObject a GameObject field names (Via: the field the
@@ -109,6 +111,7 @@ namespace Host
 			{ typeof(EquipmentMenu), new[] { typeof(UIOpeningAnim) } },
 			{ typeof(Leaderboard), new[] { typeof(UIOpeningAnim) } },
 			{ typeof(OnlineArenaMenu), new[] { typeof(MenuList) } },   // its list is on its object; the popup's list is set apart in MainScene
+			{ typeof(StatusMenu), new[] { typeof(UIOpeningAnim) } },   // opening it turns its own object on
 		};
 
 		// Base field types -> the plain kind made for them.

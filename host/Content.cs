@@ -54,6 +54,15 @@ namespace Host
 			Maps.Add(TestAreaMap);
 			IntroAreaMap = Map(IntroArea, mapArea);
 			Maps.Add(IntroAreaMap);
+			GameObject attackUp = Asset("Attack Up", typeof(PassiveImproveStat));   // a tier 2 passive that raises a base stat
+			PassiveImproveStat raise = attackUp.GetComponent<PassiveImproveStat>();
+			raise.ID = 2101;
+			raise.Name = "Attack Up";
+			raise.Stat = EStat.Attack;
+			raise.Value = 1f;
+			Referenceables.Add(raise);
+			foreach (GameObject monster in Monsters)
+				monster.GetComponent<SkillTree>().Tier2Skills = new List<GameObject> { attackUp };
 		}
 
 		/// <summary>The map data of a one-screen area of the map area, with no icons, doors or encounters.</summary>

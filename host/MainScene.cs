@@ -23,6 +23,8 @@ namespace Host
 			UIController ui = Blueprint.Build("UI", typeof(UIController)).GetComponent<UIController>();
 			ScriptOwner global = Blueprint.Build("GlobalScript", typeof(ScriptOwner)).GetComponent<ScriptOwner>();
 			gc.GlobalScript = global;
+			global.UpdateInMenu = true;   // its missions run from the in-game menu's Talk
+			AddMission(global);
 			foreach (Component c in new Component[] { player, player.Physics, player.Inventory, player.Minimap, camera, ui, global })
 				wiring.Share(c);
 			foreach (Component c in gc.GetComponentsInChildren<Component>(true))
@@ -50,6 +52,16 @@ namespace Host
 			}
 			ui.PopupController.FromMonsterAnimator = Blueprint.Add<tk2dSpriteAnimator>(ui.PopupController.FromMonster.gameObject);  // evolving clones it
 			MenuSettings(ui);
+		}
+
+		/// <summary>The global script's one mission, so Talk has one to run: a line of dialogue.</summary>
+		static void AddMission(ScriptOwner global)
+		{
+			var mission = new MissionTrigger { MissionTitle = "Ask the familiar", IsPrimary = false };
+			var line = new DialogueAction { Text = "Onwards, keeper." };
+			mission.GetConnections(0).Add(line);
+			global.Nodes.Add(mission);
+			global.Nodes.Add(line);
 		}
 
 		/// <summary>The menus' settings a scene file holds where the fields' defaults differ.</summary>

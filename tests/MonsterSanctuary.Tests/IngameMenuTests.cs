@@ -72,6 +72,25 @@ public class IngameMenuTests
 		Assert.DoesNotContain("Hidden", host.ScreenText());
 		NpcStage.Press(host, "Confirm");
 		NpcStage.Shows(host, "The key is in the tower.");
+		NpcStage.Read(host);                        // the mission ends: Talk and the menu can be left
+		NpcStage.Press(host, "Cancel", 2);
+		Assert.True(GameStateManager.Instance.IsExploring());
+		World.NoExceptions(host);
+	}
+
+	[Fact]
+	public void StatusShowsOneMonsterThenAnother()
+	{
+		Host.GameHost host = World.Boot();
+		StatusMenu status = IngameMenuController.Instance.StatusMenu;
+		Open(host, 4);                              // Status: the first monster
+		NpcStage.Press(host, "Confirm");
+		Assert.Equal(Active[0].GetName(), status.MonsterName.text);
+		Assert.Contains("+50%", host.ScreenText());  // its crit damage, shown only there
+		NpcStage.Press(host, "Cancel");
+		NpcStage.Press(host, "Down");               // the fourth
+		NpcStage.Press(host, "Confirm");
+		Assert.Equal(Active[3].GetName(), status.MonsterName.text);
 		World.NoExceptions(host);
 	}
 }

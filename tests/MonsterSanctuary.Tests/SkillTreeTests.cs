@@ -35,4 +35,22 @@ public class SkillTreeTests
 		Assert.Equal(points - 2, monster.SkillManager.SkillPoints);
 		World.NoExceptions(host);
 	}
+
+	[Fact]
+	public void LearningAPassiveThatRaisesABaseStatShowsItsBonusBar()
+	{
+		GameHost host = World.Boot();
+		Monster monster = World.Player.Monsters.Active[0];
+		int attack = monster.CalculatedBaseStats.attack;
+		JobKit.Menu(host, 2);            // its skill tree, on Heavy Strike; Attack Up below it
+		JobKit.Press(host, "Confirm");
+		JobKit.Press(host, "Confirm");
+		JobKit.Press(host, "Down");
+		JobKit.Press(host, "Confirm");
+		JobKit.Press(host, "Confirm");
+		Assert.Equal(new[] { "Attack Up" }, monster.SkillManager.Passives.ConvertAll(p => p.Name));
+		Assert.Equal(attack + 1, monster.CalculatedBaseStats.attack);
+		Assert.False(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Cinematic));
+		World.NoExceptions(host);
+	}
 }
