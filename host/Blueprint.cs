@@ -112,6 +112,16 @@ namespace Host
 			{ typeof(Leaderboard), new[] { typeof(UIOpeningAnim) } },
 			{ typeof(OnlineArenaMenu), new[] { typeof(MenuList) } },   // its list is on its object; the popup's list is set apart in MainScene
 			{ typeof(StatusMenu), new[] { typeof(UIOpeningAnim) } },   // opening it turns its own object on
+			{ typeof(IngameMenuSummary), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides it all
+			{ typeof(TradeMenu), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its header and gold
+			{ typeof(MultiChoicePopup), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its title
+		};
+
+		// Owner type -> its GameObject field the owner's other parts are built under (the game hides that one to hide them all).
+		static readonly Dictionary<Type, string> rootFields = new Dictionary<Type, string>
+		{
+			{ typeof(MonsterSummary), "Root" }, { typeof(PlayerSummary), "Root" }, { typeof(MonsterStartCombatSummary), "Root" },
+			{ typeof(MonsterSelector), "MonstersRoot" },
 		};
 
 		// Base field types -> the plain kind made for them.
@@ -152,6 +162,13 @@ namespace Host
 		}
 
 		public static bool IsSelf(Type owner, string field) { return selfFields.Contains(owner.Name + "." + field); }
+
+		/// <summary>The owner's GameObject field its other parts go under, or null.</summary>
+		public static string RootField(Type owner)
+		{
+			string field;
+			return rootFields.TryGetValue(owner, out field) ? field : null;
+		}
 
 		public static bool LeftNull(Type t)
 		{

@@ -71,6 +71,7 @@ namespace Host
 			ui.OptionsMenu.CategoryMenu.SpecialBehaviorOnVerticalBounds = true;   // Up and Down lead to the page and the footer
 			ui.OptionsMenu.BaseOptions.SpecialBehaviorOnVerticalBounds = true;
 			ui.OptionsMenu.FooterMenu.SpecialBehaviorOnVerticalBounds = true;
+			ui.IngameMenu.Equipment.FilterMenu.Menu.DisableAtStart = true;   // the filter's entries show once it opens
 		}
 
 		static PlayerController BuildPlayer(Content content)

@@ -162,7 +162,7 @@ namespace Host
 			else
 			{
 				go = Blueprint.Build(name, components);
-				go.transform.SetParent(owner.Host.transform, false);
+				go.transform.SetParent(Parent(owner, ownerType, fieldName, created).transform, false);
 				foreach (Component c in go.GetComponents<Component>())
 					if (!(c is Transform))
 						created.Add(new Item { Target = c, Host = go, Owner = owner, Depth = owner.Depth + 1, Via = ownerType.Name + "." + fieldName });
@@ -174,6 +174,23 @@ namespace Host
 			if (t == typeof(Transform))
 				return go.transform;
 			return go.GetComponent(t);
+		}
+
+		/// <summary>Where a new part of the owner goes: under the owner's root (Blueprint.RootField; made first if still unset), else
+		/// on the owner's object.</summary>
+		GameObject Parent(Item owner, Type ownerType, string fieldName, List<Item> created)
+		{
+			string root = Blueprint.RootField(ownerType);
+			if (root == null || root == fieldName)
+				return owner.Host;
+			FieldInfo f = ownerType.GetField(root);
+			var go = (GameObject)f.GetValue(owner.Target);
+			if (go == null)
+			{
+				go = (GameObject)Make(owner, ownerType, root, root, typeof(GameObject), created);
+				f.SetValue(owner.Target, go);
+			}
+			return go;
 		}
 
 		/// <summary>An animator field goes on the object of its sprite field (XAnimator beside XSprite), as tk2d sets them up.</summary>

@@ -30,6 +30,7 @@ public class IngameMenuTests
 		Assert.Same(fourth, Active[0]);
 		Assert.Same(first, Active[3]);
 		Assert.True(GameStateManager.Instance.IsExploring());
+		Assert.DoesNotContain(host.ScreenText(), t => t == first.GetName() || t == PlayerController.Instance.PlayerName);   // nothing of the menu left
 		World.NoExceptions(host);
 	}
 
