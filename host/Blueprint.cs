@@ -62,6 +62,7 @@ namespace Host
 			{ "Prefabs.DamageShield", new[] { typeof(DamageNumber) } },
 			{ "Prefabs.DamageMana", new[] { typeof(DamageNumber) } },
 			{ "Prefabs.MonsterDyingEffectNormal", new[] { typeof(ParticleSystem) } },
+			{ "BuffInfoOverlay.BuffViewPrefab", new[] { typeof(BuffInfo) } },   // the overlay reads a BuffInfo from it
 		};
 
 		// Prefab keys (as above) -> what the prefab's wired parts further carry.

@@ -28,6 +28,13 @@ public class BuffTests
 		Monster mighty = party.Single(m => m.BuffManager.HasBuff(BuffManager.BuffType.Might));   // at the player's upkeep
 		Assert.Equal(1.2f, mighty.BuffManager.GetAttackDamageMultiplier(EDamageType.Physical), 3);
 		Assert.True(party[1].Shield > 0 && party[2].Shield == 0);
+		Assert.DoesNotContain("Might", host.ScreenText());
+		Rewired.ReInput.Feed.Press("BuffInfo", 1f);              // held: the overlay names the buffs in the fight
+		host.RunFrames(10);
+		Assert.Contains("Might", host.ScreenText());
+		Rewired.ReInput.Feed.Release("BuffInfo");
+		host.RunFrames(10);
+		Assert.False(UIController.Instance.BuffInfoOverlay.IsOpen);
 
 		Fight.Act(host);
 		Fight.Act(host);                                         // the second monster's first skill: Venom
