@@ -24,7 +24,7 @@ namespace Host
 		{
 			{ "MenuItemPrefab", new[] { typeof(MenuListItem) } },
 			{ "CombatMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },
-			{ "LevelSelectMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },
+			{ "CombatUIController.LevelSelect/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },   // its list is on its object
 			{ "MonsterSelector.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(MonsterSelectorView) } },
 			{ "UIController.ChampionChallenge/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(ChampionSummary) } },  // its list is on its object
 			{ "DuelChallengeMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(DuelChallengeMenuItem) } },
@@ -69,7 +69,7 @@ namespace Host
 		static readonly Dictionary<string, Action<GameObject>> finishers = new Dictionary<string, Action<GameObject>>
 		{
 			{ "CombatMenu.MenuList/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
-			{ "LevelSelectMenu.MenuList/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
+			{ "CombatUIController.LevelSelect/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
 			{ "MonsterArmyMenu.DonateMonsterMenu/MenuItemPrefab", go => new Wiring().Fill(Add(go.GetComponent<MenuListItem>().IconGO, typeof(MonsterPortrait))) },
 		};
 
@@ -110,6 +110,7 @@ namespace Host
 			{ typeof(EquipmentMenu), new[] { typeof(UIOpeningAnim) } },
 			{ typeof(Leaderboard), new[] { typeof(UIOpeningAnim) } },
 			{ typeof(OnlineArenaMenu), new[] { typeof(MenuList) } },   // its list is on its object; the popup's list is set apart in MainScene
+			{ typeof(LevelSelectMenu), new[] { typeof(MenuList) } },   // its list is on its object (Open never activates it)
 		};
 
 		// Base field types -> the plain kind made for them.

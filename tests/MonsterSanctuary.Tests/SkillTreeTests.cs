@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Host;
 using Xunit;
 
@@ -7,7 +8,7 @@ public class SkillTreeTests
 	static List<string> Actions(Monster monster) { return monster.SkillManager.Actions.ConvertAll(a => a.Name); }
 
 	[Fact]
-	public void LearningATierSkillSpendsAPointAndItsUpgradeReplacesItOnlyAfterIt()
+	public void LearningATierSkillSpendsAPointItsUpgradeReplacesItOnlyAfterItAndOffersItsLevelInAFight()
 	{
 		GameHost host = World.Boot();
 		SkillTree tree = host.Content.Monsters[0].GetComponent<SkillTree>();   // tier 1: Heavy Strike
@@ -33,6 +34,20 @@ public class SkillTreeTests
 		Assert.Equal(new[] { "Strike", "Heavier Strike" }, Actions(monster));
 		Assert.Equal(new[] { "Heavy Strike" }, monster.SkillManager.ParentActions.ConvertAll(a => a.Name));
 		Assert.Equal(points - 2, monster.SkillManager.SkillPoints);
+
+		Fight.Keys(host, "Cancel", "Cancel", "Cancel");   // back to exploring, then into a fight: Interact on the upgrade offers its levels
+		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 60));
+		Fight.WalkIntoTheWildMonsters(host);
+		Assert.True(Fight.RunUntil(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120));
+		host.RunFrames(30);
+		host.Press("Confirm");
+		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));
+		Fight.Keys(host, "Down", "Interact");
+		Assert.Contains("Heavy Strike", host.ScreenText());
+		int health = Fight.Combat.Enemies.Sum(e => e.CurrentHealth);
+		Fight.Keys(host, "Down", "Confirm", "Confirm");   // Heavy Strike (Heavier Strike here does no damage) on an enemy
+		Assert.True(Fight.RunUntil(host, () => Fight.Combat.CurrentMonster != monster, 300));
+		Assert.True(Fight.Combat.Enemies.Sum(e => e.CurrentHealth) < health);
 		World.NoExceptions(host);
 	}
 }
