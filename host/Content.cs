@@ -94,6 +94,11 @@ namespace Host
 				return m;
 			});
 			go.layer = MainScene.InteractLayer;
+			AttackAbility attack = go.GetComponent<Monster>().ExploreAction.GetComponent<AttackAbility>();   // the follower's attack
+			attack.Name = "Attack";
+			attack.Description = "Breaks cracked walls and lights torches.";
+			attack.HitTimings = new List<float> { 0.3f };
+			attack.InteractableTypes = new List<InteractableType> { default(InteractableType) };
 			go.GetComponent<BoxCollider2D>().size = new Vector2(24f, 24f);
 			go.GetComponent<tk2dClippedSprite>().dimensions = new Vector2(32f, 32f);
 			Monster monster = go.GetComponent<Monster>();

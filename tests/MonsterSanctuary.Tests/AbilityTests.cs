@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -6,14 +5,9 @@ using Xunit;
 public class AbilityTests
 {
 	[Fact]
-	public void FollowerAttackLightsATorch()
+	public void FollowerAttackLightsATorchAndBreaksACrackedWall()
 	{
-		GameHost host = World.Boot();
-		World.GiveAbility<AttackAbility>(a =>
-		{
-			a.HitTimings = new List<float> { 0.1f };
-			a.InteractableTypes = new List<InteractableType> { default(InteractableType) };
-		});
+		GameHost host = World.Boot();                            // the follower's own ability: the test monsters' attack
 		Torch torch = World.Put<Torch>(new Vector2(120f, 48f), new Vector2(16f, 32f), MainScene.InteractLayer, t =>
 		{
 			t.IsEnkindled = false;
@@ -28,6 +22,12 @@ public class AbilityTests
 		host.RunFrames(70);
 		Assert.True(ProgressManager.Instance.GetBool("testTorchLit"));
 		Assert.Equal(PlayerFollower.FollowerState.Idle, World.Player.Follower.State);
+		Obstacle wall = World.Put<Obstacle>(new Vector2(120f, 48f), new Vector2(16f, 32f), MainScene.InteractLayer, o => o.ID = 8);
+		host.RunFrames(2);
+		host.Press("Interact");
+		host.RunFrames(90);
+		Assert.True(wall == null, "the cracked wall breaks");
+		Assert.True(World.Player.Minimap.CurrentEntry.IsInteractableActivated(8));
 		World.NoExceptions(host);
 	}
 
@@ -40,6 +40,7 @@ public class AbilityTests
 		host.Press("RightMonster");
 		host.RunFrames(10);
 		Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Cinematic));
+		Assert.Contains(host.ScreenText(), t => t.Contains("Attack"));   // the follower's ability
 		host.Press("Confirm");
 		host.RunFrames(30);
 		Assert.True(GameStateManager.Instance.IsExploring());
