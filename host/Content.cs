@@ -50,6 +50,7 @@ namespace Host
 			follower.Animator = Follower.GetComponent<tk2dSpriteAnimator>();
 			GameObject mapArea = Asset("Keeper Stronghold", typeof(MapArea));
 			mapArea.GetComponent<MapArea>().Name = "Keeper Stronghold";
+			mapArea.GetComponent<MapArea>().BGM = AudioClip.Create("Keeper Stronghold", 600000, 2, 1000, false);   // the area's music, blank
 			TestAreaMap = Map(TestArea, mapArea);
 			Maps.Add(TestAreaMap);
 			IntroAreaMap = Map(IntroArea, mapArea);

@@ -89,6 +89,7 @@ namespace Host
 			gc.ProgressManager = Blueprint.Child<ProgressManager>(go, "ProgressManager");
 			gc.Prefabs = Blueprint.Child<Prefabs>(go, "Prefabs");
 			gc.Audio = Blueprint.Child<AudioController>(go, "AudioController");
+			gc.Audio.Intro = AudioClip.Create("Intro", 600000, 2, 1000, false);   // blank, as every clip here: ten minutes at 1000 samples a second
 			gc.SFX = Blueprint.Child<SFXController>(go, "SFXController");
 			gc.MonsterJournalList = new List<GameObject>(content.Monsters);
 			gc.WorldData.Referenceables = new List<Referenceable>(content.Referenceables);

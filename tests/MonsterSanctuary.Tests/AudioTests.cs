@@ -29,11 +29,12 @@ public class AudioTests
 	public void AreaMusicFadesIntoTheBattleThemeAndResumesWhereItStoppedAfterTheFight()
 	{
 		GameHost host = World.Boot();
-		AudioClip area = Clip("Area", 600), battle = Clip("Battle", 600);
-		Audio.Combat = battle;
-		Audio.PlayLevelBGM(area);                                  // as the area's MapSettings does on entering
-		host.RunFrames(60);
+		AudioClip area = Audio.CurrentLevelBGM, battle = Clip("Battle", 600);   // the test area's music, which its MapSettings started
+		Assert.NotNull(area);
 		AudioSource areaMusic = Source(area);
+		Assert.InRange(Volume(areaMusic), -79f, -1f);              // fading in
+		Audio.Combat = battle;
+		host.RunFrames(60);
 		Assert.True(areaMusic.isPlaying);
 		Assert.Equal(0f, Volume(areaMusic));
 		Assert.Equal(-80f, Volume(Source(null)));
