@@ -33,6 +33,11 @@ namespace Host
 				rest.AddRange(go.GetComponentsInChildren<Component>(true));
 			wiring.Fill(rest);
 			NameMenuKeys.Label(ui.NameMenu);
+			ui.MonsterArmy.Rewards = new List<RewardData>      // the army's goals (a level-10 monster adds 45 to its strength)
+			{
+				new RewardData { PointsRequired = 50, Quantity = 2, Rewards = new List<GameObject> { content.Reward } },
+				new RewardData { PointsRequired = 150, Quantity = 5, Rewards = new List<GameObject> { content.Reward } },
+			};
 			ui.ChooseCharacter.MenuList.MaxItemsPerList = 1;     // the two looks side by side
 			ui.OptionsMenu.CategoryMenu.MaxItemsPerList = 1;     // the categories are tabs
 			ui.OptionsMenu.BaseOptions.MaxItemsPerList = 7;      // a page's rows (the input page: 14 actions in two columns)
