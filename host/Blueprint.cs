@@ -26,7 +26,7 @@ namespace Host
 		{
 			{ "MenuItemPrefab", new[] { typeof(MenuListItem) } },
 			{ "CombatMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },
-			{ "LevelSelectMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },
+			{ "CombatUIController.LevelSelect/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },   // its list is on its object
 			{ "MonsterSelector.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(MonsterSelectorView) } },
 			{ "UIController.ChampionChallenge/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(ChampionSummary) } },  // its list is on its object
 			{ "DuelChallengeMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(DuelChallengeMenuItem) } },
@@ -64,13 +64,14 @@ namespace Host
 			{ "Prefabs.DamageShield", new[] { typeof(DamageNumber) } },
 			{ "Prefabs.DamageMana", new[] { typeof(DamageNumber) } },
 			{ "Prefabs.MonsterDyingEffectNormal", new[] { typeof(ParticleSystem) } },
+			{ "BuffInfoOverlay.BuffViewPrefab", new[] { typeof(BuffInfo) } },   // the overlay reads a BuffInfo from it
 		};
 
 		// Prefab keys (as above) -> what the prefab's wired parts further carry.
 		static readonly Dictionary<string, Action<GameObject>> finishers = new Dictionary<string, Action<GameObject>>
 		{
 			{ "CombatMenu.MenuList/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
-			{ "LevelSelectMenu.MenuList/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
+			{ "CombatUIController.LevelSelect/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
 			{ "MonsterArmyMenu.DonateMonsterMenu/MenuItemPrefab", go => new Wiring().Fill(Add(go.GetComponent<MenuListItem>().IconGO, typeof(MonsterPortrait))) },
 		};
 
@@ -115,6 +116,7 @@ namespace Host
 			{ typeof(IngameMenuSummary), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides it all
 			{ typeof(TradeMenu), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its header and gold
 			{ typeof(MultiChoicePopup), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its title
+			{ typeof(LevelSelectMenu), new[] { typeof(MenuList) } },   // its list is on its object (Open never activates it)
 		};
 
 		// Owner type -> its GameObject field the owner's other parts are built under (the game hides that one to hide them all).

@@ -50,6 +50,7 @@ namespace Host
 			follower.Animator = Follower.GetComponent<tk2dSpriteAnimator>();
 			GameObject mapArea = Asset("Keeper Stronghold", typeof(MapArea));
 			mapArea.GetComponent<MapArea>().Name = "Keeper Stronghold";
+			mapArea.GetComponent<MapArea>().BGM = AudioClip.Create("Keeper Stronghold", 600000, 2, 1000, false);   // the area's music, blank
 			TestAreaMap = Map(TestArea, mapArea);
 			Maps.Add(TestAreaMap);
 			IntroAreaMap = Map(IntroArea, mapArea);
@@ -103,6 +104,11 @@ namespace Host
 				return m;
 			});
 			go.layer = MainScene.InteractLayer;
+			AttackAbility attack = go.GetComponent<Monster>().ExploreAction.GetComponent<AttackAbility>();   // the follower's attack
+			attack.Name = "Attack";
+			attack.Description = "Breaks cracked walls and lights torches.";
+			attack.HitTimings = new List<float> { 0.3f };
+			attack.InteractableTypes = new List<InteractableType> { default(InteractableType) };
 			go.GetComponent<BoxCollider2D>().size = new Vector2(24f, 24f);
 			go.GetComponent<tk2dClippedSprite>().dimensions = new Vector2(32f, 32f);
 			Monster monster = go.GetComponent<Monster>();

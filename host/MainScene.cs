@@ -35,6 +35,11 @@ namespace Host
 				rest.AddRange(go.GetComponentsInChildren<Component>(true));
 			wiring.Fill(rest);
 			NameMenuKeys.Label(ui.NameMenu);
+			ui.MonsterArmy.Rewards = new List<RewardData>      // the army's goals (a level-10 monster adds 45 to its strength)
+			{
+				new RewardData { PointsRequired = 50, Quantity = 2, Rewards = new List<GameObject> { content.Reward } },
+				new RewardData { PointsRequired = 150, Quantity = 5, Rewards = new List<GameObject> { content.Reward } },
+			};
 			ui.ChooseCharacter.MenuList.MaxItemsPerList = 1;     // the two looks side by side
 			ui.OptionsMenu.CategoryMenu.MaxItemsPerList = 1;     // the categories are tabs
 			ui.OptionsMenu.BaseOptions.MaxItemsPerList = 7;      // a page's rows (the input page: 14 actions in two columns)
@@ -112,6 +117,7 @@ namespace Host
 			gc.ProgressManager = Blueprint.Child<ProgressManager>(go, "ProgressManager");
 			gc.Prefabs = Blueprint.Child<Prefabs>(go, "Prefabs");
 			gc.Audio = Blueprint.Child<AudioController>(go, "AudioController");
+			gc.Audio.Intro = AudioClip.Create("Intro", 600000, 2, 1000, false);   // blank, as every clip here: ten minutes at 1000 samples a second
 			gc.SFX = Blueprint.Child<SFXController>(go, "SFXController");
 			gc.MonsterJournalList = new List<GameObject>(content.Monsters);
 			gc.WorldData.Referenceables = new List<Referenceable>(content.Referenceables);
