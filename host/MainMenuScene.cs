@@ -51,6 +51,7 @@ namespace Host
 			MenuListItem item = Blueprint.Child<MenuListItem>(list.gameObject, text);
 			tk2dTextMesh mesh = Blueprint.Child<tk2dTextMesh>(item.gameObject, "Text");
 			mesh.text = text;
+			mesh.gameObject.AddComponent<Localizer>();
 			Fields.Set(item, "text", mesh);
 			return item;
 		}

@@ -49,6 +49,23 @@ namespace Host
 				Blueprint.Add<MonsterVisuals>(sprite.gameObject);
 			}
 			ui.PopupController.FromMonsterAnimator = Blueprint.Add<tk2dSpriteAnimator>(ui.PopupController.FromMonster.gameObject);  // evolving clones it
+			HoldLocaAndArena(content, gc, ui);
+		}
+
+		/// <summary>The world's loca data; the online arena's search restart time, name filter list and result rewards.</summary>
+		static void HoldLocaAndArena(Content content, GameController gc, UIController ui)
+		{
+			gc.WorldData.LocaData = Loca.Entries();
+			gc.Matchmaking.RestartSearchTime = new FloatRange(20f, 30f);
+			gc.Prefabs.FilterList = new TextAsset(string.Empty);
+			OnlineResultScreen result = ui.CombatUI.OnlineResultScreen;
+			result.CommonRewards = new List<GameObject> { content.Reward };
+			result.RareRewards = new List<GameObject> { content.Reward };
+			result.SkillPotion = content.Reward;
+			result.SilverRewards = new List<GameObject> { content.Reward };
+			result.GoldRewards = new List<GameObject> { content.Reward };
+			result.DiamondRewards = new List<GameObject> { content.Reward };
+			result.MasterRewards = new List<GameObject> { content.Reward };
 		}
 
 		static PlayerController BuildPlayer(Content content)

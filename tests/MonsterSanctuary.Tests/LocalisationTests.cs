@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 public class LocalisationTests
@@ -9,24 +10,20 @@ public class LocalisationTests
 	}
 
 	[Fact]
-	public void ChoosingGermanInTheOptionsTranslatesTheUi()
+	public void GermanChosenInTheOptionsTranslatesTheMenusAndStaysAfterARestart()
 	{
-		Host.GameHost host = World.Boot();
-		OptionsManager.Instance.SetLanguage(ELanguage.English);   // the options file of an earlier game may say otherwise
-		Translate("Language", "Sprache");
-		Translate("Talk", "Sprechen");
-		NpcStage.Npc();                             // someone to talk to: the hint shows "Talk"
-		NpcStage.Shows(host, "Talk");
-
-		IngameMenuTests.Open(host, 8);              // Options
-		NpcStage.Press(host, "Confirm", 2);         // Gameplay, Language
-		NpcStage.Press(host, "Down", 3);            // English, Chinese, French, German
-		NpcStage.Press(host, "Confirm");
+		MonsterSanctuary.Tests.Play.FreshData();
+		Host.GameHost host = MonsterSanctuary.Tests.Play.ToMainMenu();
+		MonsterSanctuary.Tests.Play.Do(host, "Down 5 Down 5 Confirm 30 Confirm 10 Confirm 10 Down Down Down Confirm 10");  // Options, Gameplay, Language: German
 
 		Assert.Equal(ELanguage.German, OptionsManager.Instance.GetLanguage());
-		NpcStage.Shows(host, "Sprache");
-		NpcStage.Press(host, "Cancel", 3);          // back to the game
-		NpcStage.Shows(host, "Sprechen");
+		Assert.Superset(new HashSet<string> { "Sprache", "Kampfgeschwindigkeit", "Deutsch", "An", "Neues Spiel", "Optionen" }, new HashSet<string>(host.ScreenText()));
+		MonsterSanctuary.Tests.Play.Do(host, "Cancel 10 Cancel 30");   // closing the options saves them
+		World.NoExceptions(host);
+
+		host = MonsterSanctuary.Tests.Play.ToMainMenu();                 // a restart
+		MonsterSanctuary.Tests.Play.Do(host, "Confirm 30");             // New Game: the save slots
+		Assert.Superset(new HashSet<string> { "Neues Spiel", "Fortsetzen", "Beenden", "Speicherplatz wählen" }, new HashSet<string>(host.ScreenText()));
 		World.NoExceptions(host);
 	}
 
