@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The online arena of these tests: an OnlineArenaNPC whose encounter is an online battle (the opponent's keeper
-/// standing in as trainer), the matchmaking's search restart time, the name filter list and the result screen's rewards.</summary>
+/// standing in as trainer). The matchmaking, the name filter list and the result screen's rewards are the host's.</summary>
 static class OnlineArena
 {
 	public static void Put(Vector3 at)
@@ -27,14 +27,6 @@ static class OnlineArena
 			npc.Encounter = encounter;
 			npc.Opponent = opponent;
 		});
-
-		GameController.Instance.Matchmaking.RestartSearchTime = new FloatRange(20f, 30f);
-		Prefabs.Instance.FilterList = new TextAsset("");
-		OnlineResultScreen result = CombatUIController.Instance.OnlineResultScreen;
-		GameObject reward = GameController.Instance.WorldData.Referenceables.OfType<CraftMaterial>().First().gameObject;
-		result.CommonRewards = new List<GameObject> { reward };
-		result.RareRewards = new List<GameObject> { reward };
-		result.SkillPotion = reward;
 	}
 }
 
