@@ -49,12 +49,14 @@ namespace Host
 				Blueprint.Add<MonsterVisuals>(sprite.gameObject);
 			}
 			ui.PopupController.FromMonsterAnimator = Blueprint.Add<tk2dSpriteAnimator>(ui.PopupController.FromMonster.gameObject);  // evolving clones it
-			HoldLocaAndArena(content, gc, ui);
+			AsTheSceneHolds(content, gc, ui);
 		}
 
-		/// <summary>The world's loca data; the online arena's search restart time, name filter list and result rewards.</summary>
-		static void HoldLocaAndArena(Content content, GameController gc, UIController ui)
+		/// <summary>The world's loca data; the online arena's search restart time, name filter list and result rewards; the combat
+		/// start menu's monsters in two columns of three (the team, then the backups its backup choice selects).</summary>
+		static void AsTheSceneHolds(Content content, GameController gc, UIController ui)
 		{
+			ui.CombatUI.StartMenu.MonsterMenu.MaxItemsPerList = 3;
 			gc.WorldData.LocaData = Loca.Entries();
 			gc.Matchmaking.RestartSearchTime = new FloatRange(20f, 30f);
 			gc.Prefabs.FilterList = new TextAsset(string.Empty);

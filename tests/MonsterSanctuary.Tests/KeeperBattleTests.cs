@@ -10,16 +10,8 @@ public class KeeperBattleTests
 	public void AKeeperBattleLetsThePlayerPickThreeBringsInBackupsAndCanBeForfeited()
 	{
 		GameHost host = World.Boot();
-		MonsterEncounter keeper = JobKit.Encounter(EEncounterType.KeeperBattleChallenge, e =>
-		{
-			e.transform.position = new Vector3(160f, 40f, 0f);      // six level-10 keeper monsters next to the player
-			for (int i = 0; i < 6; i++)
-				e.gameObject.AddComponent<NPCKeeperMonster>().MonsterPrefab = host.Content.Monsters[3 + i];
-		});
-		host.RunFrames(2);
-		keeper.StartCombat();                                    // as a script's StartCombatAction does
+		MonsterEncounter keeper = Keeper(host);
 		CombatController combat = Fight.Combat;
-		Assert.True(Fight.RunUntil(host, () => CombatUIController.Instance.StartMenu.MonsterMenu.IsSelecting, 200));
 		Assert.Equal(3, combat.BackupEnemies.Count);
 		Fight.Keys(host, "Down", "Confirm", "Down", "Confirm", "Up", "Up", "Confirm");     // second, third, then first
 		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));
@@ -83,6 +75,42 @@ public class KeeperBattleTests
 		Assert.Equal(gold, PlayerController.Instance.Gold);
 		Assert.Equal(2, GameController.Instance.EnemiesSpawned.Count(e => e != null && !e.IsDead()));
 		World.NoExceptions(host);
+	}
+
+	[Fact]
+	public void ConfirmPressedAlsoWhileMonstersActBringsInEachBackupAndEndsTheBattle()
+	{
+		GameHost host = World.Boot();
+		Keeper(host);
+		CombatController combat = Fight.Combat;
+		Fight.Keys(host, "Confirm", "Down", "Confirm", "Down", "Confirm");
+		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));
+		foreach (Monster monster in combat.PlayerMonsters.Concat(combat.Enemies).Concat(combat.BackupEnemies))
+			monster.CurrentHealth = 1;                           // each blow fells: the keeper's three fell all of the player's three
+		for (int i = 0; i < 300 && !GameStateManager.Instance.IsExploring(); i++)
+		{
+			host.Press("Confirm");                               // every 20 frames, whoever acts
+			host.RunFrames(19);
+		}
+		Assert.True(GameStateManager.Instance.IsExploring());
+		Assert.Empty(combat.BackupPlayerMonsters);               // each backup was chosen in turn
+		World.NoExceptions(host);
+	}
+
+	/// <summary>Six level-10 keeper monsters next to the player, their battle started as a script's StartCombatAction does;
+	/// returns with the choice of the team open.</summary>
+	static MonsterEncounter Keeper(GameHost host)
+	{
+		MonsterEncounter keeper = JobKit.Encounter(EEncounterType.KeeperBattleChallenge, e =>
+		{
+			e.transform.position = new Vector3(160f, 40f, 0f);
+			for (int i = 0; i < 6; i++)
+				e.gameObject.AddComponent<NPCKeeperMonster>().MonsterPrefab = host.Content.Monsters[3 + i];
+		});
+		host.RunFrames(2);
+		keeper.StartCombat();
+		Assert.True(Fight.RunUntil(host, () => CombatUIController.Instance.StartMenu.MonsterMenu.IsSelecting, 200));
+		return keeper;
 	}
 
 	static CombatConsumable Item(string name, GameObject effect)
