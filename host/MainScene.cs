@@ -57,6 +57,7 @@ namespace Host
 			}
 			ui.PopupController.FromMonsterAnimator = Blueprint.Add<tk2dSpriteAnimator>(ui.PopupController.FromMonster.gameObject);  // evolving clones it
 			MenuSettings(ui);
+			AsTheSceneHolds(content, gc, ui);
 		}
 
 		/// <summary>The global script's one mission, so Talk has one to run: a line of dialogue.</summary>
@@ -77,6 +78,24 @@ namespace Host
 			ui.OptionsMenu.BaseOptions.SpecialBehaviorOnVerticalBounds = true;
 			ui.OptionsMenu.FooterMenu.SpecialBehaviorOnVerticalBounds = true;
 			ui.IngameMenu.Equipment.FilterMenu.Menu.DisableAtStart = true;   // the filter's entries show once it opens
+		}
+
+		/// <summary>The world's loca data; the online arena's search restart time, name filter list and result rewards; the combat
+		/// start menu's monsters in two columns of three (the team, then the backups its backup choice selects).</summary>
+		static void AsTheSceneHolds(Content content, GameController gc, UIController ui)
+		{
+			ui.CombatUI.StartMenu.MonsterMenu.MaxItemsPerList = 3;
+			gc.WorldData.LocaData = Loca.Entries();
+			gc.Matchmaking.RestartSearchTime = new FloatRange(20f, 30f);
+			gc.Prefabs.FilterList = new TextAsset(string.Empty);
+			OnlineResultScreen result = ui.CombatUI.OnlineResultScreen;
+			result.CommonRewards = new List<GameObject> { content.Reward };
+			result.RareRewards = new List<GameObject> { content.Reward };
+			result.SkillPotion = content.Reward;
+			result.SilverRewards = new List<GameObject> { content.Reward };
+			result.GoldRewards = new List<GameObject> { content.Reward };
+			result.DiamondRewards = new List<GameObject> { content.Reward };
+			result.MasterRewards = new List<GameObject> { content.Reward };
 		}
 
 		static PlayerController BuildPlayer(Content content)
