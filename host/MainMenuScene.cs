@@ -22,10 +22,14 @@ namespace Host
 			menu.SaveGameMenu = Blueprint.Child<SaveGameMenu>(go, "SaveGameMenu");
 			menu.SaveGameMenu.MainMenu = menu;
 			menu.SaveGameMenu.MenuList = Blueprint.Add<MenuList>(menu.SaveGameMenu.gameObject);
+			menu.SaveGameMenu.MenuList.MaxItemsPerList = 3;   // the nine slots in three columns of three (SaveGameMenu.Open)
 			menu.SaveGameMenu.MenuList.MenuItemPrefab = EngineLoop.BuildAsset(() =>
 			{
 				GameObject slot = Blueprint.Build("SaveGameSlot", typeof(MenuListItem), typeof(SaveGameSlot));
 				new Wiring().Fill(slot.GetComponents<Component>());
+				// A slot shows with or without a save: its item's text is the slot's empty tag ("empty").
+				slot.GetComponent<MenuListItem>().DisplayWhenEmpty = true;
+				Fields.Set(slot.GetComponent<MenuListItem>(), "text", slot.GetComponent<SaveGameSlot>().EmptyTag);
 				return slot;
 			});
 			menu.Credits = Blueprint.Child<Credits>(go, "Credits");
