@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>"MountainPath_Intro", where a new game starts: a plain area like the test area, and the keepers' intro offering
-	/// three familiars.</summary>
+	/// three familiars, with its script and its first encounter (the area's).</summary>
 	public static class IntroAreaScene
 	{
 		public static void Build(Content content)
@@ -21,7 +21,25 @@ namespace Host
 				button.MenuItem = Blueprint.Add<MenuListItem>(button.gameObject);
 				intro.FamiliarButtons.Add(button);
 			}
+			intro.FirstEncounter = Object.FindObjectOfType<MonsterEncounter>();
+			intro.IntroScript = Blueprint.Child<ScriptOwner>(intro.gameObject, "IntroScript");
+			intro.IntroScript.Nodes.AddRange(IntroScript());
 			new Wiring().Fill(intro.GetComponentsInChildren<Component>(true));
+		}
+
+		/// <summary>The intro script: when the area loads, the familiar choice starts; once it is done, the familiar is named
+		/// (once: TriggerOnce491 is the bool SaveGameManager sets for saves from before the familiar choice).</summary>
+		static List<ScriptNode> IntroScript()
+		{
+			var loaded = new MapLoadedTrigger();
+			var startChoice = new SetBoolAction { VariableName = "StartFamiliarChoice" };
+			loaded.GetConnections(0).Add(startChoice);
+			var chosen = new BoolCondition { VariableName = "FamiliarChoiceCompleted" };
+			var once = new TriggerOnceCondition { ID = 491 };
+			var name = new NameFamiliarAction();
+			chosen.GetConnections(0).Add(once);
+			once.GetConnections(0).Add(name);
+			return new List<ScriptNode> { loaded, startChoice, chosen, once, name };
 		}
 	}
 }
