@@ -18,13 +18,13 @@ namespace MonsterSanctuary.Tests
 		public void NewGameTakesSlotLookAndNameIntoTheIntroArea()
 		{
 			GameHost host = Play.ToMainMenu();
-			Play.NewGame(host, 1, true, "Aria");
+			Play.NewGame(host, 1, true, "Aria");       // typed in lower case
 
 			Assert.Empty(host.Exceptions);
 			Assert.True(GameController.Instance.IsStoryMode);
 			Assert.Equal(1, SaveGameManager.Instance.SaveGameSlot);
 			Assert.Equal(ECharacterVisuals.Female, PlayerController.Instance.CharacterVisuals);
-			Assert.Equal("Aria", PlayerController.Instance.PlayerName);
+			Assert.Equal("aria", PlayerController.Instance.PlayerName);
 			Assert.Equal(100, PlayerController.Instance.Gold);
 			Assert.Equal(4, ProgressManager.Instance.MonsterDatabase.Count);
 			Assert.Equal(Content.IntroArea, GameController.Instance.CurrentSceneName);
@@ -38,21 +38,20 @@ namespace MonsterSanctuary.Tests
 		{
 			GameHost host = Play.ToMainMenu();
 			Play.NewGame(host, 0, false, "Aria");
-			Play.ChooseFamiliar(host);
+			Play.ChooseFamiliar(host, null);
 			Monster familiar = PlayerController.Instance.Monsters.Familiar;
 			Assert.Same(familiar, PlayerController.Instance.Monsters.Active[0]);
 			Assert.Equal(host.Content.Monsters[1].GetComponent<Monster>().ID, familiar.ID);
 			Assert.True(ProgressManager.Instance.GetBool("FamiliarChoiceCompleted"));
 
-			new NameFamiliarAction().StartNode(null);   // the intro script's naming node
 			host.RunFrames(5);
-			Assert.Contains("Wolfy_", host.ScreenText());
+			Assert.Contains("Wolfy_", host.ScreenText());   // the intro script names the familiar
 			Play.Type(host, "\b\b\b\b\bRex\n");
 			Play.Do(host, "Confirm 5");
 
 			Assert.Empty(host.Exceptions);
-			Assert.Equal("Rex", familiar.Name);
-			Assert.Equal("Rex", PlayerController.Instance.Follower.GetComponent<NPC>().NameOverride);
+			Assert.Equal("rex", familiar.Name);
+			Assert.Equal("rex", PlayerController.Instance.Follower.GetComponent<NPC>().NameOverride);
 		}
 	}
 
@@ -92,10 +91,12 @@ namespace MonsterSanctuary.Tests
 					host.Press(step);
 		}
 
-		/// <summary>Types on the keyboard (the name menu takes it directly while the keyboard is in use).</summary>
+		/// <summary>Types with the host's key presses, a letter in lower case ('\b' Backspace, '\n' Return; the name menu takes
+		/// them directly while the keyboard is in use).</summary>
 		public static void Type(GameHost host, string text)
 		{
-			Input.Type(text);
+			foreach (char c in text)
+				host.PressKey(c == '\b' ? "Backspace" : c == '\n' ? "Return" : char.ToUpperInvariant(c).ToString());
 			host.RunFrames(20);
 		}
 
@@ -111,11 +112,15 @@ namespace MonsterSanctuary.Tests
 			Do(host, "Confirm 120");
 		}
 
-		/// <summary>The intro script's cue opens the familiar choice: the second familiar is picked and confirmed.</summary>
-		public static void ChooseFamiliar(GameHost host)
+		/// <summary>The intro script opens the familiar choice: the second familiar is picked and confirmed; then the script
+		/// names it: the typed keys, confirmed (null: left open).</summary>
+		public static void ChooseFamiliar(GameHost host, string typed = "\n")
 		{
-			ProgressManager.Instance.SetBool("StartFamiliarChoice", true);
 			Do(host, "20 Down Confirm 20 Confirm 150");
+			if (typed == null)
+				return;
+			Type(host, typed);
+			Do(host, "Confirm 20");
 		}
 	}
 }

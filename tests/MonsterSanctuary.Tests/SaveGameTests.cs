@@ -35,7 +35,10 @@ namespace MonsterSanctuary.Tests
 			Assert.False(ProgressManager.Instance.GetBool("FamiliarChoiceCompleted"));
 			Assert.Single(Saves("Savegame3.dat"));
 
-			Play.Do(host, "Confirm 30 Confirm 200");
+			Play.Do(host, "Confirm 30");
+			Assert.Equal(8, host.ScreenText().FindAll(t => t == "empty").Count);   // Load Game: eight empty slots, the saved one
+			Assert.Contains("aria", host.ScreenText());                               // with its hero
+			Play.Do(host, "Confirm 200");
 			Assert.Empty(host.Exceptions);
 			Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Exploring));
 			Assert.Equal(Content.IntroArea, GameController.Instance.CurrentSceneName);
@@ -43,6 +46,8 @@ namespace MonsterSanctuary.Tests
 			Assert.Equal(familiarId, PlayerController.Instance.Monsters.Familiar.ID);
 			Assert.Same(PlayerController.Instance.Monsters.Familiar, PlayerController.Instance.Monsters.Active[0]);
 			Assert.True(ProgressManager.Instance.GetBool("FamiliarChoiceCompleted"));
+			Play.Do(host, "Menu 20");
+			Assert.Contains("Wolfy", host.ScreenText());    // the familiar's name, as named
 		}
 
 		[Fact]
