@@ -18,7 +18,7 @@ namespace MonsterSanctuary.Tests
 		public void NewGameTakesSlotLookAndNameIntoTheIntroArea()
 		{
 			GameHost host = Play.ToMainMenu();
-			Play.NewGame(host, 1, true, "Aria");       // typed in lower case
+			Play.NewGame(host, 1, true, "aria");
 
 			Assert.Empty(host.Exceptions);
 			Assert.True(GameController.Instance.IsStoryMode);
@@ -37,7 +37,7 @@ namespace MonsterSanctuary.Tests
 		public void TheChosenFamiliarJoinsFirstAndTakesItsName()
 		{
 			GameHost host = Play.ToMainMenu();
-			Play.NewGame(host, 0, false, "Aria");
+			Play.NewGame(host, 0, false, "aria");
 			Play.ChooseFamiliar(host, null);
 			Monster familiar = PlayerController.Instance.Monsters.Familiar;
 			Assert.Same(familiar, PlayerController.Instance.Monsters.Active[0]);
@@ -46,7 +46,7 @@ namespace MonsterSanctuary.Tests
 
 			host.RunFrames(5);
 			Assert.Contains("Wolfy_", host.ScreenText());   // the intro script names the familiar
-			Play.Type(host, "\b\b\b\b\bRex\n");
+			Play.Type(host, "\b\b\b\b\brex\n");
 			Play.Do(host, "Confirm 5");
 
 			Assert.Empty(host.Exceptions);

@@ -26,7 +26,7 @@ namespace MonsterSanctuary.Tests
 		public void QuitToTitleSavesAndContinueLoadsTheGameBack()
 		{
 			GameHost host = Play.ToMainMenu();
-			Play.NewGame(host, 2, true, "Aria");
+			Play.NewGame(host, 2, true, "aria");
 			Play.ChooseFamiliar(host);
 			int familiarId = PlayerController.Instance.Monsters.Familiar.ID;
 			Quit(host);
@@ -54,7 +54,7 @@ namespace MonsterSanctuary.Tests
 		public void AnUnreadableSaveFallsBackToTheBackupOfTheSaveBefore()
 		{
 			GameHost host = Play.ToMainMenu();
-			Play.NewGame(host, 0, false, "Aria");
+			Play.NewGame(host, 0, false, "aria");
 			Play.ChooseFamiliar(host);
 			Quit(host);
 			Play.Do(host, "Confirm 30 Confirm 200");

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: InputField, a single-line text entry. While focused it takes the characters typed each frame
 // (Input.inputString; '\b' deletes, '\n'/'\r' ends the edit) and Escape cancels the edit (restoring the text it started with).
+// As in Unity, ActivateInputField focuses it at its next LateUpdate, which takes no input yet.
 using System;
 using UnityEngine.Events;
 
@@ -9,6 +10,7 @@ namespace UnityEngine.UI
 	{
 		string currentText = "";
 		string originalText = "";
+		bool activateNext;
 
 		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
@@ -44,16 +46,13 @@ namespace UnityEngine.UI
 
 		public void ActivateInputField()
 		{
-			if (isFocused)
-				return;
-			isFocused = true;
-			wasCanceled = false;
-			originalText = currentText;
+			activateNext = !isFocused;
 		}
 
 		/// <summary>Ends the edit: a cancelled edit gets its starting text back; onEndEdit gets the final text.</summary>
 		public void DeactivateInputField()
 		{
+			activateNext = false;
 			if (!isFocused)
 				return;
 			isFocused = false;
@@ -64,6 +63,14 @@ namespace UnityEngine.UI
 
 		void LateUpdate()
 		{
+			if (activateNext)
+			{
+				activateNext = false;
+				isFocused = true;
+				wasCanceled = false;
+				originalText = currentText;
+				return;
+			}
 			if (!isFocused)
 				return;
 			if (Input.GetKeyDown(KeyCode.Escape))
