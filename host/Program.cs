@@ -5,8 +5,8 @@ using Host;
 /// dotnet run --project host [MainMenu] &lt; commands
 /// No argument opens "MainScene" directly (a test game in the test area); "MainMenu" starts at the title.
 /// Commands, one a line: a Rewired action (Confirm, Cancel, Up, Down, Left, Right, Menu, Interact, Jump, Map, LeftMonster,
-/// RightMonster, BuffInfo, ...) pressed for one frame, or for N frames with "Right 30"; "key NAME" presses a keyboard key (and types its character);
-/// "wait N" runs N frames; "screen" prints the text on screen. The game's log and its state changes go to standard output.
+/// RightMonster, BuffInfo, ...) pressed for one frame, or for N frames with "Right 30"; "key NAME" presses a keyboard key
+/// (and types its character); "wait N" runs N frames; "screen" prints the text on screen. The game's log and its state changes go to standard output.
 /// </summary>
 public static class Program
 {
