@@ -115,6 +115,7 @@ namespace Host
 		static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>
 		{
 			{ typeof(tk2dBaseSprite), typeof(tk2dSprite) },
+			{ typeof(MonsterMenuItem), typeof(MonsterSummary) },   // the per-monster menu shows its monster's summary
 		};
 
 		// Field names -> the kind its users need (MenuListItem.background: its Background is the sliced sprite that lists size).

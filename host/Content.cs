@@ -20,6 +20,8 @@ namespace Host
 		public GameObject Follower;
 		public MapData TestAreaMap;
 		public MapData IntroAreaMap;
+		/// <summary>The player's starting items (InventoryManager.StartingItems), one of each kind the jobs use (see Items).</summary>
+		public readonly List<GameObject> StartingItems = new List<GameObject>();
 
 		public Content()
 		{
@@ -54,6 +56,45 @@ namespace Host
 			Maps.Add(TestAreaMap);
 			IntroAreaMap = Map(IntroArea, mapArea);
 			Maps.Add(IntroAreaMap);
+			Items();
+		}
+
+		/// <summary>One item of each kind: a food, a healing potion (usable in combat), a smoke bomb, a crystal shard (to the test
+		/// area), a craft box (of Test Materials), an egg (of Testling 5), a skill potion, a ring, a catalyst (Testling 7, the test
+		/// game's first monster, into Testling 9), a shift stone and a switch stone.</summary>
+		void Items()
+		{
+			GameObject mend = Asset("Heal", typeof(BaseAction), typeof(ActionHeal));
+			BaseAction heal = mend.GetComponent<BaseAction>();
+			heal.ID = 2101;
+			heal.Name = "Heal";
+			heal.TargetType = ETargetType.SingleAlly;
+			heal.Duration = 1f;
+			mend.GetComponent<ActionHeal>().HealTimings = new List<float> { 0.3f };
+			Referenceables.Add(heal);
+			Item<Food>(3401, "Test Food", f => { f.Stat = EStat.Attack; f.Amount = 5f; });
+			Item<CombatConsumable>(3402, "Test Potion", c => { c.EffectAction = mend; c.Description = "Heals"; });
+			Item<CombatConsumable>(3403, "Test Smoke Bomb", c => { c.RetreatItem = true; c.Description = "Retreat"; });
+			Item<CrystalShard>(3404, "Test Crystal Shard", c => { c.TeleportSceneName = TestArea; c.SpecialHandlingScenes = new List<string>(); });
+			var rewards = new List<GameObject> { Reward };
+			Item<CraftBox>(3405, "Test Craft Box", c => c.Rewards = new List<CraftBox.RewardDefine> { new CraftBox.RewardDefine { CommonRewards = rewards, RareRewards = rewards } });
+			Item<Egg>(3406, "Test Egg", e => e.Monster = Monsters[4]);
+			Item<SkillPotion>(3407, "Test Skill Potion", p => { });
+			Item<Equipment>(3408, "Test Ring", e => { e.Type = Equipment.EquipmentType.Ring; e.Defense = 5; });
+			Item<Catalyst>(3409, "Test Catalyst", c => { c.BaseMonster = Monsters[6]; c.EvolveMonster = Monsters[8]; });
+			Item<ShiftStone>(3410, "Test Shift Stone", s => s.StoneType = ShiftStone.EStoneType.ShiftStone);
+			Item<ShiftStone>(3411, "Test Switch Stone", s => s.StoneType = ShiftStone.EStoneType.SwitchStone);
+		}
+
+		void Item<T>(int id, string name, System.Action<T> setup) where T : BaseItem
+		{
+			GameObject go = Asset(name, typeof(T));
+			T item = go.GetComponent<T>();
+			item.ID = id;
+			item.Name = name;
+			setup(item);
+			Referenceables.Add(item);
+			StartingItems.Add(go);
 		}
 
 		/// <summary>The map data of a one-screen area of the map area, with no icons, doors or encounters.</summary>

@@ -49,6 +49,20 @@ namespace Host
 				Blueprint.Add<MonsterVisuals>(sprite.gameObject);
 			}
 			ui.PopupController.FromMonsterAnimator = Blueprint.Add<tk2dSpriteAnimator>(ui.PopupController.FromMonster.gameObject);  // evolving clones it
+			IngameMenus(ui.IngameMenu);
+		}
+
+		/// <summary>What the in-game menus' objects hold so that each entry can be reached.</summary>
+		static void IngameMenus(IngameMenuController menu)
+		{
+			foreach (MenuListItem slot in menu.Equipment.InventoryItems)
+				slot.DisplayWhenEmpty = true;                       // an empty equipment slot shows "empty" and can be chosen
+			menu.ShiftSelector.MenuList.MaxItemsPerList = 1;        // the light and dark views side by side, a list each
+			menu.BaseMenu.MenuList.SpecialBehaviorOnHorizontalBounds = true;  // Left/Right go over to the monster summaries
+			menu.Map.MaxScrollLeft = -480;                          // the map scrolls a screen either way of the player
+			menu.Map.MaxScrollRight = 480;
+			menu.Map.MaxScrollBottom = -270;
+			menu.Map.MaxScrollTop = 270;
 		}
 
 		static PlayerController BuildPlayer(Content content)
@@ -73,6 +87,7 @@ namespace Host
 			pc.InteractButtonView = Blueprint.Child<ButtonView>(pc.InteractHint, "InteractButtonView");
 			pc.InteractButtonText = Blueprint.Child<tk2dTextMesh>(pc.InteractHint, "InteractButtonText");
 			go.GetComponent<MonsterManager>().DefaultWeapon = content.Weapon;
+			go.GetComponent<InventoryManager>().StartingItems = new List<GameObject>(content.StartingItems);
 			return pc;
 		}
 
