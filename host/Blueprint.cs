@@ -232,7 +232,22 @@ namespace Host
 						if (go.GetComponent(other) == null)
 							Add(go, concrete.ContainsKey(other) ? concrete[other] : other);
 			Art.Dress(c);
+			if (c is MenuList || c is MenuListItem)
+				RestingTweens(go);
 			return c;
+		}
+
+		/// <summary>A list and its items carry their scale and position tweens at rest, as the game's list objects do: the tweens
+		/// wake with the object, so a list that first animates while hidden isn't undone by their Awake (which applies
+		/// TweenData) once it shows.</summary>
+		static void RestingTweens(GameObject go)
+		{
+			if (go.GetComponent<ScaleTween>() != null)
+				return;
+			ScaleTween scale = go.AddComponent<ScaleTween>();
+			scale.TweenData = new ScaleTween.ScaleTweenData { startScale = Vector3.one, endScale = Vector3.one };
+			scale.enabled = false;
+			go.AddComponent<PositionTween>().enabled = false;
 		}
 
 		public static T Add<T>(GameObject go) where T : Component { return (T)Add(go, typeof(T)); }

@@ -27,6 +27,7 @@ public class CombatResultTests
 		host.RunFrames(20);
 		Assert.True(PopupController.Instance.IsOpen);
 		Assert.Contains("Reward", host.ScreenText());
+		Assert.Contains("Continue", host.ScreenText());          // the first popup shows its items too
 		Assert.True(PlayerController.Instance.Gold > gold);
 		Assert.True(PlayerController.Instance.Inventory.GetItemQuantity(host.Content.Reward.GetComponent<BaseItem>()) >= 1);
 

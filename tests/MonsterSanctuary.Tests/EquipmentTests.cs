@@ -38,4 +38,21 @@ public class EquipmentTests
 		Assert.Equal(1, World.Player.Inventory.GetItemQuantity(wand));
 		World.NoExceptions(host);
 	}
+
+	[Fact]
+	public void ARingGoesIntoAnEmptyAccessorySlotAndComesOffAgain()
+	{
+		GameHost host = World.Boot();
+		Equipment ring = InventoryTests.Held<Equipment>(host, "Test Ring");
+		Monster monster = World.Player.Monsters.Active[0];
+		JobKit.Menu(host, 1);            // the first monster's equipment, on the weapon slot
+		JobKit.Press(host, "Down");      // the first accessory slot, empty
+		JobKit.Press(host, "Confirm");   // the inventory's accessories: the ring
+		JobKit.Press(host, "Confirm");
+		Assert.Same(ring, monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Accessorie1));
+		JobKit.Press(host, "Interact");
+		Assert.Null(monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Accessorie1));
+		Assert.Equal(1, World.Player.Inventory.GetItemQuantity(ring));
+		World.NoExceptions(host);
+	}
 }

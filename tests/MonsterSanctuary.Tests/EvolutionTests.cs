@@ -10,16 +10,12 @@ public class EvolutionTests
 		GameHost host = World.Boot();
 		Monster monster = World.Player.Monsters.Active[0];
 		Equipment weapon = monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon);
-		GameObject evolved = host.Content.Monsters[8];
-		Catalyst catalyst = JobKit.Asset<Catalyst>(3301, c =>
-		{
-			c.BaseMonster = host.Content.Monsters.Find(m => m.GetComponent<Monster>().ID == monster.ID);
-			c.EvolveMonster = evolved;
-		});
-		World.Player.Inventory.AddItem(catalyst);
+		Catalyst catalyst = InventoryTests.Held<Catalyst>(host, "Test Catalyst");   // the first monster's
+		GameObject evolved = catalyst.EvolveMonster;
 		JobKit.Put<TreeOfEvolution>(new Vector3(120f, 40f), t => { }).Interact();
 		host.RunFrames(30);
 		JobKit.Press(host, "Confirm");   // "Present a Catalyst ..."
+		Assert.Contains("Test Catalyst", host.ScreenText());
 		JobKit.Press(host, "Confirm");   // the catalyst: choose a monster
 		JobKit.Press(host, "Right");     // the second one is not the catalyst's
 		JobKit.Press(host, "Confirm");
@@ -40,11 +36,12 @@ public class EvolutionTests
 	}
 
 	[Fact]
-	public void AShiftStoneShiftsTheChosenMonsterToTheChosenSide()
+	public void AShiftStoneShiftsTheChosenMonsterToTheChosenSideAndASwitchStoneToTheOther()
 	{
 		GameHost host = World.Boot();
 		Monster monster = World.Player.Monsters.Active[0];
-		ShiftStone stone = JobKit.Asset<ShiftStone>(3302, s => s.StoneType = ShiftStone.EStoneType.ShiftStone);
+		ShiftStone stone = InventoryTests.Held<ShiftStone>(host, "Test Shift Stone");
+		ShiftStone switchStone = InventoryTests.Held<ShiftStone>(host, "Test Switch Stone");
 		InventoryTests.Open(host, stone, 1);
 		JobKit.Press(host, "Confirm");        // the stone: choose a monster
 		JobKit.Press(host, "Confirm");        // the first: light or dark
@@ -53,6 +50,16 @@ public class EvolutionTests
 		Assert.Equal(EShift.Light, monster.Shift);
 		JobKit.Press(host, "Confirm");        // "... has successfully light-shifted!"
 		Assert.Equal(0, World.Player.Inventory.GetItemQuantity(stone));
+
+		JobKit.Press(host, "Cancel");         // back from the monsters to the items
+		InventoryTests.Highlight(host, switchStone);
+		JobKit.Press(host, "Confirm");        // the switch stone: choose a monster
+		JobKit.Press(host, "Confirm");        // the first: the other side is offered
+		JobKit.Press(host, "Confirm");        // "Switch Shift to Dark?"
+		JobKit.Press(host, "Confirm", 420);
+		Assert.Equal(EShift.Dark, monster.Shift);
+		JobKit.Press(host, "Confirm");
+		Assert.Equal(0, World.Player.Inventory.GetItemQuantity(switchStone));
 		World.NoExceptions(host);
 	}
 }

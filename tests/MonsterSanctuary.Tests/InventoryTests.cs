@@ -1,31 +1,49 @@
-using System.Collections.Generic;
 using Host;
 using UnityEngine;
 using Xunit;
 
 public class InventoryTests
 {
-	/// <summary>Gives the player the item and opens the in-game menu's inventory on the item's category (0 eggs, 1 consumables, 2 food).</summary>
+	/// <summary>The item of that name among the test game's starting items (the host's).</summary>
+	public static T Held<T>(GameHost host, string name) where T : BaseItem
+	{
+		return host.Content.StartingItems.Find(g => g.name == name).GetComponent<T>();
+	}
+
+	/// <summary>Opens the in-game menu's inventory on the item's category (0 eggs, 1 consumables, 2 food) and highlights the item.</summary>
 	public static void Open(GameHost host, BaseItem item, int category)
 	{
-		World.Player.Inventory.AddItem(item);
 		JobKit.Menu(host, 0);
 		for (int i = 0; i < category; i++)
 			JobKit.Press(host, "RightMonster");
+		Highlight(host, item);
+	}
+
+	public static void Highlight(GameHost host, BaseItem item)
+	{
+		MenuList list = IngameMenuController.Instance.Inventory.MenuList;
+		for (int i = 0; i < 8 && ((InventoryItem)list.CurrentSelected.Displayable).Item != item; i++)
+			JobKit.Press(host, "Down", 10);
+		Assert.Same(item, ((InventoryItem)list.CurrentSelected.Displayable).Item);
 	}
 
 	static int Owned(BaseItem item) { return World.Player.Inventory.GetItemQuantity(item); }
 
 	[Fact]
-	public void FoodFedToAChosenMonsterRaisesItsStatAndIsUsedUp()
+	public void FoodFromAMonstersMenuRaisesItsStatAndIsUsedUp()
 	{
 		GameHost host = World.Boot();
-		Food cake = JobKit.Asset<Food>(3201, f => { f.Name = "Cake"; f.Stat = EStat.Attack; f.Amount = 7f; });
+		Food cake = Held<Food>(host, "Test Food");
 		Monster monster = World.Player.Monsters.Active[0];
 		int attack = monster.CurrentStats.attack;
-		Open(host, cake, 2);
-		JobKit.Press(host, "Confirm");   // the cake: choose a monster
-		JobKit.Press(host, "Confirm");   // the first one
+		JobKit.Press(host, "Menu");
+		JobKit.Press(host, "Right");     // over to the first monster's summary
+		JobKit.Press(host, "Confirm");   // its menu: Equipment, Skills, Status, Food, Items
+		Assert.Same(monster, IngameMenuController.Instance.MonsterMenu.Monster.GetMonster());
+		for (int i = 0; i < 3; i++)
+			JobKit.Press(host, "Down", 10);
+		JobKit.Press(host, "Confirm");   // the food
+		JobKit.Press(host, "Confirm");   // fed to this monster
 		Assert.Equal(new[] { cake }, monster.RecentMeals);
 		Assert.True(monster.CurrentStats.attack > attack);
 		Assert.Equal(0, Owned(cake));
@@ -36,7 +54,7 @@ public class InventoryTests
 	public void HatchingAnEggAddsItsMonsterAndUsesTheEgg()
 	{
 		GameHost host = World.Boot();
-		Egg egg = JobKit.Asset<Egg>(3202, e => e.Monster = host.Content.Monsters[4]);
+		Egg egg = Held<Egg>(host, "Test Egg");
 		int owned = World.Player.Monsters.TotalCount;
 		Open(host, egg, 0);
 		JobKit.Press(host, "Confirm");        // "Hatch Testling 5 Egg?"
@@ -46,7 +64,7 @@ public class InventoryTests
 		host.RunFrames(20);
 		JobKit.Press(host, "Confirm");        // "Name Testling 5?"
 		Monster hatched = World.Player.Monsters.RecentlyAddedMonster;
-		Assert.Equal(host.Content.Monsters[4].GetComponent<Monster>().ID, hatched.ID);
+		Assert.Equal(egg.Monster.GetComponent<Monster>().ID, hatched.ID);
 		Assert.Equal(owned + 1, World.Player.Monsters.TotalCount);
 		Assert.Equal(0, Owned(egg));
 		World.NoExceptions(host);
@@ -56,8 +74,7 @@ public class InventoryTests
 	public void CraftBoxGivesARareAndCommonRewardsAndIsUsedUp()
 	{
 		GameHost host = World.Boot();
-		var rewards = new List<GameObject> { host.Content.Reward };
-		CraftBox box = JobKit.Asset<CraftBox>(3203, b => b.Rewards = new List<CraftBox.RewardDefine> { new CraftBox.RewardDefine { CommonRewards = rewards, RareRewards = rewards } });
+		CraftBox box = Held<CraftBox>(host, "Test Craft Box");
 		Open(host, box, 1);
 		JobKit.Press(host, "Confirm");   // "Open Craft Box?"
 		JobKit.Press(host, "Confirm");
@@ -79,7 +96,7 @@ public class InventoryTests
 			teleporter.tag = "Teleporter";
 			teleporter.transform.position = new Vector3(400f, 48f);
 		});
-		CrystalShard shard = JobKit.Asset<CrystalShard>(3204, s => { s.TeleportSceneName = Content.TestArea; s.SpecialHandlingScenes = new List<string>(); });
+		CrystalShard shard = Held<CrystalShard>(host, "Test Crystal Shard");
 		Open(host, shard, 1);
 		JobKit.Press(host, "Confirm");        // "Teleport back to Keeper's Stronghold?"
 		JobKit.Press(host, "Confirm", 5);

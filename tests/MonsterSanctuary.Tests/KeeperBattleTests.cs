@@ -51,12 +51,8 @@ public class KeeperBattleTests
 		GameHost host = Fight.Encounter();
 		CombatController combat = Fight.Combat;
 		InventoryManager inventory = PlayerController.Instance.Inventory;
-		GameObject mend = Fight.Skill("Potion", ETargetType.SingleAlly, 0, typeof(ActionHeal));
-		mend.GetComponent<ActionHeal>().HealTimings = new List<float> { 0.3f };
-		CombatConsumable potion = Item("Potion", mend), bomb = Item("Smoke Bomb", null);
-		bomb.RetreatItem = true;
-		inventory.AddItem(potion);
-		inventory.AddItem(bomb);                                 // listed first: the newest item comes first
+		CombatConsumable potion = InventoryTests.Held<CombatConsumable>(host, "Test Potion");
+		CombatConsumable bomb = InventoryTests.Held<CombatConsumable>(host, "Test Smoke Bomb");   // listed first: the newest item comes first
 		host.Press("Confirm");
 		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));
 		Monster first = combat.PlayerMonsters[0];
@@ -83,13 +79,5 @@ public class KeeperBattleTests
 		Assert.Equal(gold, PlayerController.Instance.Gold);
 		Assert.Equal(2, GameController.Instance.EnemiesSpawned.Count(e => e != null && !e.IsDead()));
 		World.NoExceptions(host);
-	}
-
-	static CombatConsumable Item(string name, GameObject effect)
-	{
-		CombatConsumable item = EngineLoop.BuildAsset(() => Blueprint.Build(name, typeof(CombatConsumable))).GetComponent<CombatConsumable>();
-		item.Name = item.Description = name;
-		item.EffectAction = effect;
-		return item;
 	}
 }

@@ -27,6 +27,9 @@ public class MapTests
 		Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.IngameMenu));
 		Assert.True(map.gameObject.activeInHierarchy);
 		Assert.Equal(2, Shown(map.Root.transform));
+		float x = map.Root.transform.localPosition.x;
+		host.Press("Right", 30);                   // scrolls the map to the right
+		Assert.True(map.Root.transform.localPosition.x < x - 5f);
 		host.Press("Cancel");
 		host.RunFrames(10);
 		Assert.True(GameStateManager.Instance.IsExploring());
