@@ -3,12 +3,13 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>"KeeperStronghold_CenterStairwell", the test area: one screen (480 x 320, one minimap cell) with a floor and two
-	/// walls on the ground layer, the map settings (spawn point on the left), an empty tile map, and a wild monster encounter
-	/// on the right.</summary>
+	/// walls on the ground layer, the map settings (spawn point on the left), an empty tile map, a wild monster encounter
+	/// on the right and a Tree of Evolution on the far left.</summary>
 	public static class TestAreaScene
 	{
 		public static readonly Vector3 Spawn = new Vector3(80f, 64f, 0f);
 		public static readonly Vector3 EncounterPosition = new Vector3(300f, 40f, 0f);
+		public static readonly Vector3 TreePosition = new Vector3(40f, 48f, 0f);
 
 		public static void Build(Content content)
 		{
@@ -37,6 +38,11 @@ namespace Host
 			monsterEncounter.EncounterType = EEncounterType.Normal;
 			monsterEncounter.AutoStart = true;
 			monsterEncounter.PredefinedMonsters = new MonsterEncounter.EncounterConfig { level = 5, weight = 1f, Monster = new[] { content.Monsters[0], content.Monsters[1] } };
+
+			GameObject tree = Blueprint.Build("TreeOfEvolution", typeof(TreeOfEvolution), typeof(BoxCollider2D));   // left of the spawn point
+			tree.layer = MainScene.InteractLayer;
+			tree.transform.position = TreePosition;
+			tree.GetComponent<BoxCollider2D>().size = new Vector2(16f, 32f);
 		}
 
 		static void Block(string name, Vector2 center, Vector2 size)

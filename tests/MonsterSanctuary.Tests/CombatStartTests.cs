@@ -103,8 +103,8 @@ public class CombatStartTests
 		MonsterManager party = PlayerController.Instance.Monsters;
 		Assert.Equal(2, Fight.Combat.Enemies.Count);
 		Assert.All(Fight.Combat.Enemies, e => Assert.Equal(12, e.Level));   // the area's spawn level beats the encounter's 5
-		Assert.Contains("Retreat (x0)", host.ScreenText());
-		Assert.True(CombatUIController.Instance.StartMenu.BtnRetreat.IsDisabled, "no smoke bomb, no retreat");
+		Assert.Contains("Retreat (x1)", host.ScreenText());                  // the test game's smoke bomb
+		Assert.False(CombatUIController.Instance.StartMenu.BtnRetreat.IsDisabled);
 
 		host.Press("Confirm");
 		Assert.True(Fight.RunUntil(host, Fight.PlayerChooses, 300));

@@ -12,8 +12,8 @@ public class EvolutionTests
 		Equipment weapon = monster.Equipment.GetEquipment(EquipmentManager.EquipmentSlot.Weapon);
 		Catalyst catalyst = InventoryTests.Held<Catalyst>(host, "Test Catalyst");   // the first monster's
 		GameObject evolved = catalyst.EvolveMonster;
-		JobKit.Put<TreeOfEvolution>(new Vector3(120f, 40f), t => { }).Interact();
-		host.RunFrames(30);
+		host.Press("Left", 20);          // to the test area's Tree of Evolution
+		JobKit.Press(host, "Interact");
 		JobKit.Press(host, "Confirm");   // "Present a Catalyst ..."
 		Assert.Contains("Test Catalyst", host.ScreenText());
 		JobKit.Press(host, "Confirm");   // the catalyst: choose a monster
