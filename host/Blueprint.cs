@@ -237,9 +237,9 @@ namespace Host
 			return c;
 		}
 
-		/// <summary>A list and its items carry their scale and position tweens at rest, as the game's list objects do: the tweens
-		/// wake with the object, so a list that first animates while hidden isn't undone by their Awake (which applies
-		/// TweenData) once it shows.</summary>
+		/// <summary>A list and its items carry their scale and position tweens from the start, at rest: the tweens wake with the
+		/// object, so when a list first opens while its menu is hidden (the evolve menu, the reward popup after a victory), their
+		/// Awake, which applies TweenData, doesn't undo the list's opening tween once the menu shows.</summary>
 		static void RestingTweens(GameObject go)
 		{
 			if (go.GetComponent<ScaleTween>() != null)
