@@ -130,6 +130,7 @@ namespace Host
 		static readonly Dictionary<Type, Type> concrete = new Dictionary<Type, Type>
 		{
 			{ typeof(tk2dBaseSprite), typeof(tk2dSprite) },
+			{ typeof(MonsterMenuItem), typeof(MonsterSummary) },   // the per-monster menu shows its monster's summary
 		};
 
 		// Field names -> the kind its users need (MenuListItem.background: its Background is the sliced sprite that lists size).
@@ -253,7 +254,22 @@ namespace Host
 						if (go.GetComponent(other) == null)
 							Add(go, concrete.ContainsKey(other) ? concrete[other] : other);
 			Art.Dress(c);
+			if (c is MenuList || c is MenuListItem)
+				RestingTweens(go);
 			return c;
+		}
+
+		/// <summary>A list and its items carry their scale and position tweens from the start, at rest: the tweens wake with the
+		/// object, so when a list first opens while its menu is hidden (the evolve menu, the reward popup after a victory), their
+		/// Awake, which applies TweenData, doesn't undo the list's opening tween once the menu shows.</summary>
+		static void RestingTweens(GameObject go)
+		{
+			if (go.GetComponent<ScaleTween>() != null)
+				return;
+			ScaleTween scale = go.AddComponent<ScaleTween>();
+			scale.TweenData = new ScaleTween.ScaleTweenData { startScale = Vector3.one, endScale = Vector3.one };
+			scale.enabled = false;
+			go.AddComponent<PositionTween>().enabled = false;
 		}
 
 		public static T Add<T>(GameObject go) where T : Component { return (T)Add(go, typeof(T)); }
