@@ -45,7 +45,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 
 		/// <summary>For a host that boots again in the same process: every object is destroyed (without messages), and the
-		/// scenes, builders, pending loads and destroys, coroutines, exceptions, quit request, game time and sceneLoaded handlers
+		/// scenes, builders, pending loads and destroys, coroutines, exceptions, quit request, game time, random seed and sceneLoaded handlers
 		/// are forgotten. FrameCount goes on counting.</summary>
 		public static void Reset()
 		{
@@ -75,6 +75,7 @@ namespace UnityEngine
 			Time.deltaTime = 0f;
 			Time.timeScale = 1f;
 			Time.levelLoadTime = 0f;
+			Random.InitState(0);   // a fresh start draws the same numbers, whatever ran before
 			SceneManager.ClearHandlers();
 		}
 
