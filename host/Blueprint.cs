@@ -117,6 +117,7 @@ namespace Host
 			{ typeof(TradeMenu), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its header and gold
 			{ typeof(MultiChoicePopup), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its title
 			{ typeof(LevelSelectMenu), new[] { typeof(MenuList) } },   // its list is on its object (Open never activates it)
+			{ typeof(MonsterArmyMenu), new[] { typeof(UIOpeningAnim) } },   // closing it scales its own object flat, info text and all
 		};
 
 		// Owner type -> its GameObject field the owner's other parts are built under (the game hides that one to hide them all).

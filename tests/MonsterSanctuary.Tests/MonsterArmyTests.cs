@@ -36,6 +36,8 @@ public class MonsterArmyTests
 		Assert.Equal(2 + 2, PlayerController.Instance.Inventory.GetItemQuantity(material));   // one a donation, two for the goal
 		Assert.Equal(1, ProgressManager.Instance.MonsterArmyRewardsClaimed);
 		Assert.True(GameStateManager.Instance.IsExploring());
+		host.RunFrames(30);
+		Assert.DoesNotContain(host.ScreenText(), text => text.StartsWith("Army Strength"));   // the closed menu left the screen
 		World.NoExceptions(host);
 	}
 }
