@@ -34,6 +34,9 @@ public class KeeperBattleTests
 		Fight.Keys(host, "Confirm");                             // "Forfeit Battle?" yes
 		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 200));
 		Assert.False(combat.WonCombat || keeper.IsCompleted);
+		Fight.WalkIntoTheWildMonsters(host);
+		Assert.True(Fight.RunUntil(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120));
+		Assert.Equal(6, host.ScreenText().Count(t => t == "Lvl 10"));   // the party's six: none of the keeper's (level 10 too) stays listed
 		World.NoExceptions(host);
 	}
 

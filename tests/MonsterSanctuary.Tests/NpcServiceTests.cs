@@ -35,6 +35,7 @@ public class NpcServiceTests
 		Assert.Equal(gold - 300 + 45, PlayerController.Instance.Gold);
 		Assert.Equal(1, Inventory.GetItemQuantity(potion));
 		Assert.True(GameStateManager.Instance.IsExploring());
+		Assert.DoesNotContain(host.ScreenText(), t => t == "Sell" || t.StartsWith(PlayerController.Instance.Gold + "^"));   // the closed menu's header and gold
 		World.NoExceptions(host);
 	}
 
@@ -87,6 +88,7 @@ public class NpcServiceTests
 
 		Assert.Equal("Rex", monster.GetName());
 		Assert.True(GameStateManager.Instance.IsExploring());
+		Assert.DoesNotContain(host.ScreenText(), t => t == "Renaming" || t == "Choose monster to rename" || t == "Rename Monster");   // closed popup, selector, name menu
 		World.NoExceptions(host);
 	}
 
@@ -109,6 +111,7 @@ public class NpcServiceTests
 		Assert.DoesNotContain(monster, PlayerController.Instance.Monsters.Inactive);
 		Assert.True(monster.gameObject.activeInHierarchy);
 		Assert.True(GameStateManager.Instance.IsExploring());
+		Assert.DoesNotContain("Monster Farm", host.ScreenText());   // the closed multi-choice popup's title
 		World.NoExceptions(host);
 	}
 }
