@@ -79,6 +79,9 @@ namespace Host
 			ui.OptionsMenu.BaseOptions.SpecialBehaviorOnVerticalBounds = true;
 			ui.OptionsMenu.FooterMenu.SpecialBehaviorOnVerticalBounds = true;
 			ui.IngameMenu.Equipment.FilterMenu.Menu.DisableAtStart = true;   // the filter's entries show once it opens
+			StartCombatMenu start = ui.CombatUI.StartMenu;
+			foreach (MenuListItem button in new[] { start.BtnStart, start.BtnSelectMonster, start.BtnRetreat })
+				button.transform.SetParent(start.Menu.RootElement.transform, false);   // items of its list: closing the list hides them
 		}
 
 		/// <summary>The world's loca data; the online arena's search restart time, name filter list and result rewards; the combat
