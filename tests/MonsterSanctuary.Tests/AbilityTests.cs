@@ -45,6 +45,7 @@ public class AbilityTests
 		host.RunFrames(30);
 		Assert.True(GameStateManager.Instance.IsExploring());
 		Assert.Same(monsters.Active[0], World.Player.Follower.Monster);
+		Assert.DoesNotContain(host.ScreenText(), t => t == "Choose following monster" || t.Contains("Attack"));   // the closed selector and tooltip
 		World.NoExceptions(host);
 	}
 

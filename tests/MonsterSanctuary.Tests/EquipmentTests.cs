@@ -46,6 +46,7 @@ public class EquipmentTests
 		Equipment ring = InventoryTests.Held<Equipment>(host, "Test Ring");
 		Monster monster = World.Player.Monsters.Active[0];
 		JobKit.Menu(host, 1);            // the first monster's equipment, on the weapon slot
+		Assert.DoesNotContain("Mana Regeneration", host.ScreenText());   // the filter's entries show only once it opens
 		JobKit.Press(host, "Down");      // the first accessory slot, empty
 		JobKit.Press(host, "Confirm");   // the inventory's accessories: the ring
 		JobKit.Press(host, "Confirm");

@@ -52,6 +52,7 @@ public class EvolutionTests
 		Assert.Equal(0, World.Player.Inventory.GetItemQuantity(stone));
 
 		JobKit.Press(host, "Cancel");         // back from the monsters to the items
+		Assert.DoesNotContain(host.ScreenText(), t => t.StartsWith("Using "));   // the closed selector's header
 		InventoryTests.Highlight(host, switchStone);
 		JobKit.Press(host, "Confirm");        // the switch stone: choose a monster
 		JobKit.Press(host, "Confirm");        // the first: the other side is offered
