@@ -31,6 +31,7 @@ namespace MonsterSanctuary.Tests
 			int familiarId = PlayerController.Instance.Monsters.Familiar.ID;
 			Quit(host);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<MainMenu>());
+			Assert.DoesNotContain("aria", host.ScreenText());   // nothing of the closed in-game menu over the title
 			Assert.Empty(PlayerController.Instance.Monsters.Active);
 			Assert.False(ProgressManager.Instance.GetBool("FamiliarChoiceCompleted"));
 			Assert.Single(Saves("Savegame3.dat"));
