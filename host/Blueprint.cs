@@ -25,7 +25,7 @@ namespace Host
 		static readonly Dictionary<string, Type[]> gameObjectParts = new Dictionary<string, Type[]>
 		{
 			{ "MenuItemPrefab", new[] { typeof(MenuListItem) } },
-			{ "CombatMenu.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },
+			{ "CombatUIController.Menu/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },   // its list is on its object
 			{ "CombatUIController.LevelSelect/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(CombatMenuItem) } },   // its list is on its object
 			{ "MonsterSelector.MenuList/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(MonsterSelectorView) } },
 			{ "UIController.ChampionChallenge/MenuItemPrefab", new[] { typeof(MenuListItem), typeof(ChampionSummary) } },  // its list is on its object
@@ -70,7 +70,7 @@ namespace Host
 		// Prefab keys (as above) -> what the prefab's wired parts further carry.
 		static readonly Dictionary<string, Action<GameObject>> finishers = new Dictionary<string, Action<GameObject>>
 		{
-			{ "CombatMenu.MenuList/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
+			{ "CombatUIController.Menu/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
 			{ "CombatUIController.LevelSelect/MenuItemPrefab", go => Add(go.GetComponent<MenuListItem>().Text.gameObject, typeof(TextFontAdjuster)) },
 			{ "MonsterArmyMenu.DonateMonsterMenu/MenuItemPrefab", go => new Wiring().Fill(Add(go.GetComponent<MenuListItem>().IconGO, typeof(MonsterPortrait))) },
 		};
@@ -90,7 +90,7 @@ namespace Host
 			{ typeof(MonsterStartCombatSummary), new[] { typeof(ColorTweenOverwriter), typeof(MenuListItem) } },   // its MenuItem is itself
 			{ typeof(CombatItemMenu), new[] { typeof(MenuList) } },   // its list is on its object (Open never activates it)
 			{ typeof(CombatMenuItem), new[] { typeof(MenuListItem) } },
-			{ typeof(CombatMenu), new[] { typeof(tk2dSlicedSprite) } },
+			{ typeof(CombatMenu), new[] { typeof(tk2dSlicedSprite), typeof(MenuList) } },   // its list is on its object: closing the list hides the portraits and mana bars
 			{ typeof(ResultScreen), new[] { typeof(tk2dSprite) } },
 			{ typeof(DamageNumber), new[] { typeof(tk2dTextMesh) } },
 			{ typeof(LevelUpAnim), new[] { typeof(tk2dTextMesh) } },

@@ -37,7 +37,7 @@ public class CombatResultTests
 		Assert.Contains("Exp reward: " + exp, host.ScreenText());
 		Fight.Keys(host, "Confirm", "Confirm");                  // grant the rest at once, close
 		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 120));
-		Assert.DoesNotContain("Retreat (x1)", host.ScreenText());   // the start menu's button went with its closed list
+		Assert.DoesNotContain(host.ScreenText(), t => t == "Retreat (x1)" || t == party[1].CurrentMana.ToString());   // the start menu's button, the combat menu's mana bars: gone with their closed lists
 		Assert.Equal(expBefore + exp, party[5].CurrentExp);      // the backups too
 		Assert.Equal(11, party[0].Level);
 		Assert.Equal(points + 1, party[0].SkillManager.SkillPoints);
