@@ -54,6 +54,7 @@ namespace Host
 			mapArea.GetComponent<MapArea>().Name = "Keeper Stronghold";
 			mapArea.GetComponent<MapArea>().BGM = AudioClip.Create("Keeper Stronghold", 600000, 2, 1000, false);   // the area's music, blank
 			TestAreaMap = Map(TestArea, mapArea);
+			TestAreaMap.HasTeleporter = true;   // in its one cell
 			Maps.Add(TestAreaMap);
 			IntroAreaMap = Map(IntroArea, mapArea);
 			Maps.Add(IntroAreaMap);
@@ -164,7 +165,7 @@ namespace Host
 			SkillManager skills = go.GetComponent<SkillManager>();
 			skills.BaseSkills = new List<GameObject> { baseSkill };
 			skills.AISkills = new List<GameObject> { baseSkill };
-			go.GetComponent<SkillTree>().Tier1Skills = new List<GameObject> { treeSkill };
+			go.GetComponent<SkillTree>().Tier1Skills = new List<GameObject> { treeSkill, baseSkill };   // the game keeps base skills in the first tier
 			Referenceables.Add(monster);
 			return go;
 		}

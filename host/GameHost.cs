@@ -91,12 +91,13 @@ namespace Host
 		}
 
 		/// <summary>Holds a keyboard key (by the name the options menu shows) for the frames, then lets go. As on a keyboard, a
-		/// printable key types its character (a letter in lower case), Backspace '\b' and Return '\n'.</summary>
+		/// printable key types its character (a letter in lower case), Backspace '\b' and Return '\n'; a key the keyboard hasn't
+		/// does nothing.</summary>
 		public void PressKey(string key, int frames = 1)
 		{
 			Settle("key " + key);
 			ReInput.Feed.PressKey(key);
-			string typed = key.Length == 1 ? key.ToLowerInvariant() : key == "Space" ? " " : key == "Backspace" ? "\b" : key == "Return" ? "\n" : "";
+			string typed = key.Length == 1 && char.IsLetterOrDigit(key, 0) ? key.ToLowerInvariant() : key == "Space" ? " " : key == "Backspace" ? "\b" : key == "Return" ? "\n" : "";
 			Input.Type(typed);
 			RunFrames(frames);
 			ReInput.Feed.ReleaseKey(key);

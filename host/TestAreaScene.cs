@@ -4,12 +4,13 @@ namespace Host
 {
 	/// <summary>"KeeperStronghold_CenterStairwell", the test area: one screen (480 x 320, one minimap cell) with a floor and two
 	/// walls on the ground layer, the map settings (spawn point on the left), an empty tile map, a wild monster encounter
-	/// on the right and a Tree of Evolution on the far left.</summary>
+	/// on the right, a Tree of Evolution on the far left and a teleporter on the far right (where crystal shards bring you).</summary>
 	public static class TestAreaScene
 	{
 		public static readonly Vector3 Spawn = new Vector3(80f, 64f, 0f);
 		public static readonly Vector3 EncounterPosition = new Vector3(300f, 40f, 0f);
 		public static readonly Vector3 TreePosition = new Vector3(40f, 48f, 0f);
+		public static readonly Vector3 TeleporterPosition = new Vector3(400f, 48f, 0f);
 
 		public static void Build(Content content)
 		{
@@ -43,6 +44,12 @@ namespace Host
 			tree.layer = MainScene.InteractLayer;
 			tree.transform.position = TreePosition;
 			tree.GetComponent<BoxCollider2D>().size = new Vector2(16f, 32f);
+
+			GameObject teleporter = Blueprint.Build("Teleporter", typeof(GameController).Assembly.GetType("Teleporter"), typeof(BoxCollider2D));
+			teleporter.tag = "Teleporter";
+			teleporter.layer = MainScene.InteractLayer;
+			teleporter.transform.position = TeleporterPosition;
+			teleporter.GetComponent<BoxCollider2D>().size = new Vector2(16f, 32f);
 		}
 
 		static void Block(string name, Vector2 center, Vector2 size)

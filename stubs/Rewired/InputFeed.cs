@@ -45,7 +45,7 @@ namespace Rewired
 		{
 			int key = KeyboardKeys.Id(keyName);
 			lastActive = ReInput.controllers.Keyboard;
-			if (InputMapper.Default.Listening)
+			if (InputMapper.Default.Listening && key >= 0)
 				InputMapper.Default.Assign(key);
 			else
 				Set(Get(keys, key), 1f);

@@ -27,7 +27,7 @@ namespace Rewired
 				if (pair.Value == name)
 					return pair.Key;
 			}
-			throw new KeyNotFoundException("No keyboard key named " + name);
+			return -1;   // no key of this keyboard: no map binds it, so pressing it is passed over
 		}
 	}
 }

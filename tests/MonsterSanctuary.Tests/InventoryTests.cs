@@ -89,13 +89,6 @@ public class InventoryTests
 	public void CrystalShardTeleportsToTheStrongholdsTeleporterAndIsUsedUp()
 	{
 		GameHost host = World.Boot();
-		EngineLoop.RegisterScene(Content.TestArea, () =>   // the stronghold (the test area) with the teleporter a shard brings you to
-		{
-			TestAreaScene.Build(host.Content);
-			GameObject teleporter = Blueprint.Build("Teleporter", typeof(GameController).Assembly.GetType("Teleporter"));
-			teleporter.tag = "Teleporter";
-			teleporter.transform.position = new Vector3(400f, 48f);
-		});
 		CrystalShard shard = Held<CrystalShard>(host, "Test Crystal Shard");
 		Open(host, shard, 1);
 		JobKit.Press(host, "Confirm");        // "Teleport back to Keeper's Stronghold?"
@@ -104,7 +97,7 @@ public class InventoryTests
 		Assert.Equal(0, Owned(shard));
 		host.RunFrames(120);
 		Assert.True(GameStateManager.Instance.IsExploring());
-		Assert.InRange(World.Player.PlayerPosition.x, 390f, 410f);
+		Assert.Equal(TestAreaScene.TeleporterPosition.x, World.Player.PlayerPosition.x);   // at the stronghold's (the test area's) teleporter
 		World.NoExceptions(host);
 	}
 }

@@ -46,7 +46,9 @@ namespace MonsterSanctuary.Tests
 
 			host.RunFrames(5);
 			Assert.Contains("Wolfy_", host.ScreenText());   // the intro script names the familiar
-			Play.Type(host, "\b\b\b\b\brex\n");
+			Play.Type(host, "\b\b\b\b\brex");
+			host.PressKey("@");                             // no key of the keyboard: passed over
+			Play.Type(host, "\n");
 			Play.Do(host, "Confirm 5");
 
 			Assert.Empty(host.Exceptions);

@@ -47,6 +47,9 @@ namespace MonsterSanctuary.Tests
 			Assert.Equal(familiarId, PlayerController.Instance.Monsters.Familiar.ID);
 			Assert.Same(PlayerController.Instance.Monsters.Familiar, PlayerController.Instance.Monsters.Active[0]);
 			Assert.True(ProgressManager.Instance.GetBool("FamiliarChoiceCompleted"));
+			SkillManager skills = PlayerController.Instance.Monsters.Familiar.SkillManager;
+			Assert.Equal(0, skills.SkillPoints);                          // its base skill is back in the tree, as in a fresh game
+			Assert.Contains(skills.Actions, action => action.Name == "Strike");
 			Play.Do(host, "Menu 20");
 			Assert.Contains("Wolfy", host.ScreenText());    // the familiar's name, as named
 		}

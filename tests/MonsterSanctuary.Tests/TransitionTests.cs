@@ -33,14 +33,13 @@ public class TransitionTests
 	[Fact]
 	public void TeleporterTakesThePlayerToAnotherVisitedTeleporter()
 	{
-		GameHost host = World.Boot(h => h.Content.TestAreaMap.HasTeleporter = true);
+		GameHost host = World.Boot();
 		System.Type teleporter = typeof(Interactable).Assembly.GetType("Teleporter");   // internal class
-		World.Put(teleporter, new Vector2(100f, 48f), new Vector2(16f, 32f), MainScene.InteractLayer, c => { });
 		MapData east = World.Area(host, East, new Vector2(3f, 0f), false, () =>
 			World.Put(teleporter, new Vector2(350f, 48f), new Vector2(16f, 32f), MainScene.InteractLayer, c => c.tag = "Teleporter"));
 		east.HasTeleporter = true;
 		World.Player.Minimap.CreateMinimapEntry(east).ExploreAll();
-		World.StandAt(host, 100f);
+		World.StandAt(host, TestAreaScene.TeleporterPosition.x);   // at the test area's own
 		host.Press("Interact");
 		host.RunFrames(20);
 		Assert.True(GameStateManager.Instance.State.IsState(GameStateManager.GameStates.IngameMenu));
