@@ -8,7 +8,7 @@
 // Action names are InputController's: Confirm, Cancel, Jump, Interact, Menu, Vertical, Horizontal, RightMonster, LeftMonster,
 // BuffInfo, Map, ToggleDirectKeyboardInput, MouseLeftButton, MouseHorizontal, MouseVertical. Key names are those the options menu
 // shows: "A".."Z", "0".."9", "Return", "Escape", "Space", "Tab", "Backspace", "Up Arrow", "Down Arrow", "Left Arrow", "Right Arrow",
-// "Left Shift", "Right Shift", "Left Control", "Right Control".
+// "Left Shift", "Right Shift", "Left Control", "Right Control"; any other name is a key this keyboard hasn't, and drives nothing.
 // Like UnityEngine.Input: a change made between frames shows as GetButtonDown/GetButtonUp (and in GetAxisPrev) during the next
 // EngineLoop frame only; GetButton and GetAxis follow the held state.
 using System.Collections.Generic;
