@@ -150,6 +150,8 @@ namespace Host
 			attack.Description = "Breaks cracked walls and lights torches.";
 			attack.HitTimings = new List<float> { 0.3f };
 			attack.InteractableTypes = new List<InteractableType> { default(InteractableType) };
+			attack.AnimElement = Asset("Attack Swing", typeof(AnimElement));   // blank: what a pushed crate reads the attack's direction from
+			attack.Triggers = new List<AttackAbility.AnimElementTriggers> { new AttackAbility.AnimElementTriggers { Overrides = new List<AnimElementOverride>() } };
 			go.GetComponent<BoxCollider2D>().size = new Vector2(24f, 24f);
 			go.GetComponent<tk2dClippedSprite>().dimensions = new Vector2(32f, 32f);
 			Monster monster = go.GetComponent<Monster>();

@@ -32,6 +32,18 @@ public class AbilityTests
 	}
 
 	[Fact]
+	public void FollowerAttackPushesACrateAway()
+	{
+		GameHost host = World.Boot();
+		MoveableObstacle crate = World.Put<MoveableObstacle>(new Vector2(120f, 48f), new Vector2(32f, 32f), MainScene.InteractLayer);
+		host.RunFrames(2);
+		host.Press("Interact");
+		host.RunFrames(90);
+		Assert.Equal(152f, crate.transform.position.x, 1);   // a block's width onward, away from the player
+		World.NoExceptions(host);
+	}
+
+	[Fact]
 	public void FollowerSwitchThroughTheMonsterSelector()
 	{
 		GameHost host = World.Boot();
