@@ -154,8 +154,11 @@ namespace Host
 			gc.ProgressManager = Blueprint.Child<ProgressManager>(go, "ProgressManager");
 			gc.Prefabs = Blueprint.Child<Prefabs>(go, "Prefabs");
 			gc.Audio = Blueprint.Child<AudioController>(go, "AudioController");
-			gc.Audio.Intro = AudioClip.Create("Intro", 600000, 2, 1000, false);   // blank, as every clip here: ten minutes at 1000 samples a second
 			gc.SFX = Blueprint.Child<SFXController>(go, "SFXController");
+			foreach (Component c in new Component[] { gc.Audio, gc.SFX })   // the themes and sound effects
+				foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+					if (f.FieldType == typeof(AudioClip))
+						f.SetValue(c, AudioClip.Create(f.Name, 600000, 2, 1000, false));   // blank, as every clip here: ten minutes at 1000 samples a second
 			gc.MonsterJournalList = new List<GameObject>(content.Monsters);
 			gc.WorldData.Referenceables = new List<Referenceable>(content.Referenceables);
 			gc.WorldData.Maps = new List<MapData>(content.Maps);

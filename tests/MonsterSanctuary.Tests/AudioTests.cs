@@ -29,11 +29,11 @@ public class AudioTests
 	public void AreaMusicFadesIntoTheBattleThemeAndResumesWhereItStoppedAfterTheFight()
 	{
 		GameHost host = World.Boot();
-		AudioClip area = Audio.CurrentLevelBGM, battle = Clip("Battle", 600);   // the test area's music, which its MapSettings started
+		AudioClip area = Audio.CurrentLevelBGM, battle = Audio.Combat;   // the test area's music, which its MapSettings started
 		Assert.NotNull(area);
+		Assert.NotNull(battle);
 		AudioSource areaMusic = Source(area);
 		Assert.InRange(Volume(areaMusic), -79f, -1f);              // fading in
-		Audio.Combat = battle;
 		host.RunFrames(60);
 		Assert.True(areaMusic.isPlaying);
 		Assert.Equal(0f, Volume(areaMusic));
@@ -58,6 +58,21 @@ public class AudioTests
 		Assert.InRange(areaMusic.timeSamples, pausedAt + 1000, pausedAt + 1100);
 		Assert.Equal(0f, Volume(areaMusic));
 		Assert.Equal(-80f, Volume(battleMusic));
+	}
+
+	[Fact]
+	public void ARetreatFromTheBattleThemeFadesBackToTheAreaMusic()
+	{
+		GameHost host = Fight.Encounter();
+		AudioSource battleMusic = Source(Audio.Combat), areaMusic = Source(Audio.CurrentLevelBGM);
+		Assert.True(battleMusic.isPlaying && !areaMusic.isPlaying);
+		Fight.Keys(host, "Down", "Down", "Confirm", "Confirm");   // Retreat, "Use Smoke Bomb to retreat?" yes
+		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 300), "the player retreats");
+		host.RunFrames(63);
+		Assert.True(areaMusic.isPlaying);
+		Assert.Equal(0f, Volume(areaMusic));
+		Assert.Equal(-80f, Volume(battleMusic));
+		World.NoExceptions(host);
 	}
 
 	[Fact]
