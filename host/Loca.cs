@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Host
 {
 	/// <summary>The loca data the scene's WorldData holds (its LocaData list, which the game turns into its dictionary on
-	/// waking): the texts the host's scenes show (the main menu, the options' captions and values, the save slot menu) in
-	/// English and German.</summary>
+	/// waking): the texts the host's scenes show (the main menu, the other menus' fixed entries, the options' captions and
+	/// values, the save slot menu) in English and German.</summary>
 	public static class Loca
 	{
 		static readonly string[] EnglishGerman =
@@ -16,6 +16,17 @@ namespace Host
 			"Credits", "Mitwirkende",
 			"Exit", "Beenden",
 			"Monster Sanctuary is in early access. Thank you for playing!", "Monster Sanctuary ist im Early Access. Danke fürs Spielen!",
+			// the in-game menu, the combat start menu and the Monster Army menu
+			"Inventory", "Inventar",
+			"Equipment", "Ausrüstung",
+			"Skills", "Fähigkeiten",
+			"Party", "Gruppe",
+			"Monster Journal", "Monster-Tagebuch",
+			"Talk", "Reden",
+			"Quit", "Beenden",
+			"Select Monster", "Monster wählen",
+			"Donate Egg", "Ei spenden",
+			"Donate Monster", "Monster spenden",
 			// the save slot menu
 			"Select save slot", "Speicherplatz wählen",
 			"Load Game", "Spiel laden",

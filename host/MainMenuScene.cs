@@ -30,6 +30,7 @@ namespace Host
 				// A slot shows with or without a save: its item's text is the slot's empty tag ("empty").
 				slot.GetComponent<MenuListItem>().DisplayWhenEmpty = true;
 				Fields.Set(slot.GetComponent<MenuListItem>(), "text", slot.GetComponent<SaveGameSlot>().EmptyTag);
+				slot.GetComponent<SaveGameSlot>().EmptyTag.gameObject.AddComponent<Localizer>();  // relocalized on a language change
 				return slot;
 			});
 			menu.Credits = Blueprint.Child<Credits>(go, "Credits");

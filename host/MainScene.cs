@@ -59,6 +59,27 @@ namespace Host
 			MenuSettings(ui);
 			AsTheSceneHolds(content, gc, ui);
 			IngameMenus(ui.IngameMenu);
+			Captions(ui);
+		}
+
+		/// <summary>The captions of the menus' fixed entries, each held by its item's text with a Localizer, as the main menu's.</summary>
+		static void Captions(UIController ui)
+		{
+			IngameBaseMenu menu = ui.IngameMenu.BaseMenu;
+			MonsterArmyMenu army = ui.MonsterArmy;
+			var captions = new Dictionary<MenuListItem, string>
+			{
+				{ menu.MenuItemInventory, "Inventory" }, { menu.MenuItemEquipment, "Equipment" }, { menu.MenuItemSkills, "Skills" },
+				{ menu.MenuItemParty, "Party" }, { menu.MenuItemStatus, "Status" }, { menu.MenuItemMonsterJournal, "Monster Journal" },
+				{ menu.MenuItemTalk, "Talk" }, { menu.MenuItemMap, "Map" }, { menu.MenuItemOptions, "Options" }, { menu.MenuItemQuit, "Quit" },
+				{ ui.CombatUI.StartMenu.BtnStart, "Start" }, { ui.CombatUI.StartMenu.BtnSelectMonster, "Select Monster" },
+				{ army.DonateEggButton, "Donate Egg" }, { army.DonateMonsterButton, "Donate Monster" }, { army.QuitButton, "Quit" },
+			};
+			foreach (KeyValuePair<MenuListItem, string> caption in captions)
+			{
+				caption.Key.Text.text = caption.Value;
+				caption.Key.Text.gameObject.AddComponent<Localizer>();
+			}
 		}
 
 		/// <summary>The global script's one mission, so Talk has one to run: a line of dialogue.</summary>
@@ -82,6 +103,9 @@ namespace Host
 			StartCombatMenu start = ui.CombatUI.StartMenu;
 			foreach (MenuListItem button in new[] { start.BtnStart, start.BtnSelectMonster, start.BtnRetreat })
 				button.transform.SetParent(start.Menu.RootElement.transform, false);   // items of its list: closing the list hides them
+			IngameBaseMenu baseMenu = ui.IngameMenu.BaseMenu;
+			foreach (MenuListItem entry in baseMenu.GetComponentsInChildren<MenuListItem>(true))
+				entry.transform.SetParent(baseMenu.MenuList.RootElement.transform, false);   // so are the in-game menu's entries
 		}
 
 		/// <summary>The world's loca data; the online arena's search restart time, name filter list and result rewards; the combat
