@@ -104,6 +104,8 @@ public class CombatStartTests
 		Assert.Equal(2, Fight.Combat.Enemies.Count);
 		Assert.All(Fight.Combat.Enemies, e => Assert.Equal(12, e.Level));   // the area's spawn level beats the encounter's 5
 		Assert.Contains("Retreat (x1)", host.ScreenText());                  // the test game's smoke bomb
+		Assert.Contains("Start", host.ScreenText());
+		Assert.Contains("Select Monster", host.ScreenText());
 		Assert.False(CombatUIController.Instance.StartMenu.BtnRetreat.IsDisabled);
 
 		host.Press("Confirm");

@@ -22,6 +22,8 @@ public class IngameMenuTests
 		Monster first = Active[0], fourth = Active[3];
 
 		Open(host, 3);                              // Party: the first monster's summary is selected
+		Assert.Superset(new HashSet<string> { "Inventory", "Equipment", "Skills", "Party", "Status", "Monster Journal", "Talk", "Map",
+			"Options", "Quit" }, new HashSet<string>(host.ScreenText()));   // the menu's entries, captioned
 		NpcStage.Press(host, "Confirm");
 		NpcStage.Press(host, "Down");               // the summary below it: the fourth
 		NpcStage.Press(host, "Confirm");
@@ -30,7 +32,7 @@ public class IngameMenuTests
 		Assert.Same(fourth, Active[0]);
 		Assert.Same(first, Active[3]);
 		Assert.True(GameStateManager.Instance.IsExploring());
-		Assert.DoesNotContain(host.ScreenText(), t => t == first.GetName() || t == PlayerController.Instance.PlayerName);   // nothing of the menu left
+		Assert.DoesNotContain(host.ScreenText(), t => t == first.GetName() || t == PlayerController.Instance.PlayerName || t == "Talk");   // nothing of the menu left
 		World.NoExceptions(host);
 	}
 

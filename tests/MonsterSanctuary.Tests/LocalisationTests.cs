@@ -18,7 +18,8 @@ public class LocalisationTests
 
 		Assert.Equal(ELanguage.German, OptionsManager.Instance.GetLanguage());
 		Assert.Superset(new HashSet<string> { "Sprache", "Kampfgeschwindigkeit", "Deutsch", "An", "Neues Spiel", "Optionen" }, new HashSet<string>(host.ScreenText()));
-		MonsterSanctuary.Tests.Play.Do(host, "Cancel 10 Cancel 30");   // closing the options saves them
+		MonsterSanctuary.Tests.Play.Do(host, "Cancel 10 Cancel 30 Up 5 Up 5 Confirm 30");   // closing the options saves them; New Game
+		Assert.Contains("leer", host.ScreenText());                       // the save slots' empty tag at once
 		World.NoExceptions(host);
 
 		host = MonsterSanctuary.Tests.Play.ToMainMenu();                 // a restart

@@ -15,6 +15,7 @@ public class MonsterArmyTests
 		int gold = PlayerController.Instance.Gold;
 
 		NpcStage.Press(host, "Interact");
+		Assert.Superset(new HashSet<string> { "Donate Egg", "Donate Monster", "Quit" }, new HashSet<string>(host.ScreenText()));
 		NpcStage.Press(host, "Down");               // Donate Monster (no eggs to donate)
 		foreach (Monster monster in donated)
 		{
