@@ -116,6 +116,7 @@ namespace Host
 			{ typeof(IngameMenuSummary), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides it all
 			{ typeof(TradeMenu), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its header and gold
 			{ typeof(MultiChoicePopup), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its title
+			{ typeof(OptionPopup), new[] { typeof(MenuList) } },   // its list is on its object: closing the list hides its header
 			{ typeof(LevelSelectMenu), new[] { typeof(MenuList) } },   // its list is on its object (Open never activates it)
 			{ typeof(MonsterArmyMenu), new[] { typeof(UIOpeningAnim) } },   // closing it scales its own object flat, info text and all
 		};

@@ -103,16 +103,18 @@ namespace Host
 			released.Add("key " + key);
 		}
 
-		/// <summary>The text of every active text mesh, top to bottom (by world y), then left to right; texts tweened out of
-		/// sight (scaled flat or faded to nothing) are left out.</summary>
+		/// <summary>The text of every active text mesh in the camera's view, top to bottom (by world y), then left to right; texts
+		/// tweened out of sight (scaled flat, faded to nothing or moved off the screen) are left out.</summary>
 		public List<string> ScreenText()
 		{
+			GameObject eye = GameObject.FindWithTag("MainCamera");
+			tk2dCamera camera = eye != null ? eye.GetComponent<tk2dCamera>() : null;
 			var shown = new List<KeyValuePair<Vector3, string>>();
 			foreach (tk2dTextMesh t in UnityEngine.Object.FindObjectsOfType(typeof(tk2dTextMesh)))
-				if (t.enabled && Visible(t.transform, t.text, t.color))
+				if (t.enabled && Visible(t.transform, t.text, t.color, camera))
 					shown.Add(new KeyValuePair<Vector3, string>(t.transform.position, t.text));
 			foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
-				if (Visible(t.transform, t.text, t.color))
+				if (Visible(t.transform, t.text, t.color, camera))
 					shown.Add(new KeyValuePair<Vector3, string>(t.transform.position, t.text));
 			var order = new List<int>();
 			for (int i = 0; i < shown.Count; i++)
@@ -122,10 +124,13 @@ namespace Host
 			return order.ConvertAll(i => shown[i].Value);
 		}
 
-		static bool Visible(Transform t, string text, Color color)
+		/// <summary>A text shows unless empty, scaled flat, faded or out of the camera's view: the screen's rectangle (its
+		/// tk2dCamera's extents, zoomed) around the camera, which the UI follows (the UI's origin is the screen's centre).</summary>
+		static bool Visible(Transform t, string text, Color color, tk2dCamera camera)
 		{
 			Vector3 scale = t.lossyScale;
-			return !string.IsNullOrEmpty(text) && scale.x != 0f && scale.y != 0f && color.a > 0f;
+			return !string.IsNullOrEmpty(text) && scale.x != 0f && scale.y != 0f && color.a > 0f
+				&& (camera == null || camera.ScreenExtents.Contains((t.position - camera.transform.position) * camera.ZoomFactor));
 		}
 
 		/// <summary>Once the GameStateManager is awake (scene loads come before Start), reports its state changes.</summary>

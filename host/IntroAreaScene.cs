@@ -12,6 +12,7 @@ namespace Host
 			TestAreaScene.Build(content);
 			Object.FindObjectOfType<MapSettings>().MapData = content.IntroAreaMap;
 			KeepersIntro intro = Blueprint.Build("KeepersIntro", typeof(KeepersIntro)).GetComponent<KeepersIntro>();
+			intro.transform.position = new Vector3(240f, 160f);   // the area's middle, in the camera's view
 			intro.FamiliarButtons = new List<SelectFamiliarButton>();
 			for (int i = 0; i < 3; i++)
 			{
@@ -24,6 +25,9 @@ namespace Host
 			intro.FirstEncounter = Object.FindObjectOfType<MonsterEncounter>();
 			intro.IntroScript = Blueprint.Child<ScriptOwner>(intro.gameObject, "IntroScript");
 			intro.IntroScript.Nodes.AddRange(IntroScript());
+			intro.FamiliarInfoRoot = new GameObject("FamiliarInfoRoot");
+			intro.FamiliarInfoRoot.transform.SetParent(intro.transform, false);
+			intro.FamiliarName = Blueprint.Child<tk2dTextMesh>(intro.FamiliarInfoRoot, "FamiliarName");   // hidden with the info it heads
 			new Wiring().Fill(intro.GetComponentsInChildren<Component>(true));
 		}
 

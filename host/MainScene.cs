@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -59,6 +60,7 @@ namespace Host
 			MenuSettings(ui);
 			AsTheSceneHolds(content, gc, ui);
 			IngameMenus(ui.IngameMenu);
+			AtTheEdges(ui.CombatUI);
 		}
 
 		/// <summary>The global script's one mission, so Talk has one to run: a line of dialogue.</summary>
@@ -102,6 +104,25 @@ namespace Host
 			result.MasterRewards = new List<GameObject> { content.Reward };
 		}
 
+		/// <summary>The panels the game hides by sliding them their own size off the screen (480x270 px around the UI's origin)
+		/// sit at that edge: the tooltips at the bottom, the combo view and message and the monster info at a side; the start
+		/// menu's summaries, which slide 210 px aside, a column in from either side.</summary>
+		static void AtTheEdges(CombatUIController combat)
+		{
+			AtEdge(combat.ItemTooltip, combat.ItemTooltip.Root, 0f, -1f);
+			AtEdge(combat.Tooltip, combat.Tooltip.Root, 0f, -1f);
+			AtEdge(combat.ComboView, combat.ComboView.Background, 1f, 0f);
+			AtEdge(combat.ComboMessage, combat.ComboMessage.Background, 1f, 0f);
+			AtEdge(combat.MonsterInfo, combat.MonsterInfo.Background, 1f, 0f);
+			foreach (MonsterStartCombatSummary summary in combat.StartMenu.Monsters.Concat(combat.StartMenu.Enemies))
+				summary.transform.localPosition = new Vector3(100f, 0f);
+		}
+
+		static void AtEdge(Component panel, tk2dBaseSprite background, float x, float y)
+		{
+			panel.transform.localPosition = new Vector3(x * (240f - background.dimensions.x / 2f), y * (135f - background.dimensions.y / 2f));
+		}
+
 		/// <summary>What the in-game menus' objects hold so that each entry can be reached.</summary>
 		static void IngameMenus(IngameMenuController menu)
 		{
@@ -109,6 +130,7 @@ namespace Host
 				slot.DisplayWhenEmpty = true;                       // an empty equipment slot shows "empty" and can be chosen
 			menu.ShiftSelector.MenuList.MaxItemsPerList = 1;        // the light and dark views side by side, a list each
 			menu.BaseMenu.MenuList.SpecialBehaviorOnHorizontalBounds = true;  // Left/Right go over to the monster summaries
+			menu.Summary.MonsterTooltip.transform.SetParent(menu.Summary.MonsterTooltipAnim.transform, false);  // the reserve's tooltip: hidden with its anim
 			menu.Map.MaxScrollLeft = -480;                          // the map scrolls a screen either way of the player
 			menu.Map.MaxScrollRight = 480;
 			menu.Map.MaxScrollBottom = -270;
