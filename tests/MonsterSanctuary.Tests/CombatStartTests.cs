@@ -112,7 +112,12 @@ public class CombatStartTests
 		Assert.Equal(party.Active.Skip(3), Fight.Combat.BackupPlayerMonsters);
 		Assert.All(Fight.Combat.PlayerMonsters, m => Assert.True(m.gameObject.activeSelf && m.CurrentHealth == m.MaxHealth));
 		Assert.Same(Fight.Combat.PlayerMonsters[0], Fight.Combat.CurrentMonster);
+		host.RunFrames(10);                                                  // the menu and its tooltip slid in
 		Assert.Contains("Strike", host.ScreenText());
+		Fight.Keys(host, "Confirm");                                         // Strike's target: its info slides in
+		Assert.Contains(host.ScreenText(), t => t.StartsWith("Level "));
+		Fight.Keys(host, "Cancel");
+		Assert.DoesNotContain(host.ScreenText(), t => t.StartsWith("Level "));   // and off the screen
 		World.NoExceptions(host);
 	}
 }

@@ -25,7 +25,12 @@ public class IngameMenuTests
 		NpcStage.Press(host, "Confirm");
 		NpcStage.Press(host, "Down");               // the summary below it: the fourth
 		NpcStage.Press(host, "Confirm");
-		NpcStage.Press(host, "Cancel", 2);          // leave the party, close the menu
+		string reserve = PlayerController.Instance.Monsters.Inactive[0].GetName();
+		NpcStage.Press(host, "Down", 2);            // the first reserve monster: its tooltip
+		Assert.Contains(reserve, host.ScreenText());
+		NpcStage.Press(host, "Cancel");             // leave the party
+		Assert.DoesNotContain(reserve, host.ScreenText());
+		NpcStage.Press(host, "Cancel");             // close the menu
 
 		Assert.Same(fourth, Active[0]);
 		Assert.Same(first, Active[3]);

@@ -36,6 +36,7 @@ public class KeeperBattleTests
 		Assert.False(combat.WonCombat || keeper.IsCompleted);
 		Fight.WalkIntoTheWildMonsters(host);
 		Assert.True(Fight.RunUntil(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120));
+		host.RunFrames(30);                                             // the summaries slid in
 		Assert.Equal(6, host.ScreenText().Count(t => t == "Lvl 10"));   // the party's six: none of the keeper's (level 10 too) stays listed
 		World.NoExceptions(host);
 	}
@@ -44,6 +45,7 @@ public class KeeperBattleTests
 	public void APotionHealsASwitchBringsInABackupAndASmokeBombRetreatsWithoutLosingGold()
 	{
 		GameHost host = Fight.Encounter();
+		Assert.Contains("Lvl 12", host.ScreenText());                                // the enemies' start summaries
 		CombatController combat = Fight.Combat;
 		InventoryManager inventory = PlayerController.Instance.Inventory;
 		CombatConsumable potion = InventoryTests.Held<CombatConsumable>(host, "Test Potion");
@@ -68,8 +70,11 @@ public class KeeperBattleTests
 		int gold = PlayerController.Instance.Gold;
 		Fight.Keys(host, "Left", "Down", "Confirm", "Confirm");                      // Item, the smoke bomb
 		host.RunFrames(20);
+		Assert.Contains("Consumable", host.ScreenText());                            // the item tooltip
+		Assert.Contains(host.ScreenText(), t => t.StartsWith("Combo: "));
 		Fight.Keys(host, "Confirm");                                                 // "Use Smoke Bomb to retreat?" yes
 		Assert.True(Fight.RunUntil(host, () => GameStateManager.Instance.IsExploring(), 300));
+		Assert.DoesNotContain(host.ScreenText(), t => t == "Lvl 12" || t == "Consumable" || t.StartsWith("Combo: "));   // all slid off the screen
 		Assert.Equal(0, inventory.GetItemQuantity(bomb));
 		Assert.Equal(gold, PlayerController.Instance.Gold);
 		Assert.Equal(2, GameController.Instance.EnemiesSpawned.Count(e => e != null && !e.IsDead()));

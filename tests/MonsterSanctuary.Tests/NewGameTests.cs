@@ -38,7 +38,9 @@ namespace MonsterSanctuary.Tests
 		{
 			GameHost host = Play.ToMainMenu();
 			Play.NewGame(host, 0, false, "aria");
-			Play.ChooseFamiliar(host, null);
+			Play.Do(host, "20 Down");
+			Assert.Contains("Testling 2", host.ScreenText());   // the chosen familiar's info
+			Play.Do(host, "Confirm 20 Confirm 150");
 			Monster familiar = PlayerController.Instance.Monsters.Familiar;
 			Assert.Same(familiar, PlayerController.Instance.Monsters.Active[0]);
 			Assert.Equal(host.Content.Monsters[1].GetComponent<Monster>().ID, familiar.ID);
@@ -46,6 +48,7 @@ namespace MonsterSanctuary.Tests
 
 			host.RunFrames(5);
 			Assert.Contains("Wolfy_", host.ScreenText());   // the intro script names the familiar
+			Assert.DoesNotContain("Testling 2", host.ScreenText());   // the info hidden with its root
 			Play.Type(host, "\b\b\b\b\brex\n");
 			Play.Do(host, "Confirm 5");
 

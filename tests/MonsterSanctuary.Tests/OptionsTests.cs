@@ -16,7 +16,10 @@ namespace MonsterSanctuary.Tests
 		{
 			GameHost host = Play.ToMainMenu();
 			Play.Do(host, "Down Down Confirm 20 Confirm");                // Options, Gameplay
-			Play.Do(host, "Confirm 10 Down Down Down Confirm 10");        // Language: English, Chinese, French, German
+			Play.Do(host, "Confirm 10");                                  // Language: English, Chinese, French, German
+			Assert.Equal(2, host.ScreenText().FindAll(t => t == "Language").Count);   // the row and the popup's header
+			Play.Do(host, "Down Down Down Confirm 10");
+			Assert.DoesNotContain("Language", host.ScreenText());         // the row reads "Sprache"; the closed popup's header is gone
 			Play.Do(host, "Down Right Cancel");                           // Combat Speed x 1.25
 			Play.Do(host, "Right Right Confirm Right Cancel");            // Audio, Music Volume 41%
 			Play.Do(host, "Right Confirm Down Confirm 10 Down Down Confirm 10");   // Video, Screen Mode: Windowed
