@@ -122,4 +122,17 @@ public class CombatStartTests
 		Assert.DoesNotContain(host.ScreenText(), t => t.StartsWith("Level "));   // and off the screen
 		World.NoExceptions(host);
 	}
+
+	[Fact]
+	public void AfterTheSanctuaryShiftAnEncounterOfTwoStartsAndIsRemembered()
+	{
+		GameHost host = World.Boot(h => ProgressManager.Instance.SetBool("SanctuaryShifted"));   // shifted before the area spawns its monsters
+		Fight.WalkIntoTheWildMonsters(host);
+		Assert.True(Fight.RunUntil(host, () => CombatUIController.Instance.StartMenu.Menu.IsSelecting, 120));
+		Assert.Equal(2, Fight.Combat.Enemies.Count);
+		EncounterShiftData shifts;
+		Assert.True(ProgressManager.Instance.GetRecentEncounter(GameController.Instance.CurrentSceneName, Fight.Combat.CurrentEncounter.ID, out shifts));
+		Assert.Equal((int)EShift.Normal, shifts.Monster3Shift);   // no third monster
+		World.NoExceptions(host);
+	}
 }

@@ -680,18 +680,24 @@ public class CombatController : MonoBehaviour
 			if (ProgressManager.Instance.GetRecentEncounter(GameController.Instance.CurrentSceneName, encounter.ID, out encounterData))
 			{
 				list[0].SetShift((EShift)encounterData.Monster1Shift);
-				list[1].SetShift((EShift)encounterData.Monster2Shift);
-				list[2].SetShift((EShift)encounterData.Monster3Shift);
+				if (list.Count > 1)
+				{
+					list[1].SetShift((EShift)encounterData.Monster2Shift);
+				}
+				if (list.Count > 2)
+				{
+					list[2].SetShift((EShift)encounterData.Monster3Shift);
+				}
 			}
 			else
 			{
 				if (UnityEngine.Random.Range(0f, 1f) < 0.25f)
 				{
-					int index = UnityEngine.Random.Range(0, 3);
+					int index = UnityEngine.Random.Range(0, list.Count);
 					EShift shift = (EShift)UnityEngine.Random.Range(1, 3);
 					list[index].SetShift(shift);
 				}
-				ProgressManager.Instance.AddRecentEncounter(GameController.Instance.CurrentSceneName, encounter.ID, list[0].Shift, list[1].Shift, list[2].Shift);
+				ProgressManager.Instance.AddRecentEncounter(GameController.Instance.CurrentSceneName, encounter.ID, list[0].Shift, list.Count > 1 ? list[1].Shift : EShift.Normal, list.Count > 2 ? list[2].Shift : EShift.Normal);
 			}
 		}
 		return list;
