@@ -173,7 +173,7 @@ public class ActionAnimation : ActionModifier
                 {
                     if (monsterList.Monsters[i].IsDead())
                         offset++;
-                    else
+                    else if (i - offset == index)
                         break;
                 }
 
