@@ -39,7 +39,7 @@ public class MonsterFlyingBehavior : MonsterBehavior
 
         Vector2 targetVelocity = this.targetVelocity + GetFlyingOffsetVelocity();
         velocity.x += Mathf.Sign(targetVelocity.x - velocity.x) * Mathf.Min(Mathf.Abs(targetVelocity.x - velocity.x), 1000f * deltaTime);
-        velocity.y = Mathf.Sign(targetVelocity.y - velocity.y) * Mathf.Min(Mathf.Abs(targetVelocity.y - velocity.y), 1000f * deltaTime);
+        velocity.y += Mathf.Sign(targetVelocity.y - velocity.y) * Mathf.Min(Mathf.Abs(targetVelocity.y - velocity.y), 1000f * deltaTime);
         if (velocity != Vector2.zero)
         {
             PhysObject.HandleInsideWalls();
