@@ -135,6 +135,7 @@ public class MatchmakingController : MonoBehaviour
             CheckConnectionTimer -= Time.deltaTime;
             if(connectionCheckPing.isDone)
             {
+                CheckConnectionTimer = 0;
                 ConnectionCheckCompleted(connectionCheckPing.time > 0);
             }
             else if(CheckConnectionTimer <= 0)
