@@ -19,6 +19,8 @@ public class TurnTitle : MonoBehaviour {
             0.3f, ScaleTween.Type.Linear);
         ColorTween.StartTween(TextName.gameObject, GameDefines.GrayZeroA, GameDefines.Gray,
             0.4f, ColorTween.Type.Linear);
+        ScaleTween.StartTween(TextName.gameObject, Vector2.one, Vector2.one,
+            0.3f, ScaleTween.Type.Linear);
 
         for (int i = 0; i < Copies.Count / 2; i++) {
             Copies[i].gameObject.SetActive(true);
