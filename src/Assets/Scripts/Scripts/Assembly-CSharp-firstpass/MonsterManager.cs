@@ -296,7 +296,7 @@ public class MonsterManager : MonoBehaviour
     private int GetMonsterIndex(Monster monster)
     {
         int index = this.Active.IndexOf(monster);
-        if (index == -1)
+        if (index == -1 && this.Inactive.Contains(monster))
             index = this.Inactive.IndexOf(monster) + 6;
         return index;
     }
