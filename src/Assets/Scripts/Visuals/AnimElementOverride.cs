@@ -37,6 +37,7 @@ public class AnimElementOverride
                 {
                     Color color = animElement.GetComponent<tk2dBaseSprite>().color;
                     color.a *= Parameter;
+                    animElement.GetComponent<tk2dBaseSprite>().color = color;
                 }
                 ColorTween colorTween = animElement.GetComponent<ColorTween>();
                 if (colorTween != null)
