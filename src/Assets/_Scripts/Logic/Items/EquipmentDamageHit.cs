@@ -10,6 +10,7 @@ public class EquipmentDamageHit : Equipment
 		}
 		else
 		{
+			this.target = null;
 			foreach (Monster monster in ((MonsterList)action.Action.Target).Monsters)
 			{
 				if (this.target == null || monster.CurrentHealth > this.target.CurrentHealth)
