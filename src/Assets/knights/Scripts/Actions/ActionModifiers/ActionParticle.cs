@@ -13,6 +13,7 @@ public class ActionParticle : ActionModifier
     public float MultipleEnemiesDelay = 0.0f;
 
     protected List<GameObject> particleGOs = new List<GameObject>();
+    protected Dictionary<GameObject, Monster> particleTargets = new Dictionary<GameObject, Monster>();
     protected float timer = 0;
     protected int targetCount = 1;
     
@@ -122,6 +123,12 @@ public class ActionParticle : ActionModifier
             {
                 MonsterList list = (MonsterList)action.Target;
 
+                Monster cachedTarget;
+                if (particleTargets.TryGetValue(particleGO, out cachedTarget))
+                {
+                    return Utils.GetOrientationPosition(cachedTarget, Orientation);
+                }
+
                 int index = particleGOs.IndexOf(particleGO);
                 int offset = 0;
 
@@ -133,6 +140,7 @@ public class ActionParticle : ActionModifier
                     }
                 }
 
+                particleTargets[particleGO] = list.Monsters[index + offset];
                 return Utils.GetOrientationPosition(list.Monsters[index + offset], Orientation);
             }
             else
