@@ -481,7 +481,7 @@ public class SkillManager : MonoBehaviour
 			{
 				continue;
 			}
-			foreach (PassiveSkill passiveSkill in monster.SkillManager.Passives)
+			foreach (PassiveSkill passiveSkill in item.SkillManager.Passives)
 			{
 				if (CheckUnique(passiveSkill))
 				{
