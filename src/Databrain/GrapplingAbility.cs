@@ -42,7 +42,7 @@ public class GrapplingAbility : ExploreAbility
 	{
 		PlayerController.Instance.Physics.IsLifted = false;
 
-		Destroy(currentVisuals);
+		Destroy(currentVisuals.gameObject);
 		currentVisuals = null;
 
 		PlayerController.Instance.Follower.SetVisible(false, true);

@@ -105,6 +105,7 @@ public class AbilityTests
 		Assert.True(World.Player.Physics.IsLifted);
 		host.RunFrames(30);
 		Assert.False(World.Player.Physics.IsLifted);
+		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(Transform)), t => t.name == "Hook(Clone)");   // the rope leaves with the grapple
 		World.NoExceptions(host);
 	}
 
