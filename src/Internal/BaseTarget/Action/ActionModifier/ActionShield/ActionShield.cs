@@ -29,13 +29,11 @@ public class ActionShield : ActionModifier
 		{
 			if (ShieldCaster)
 			{
-				shieldBase += ScaleTargetHealth * action.Caster.MaxHealth;
-				AddShieldToQueue(action.Caster, shieldBase, ShieldTimings[i]);
+				AddShieldToQueue(action.Caster, shieldBase + ScaleTargetHealth * action.Caster.MaxHealth, ShieldTimings[i]);
 			}
 			else if (action.Target is Monster)
 			{
-				shieldBase += ScaleTargetHealth * ((Monster)action.Target).MaxHealth;
-				AddShieldToQueue((Monster)action.Target, shieldBase, ShieldTimings[i]);
+				AddShieldToQueue((Monster)action.Target, shieldBase + ScaleTargetHealth * ((Monster)action.Target).MaxHealth, ShieldTimings[i]);
 			}
 			else
 			{
