@@ -27,6 +27,10 @@ public class MouseEventHandler : MonoBehaviour
 
 	internal void Update()
 	{
+		if (inputController == null)
+		{
+			return;
+		}
 		if (inputController.GetLeftMouseButtonUp())
 		{
 			if (IsMouseOverThisObject())
