@@ -114,7 +114,7 @@ public class ChampionChallengeMenu : MonoBehaviour
     {
         for (int i = 0; i < MenuList.ActiveListCount; ++i)
         {
-            for (int j = 0; j < MenuList.CurrentList.Count; ++j)
+            for (int j = 0; j < MenuList.Lists[i].Count; ++j)
             {
                 ChampionSummary summary = MenuList.Lists[i][j].gameObject.GetComponent<ChampionSummary>();
                 summary.SetMonster(summary.Monster);
