@@ -273,7 +273,7 @@ public class ColorTween : MonoBehaviour
         {
             foreach (Transform child in gameObject.transform)
             {
-                EndTween(child.gameObject, resetColor, true);
+                EndTween(child.gameObject, resetColor, true, priority);
             }
         }
     }
