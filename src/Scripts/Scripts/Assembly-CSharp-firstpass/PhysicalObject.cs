@@ -23,6 +23,8 @@ public class PhysicalObject : MonoBehaviour
 
     PlayerPhysics.CollisionInfo collisions;
 
+    Vector2 moveDeltaOld;
+
     #region Getters and Setters
     public LayerMask CollisionMask { get; set; }
 
@@ -73,6 +75,7 @@ public class PhysicalObject : MonoBehaviour
 
         //set the old velocity to use in slope computations
         this.collisions.velocityOld = velocity;
+        this.moveDeltaOld = moveDelta;
 
         if (moveDelta.y < 0)
             this.DescendSlope(ref moveDelta);
@@ -159,8 +162,8 @@ public class PhysicalObject : MonoBehaviour
             }
             else
             {
-                this.PositionPlayerAtMapSettings();
                 this.RealPosition = oldPosition;
+                this.PositionPlayerAtMapSettings();
             }
         }
     }
@@ -240,7 +243,7 @@ public class PhysicalObject : MonoBehaviour
                     if (this.collisions.descendingSlope)
                     {
                         this.collisions.descendingSlope = false;
-                        moveDelta = this.collisions.velocityOld;
+                        moveDelta = this.moveDeltaOld;
                     }
 
                     float distanceToSlopeStart = 0;
