@@ -20,7 +20,7 @@ public class PassivePrecision : PassiveSkill
 	public override float GetCritChanceBonus(ActionHeal action)
 	{
 		ActionHeal.HealQueueItem actionQueueItem1 = action.Action.ActionQueue[action.Action.ActionQueueCounter] as ActionHeal.HealQueueItem;
-		for (int index = 0; index < action.Action.ActionQueue.Count; ++index)
+		for (int index = 0; index < action.Action.ActionQueueCounter; ++index)
 		{
 			ActionHeal.HealQueueItem actionQueueItem2 = action.Action.ActionQueue[index] as ActionHeal.HealQueueItem;
 			if (actionQueueItem2 != null && actionQueueItem1 != null && (Object)actionQueueItem2.target == (Object)actionQueueItem1.target)
