@@ -34,7 +34,13 @@ public class OptionsSaveGameData : ICloneable
             Language = Language,
             AxisTreshold = AxisTreshold,
             DisableScreenShake = DisableScreenShake,
-            ControllerGlyphPreference = ControllerGlyphPreference
+            ControllerGlyphPreference = ControllerGlyphPreference,
+            ScreenMode = ScreenMode,
+            ResolutionWidth = ResolutionWidth,
+            ResolutionHeight = ResolutionHeight,
+            ResolutionRefreshRate = ResolutionRefreshRate,
+            AlternativeBattleTheme = AlternativeBattleTheme,
+            ShowDodgeChance = ShowDodgeChance
         };
     }
 }
