@@ -227,9 +227,9 @@ public class TargetSelector : MonoBehaviour
 	{
 		ActionTypeRestriction typeRestriction = this.Action.GetComponent<ActionTypeRestriction>();
 		ActionCounterfeit counterfeit = this.Action.GetComponent<ActionCounterfeit>();
-		if ((!(typeRestriction != null) || typeRestriction.CanTargetMonster(this.CurrentTarget)) && (!(counterfeit != null) || !(this.CurrentTarget.CurrentActionClass == null)))
+		if ((!(typeRestriction != null) || typeRestriction.CanTargetMonster(monster)) && (!(counterfeit != null) || !(monster.CurrentActionClass == null)))
 		{
-			GameController.Instance.Combat.SelectTarget(this.CurrentTarget);
+			GameController.Instance.Combat.SelectTarget(monster);
 			GameController.Instance.SFX.PlaySFX(GameController.Instance.SFX.SFXMenuConfirm, 1f, 1f);
 		}
 		else
