@@ -205,6 +205,7 @@ public class MenuListItem : MonoBehaviour, ISelectionViewSelectable
                 string info = displayable.GetIconInfo();
                 if (info != string.Empty)
                 {
+                    iconInfo.gameObject.SetActive(true);
                     iconInfo.text = info;
                 }
                 else
@@ -262,7 +263,8 @@ public class MenuListItem : MonoBehaviour, ISelectionViewSelectable
             {
                 ScaleTween.StartTween(GetExpandableContent(), new Vector2(0, 1), Vector2.one, ChangePositionTime, ScaleTween.Type.Linear);
                 PositionTween.StartTween(GetExpandableContent(), originalExpandedContentPos, Vector3.zero, ChangePositionTime, PositionTween.Type.Linear);
-                PositionTween.StartTween(IconGO, Vector3.zero, originalIconPos, ChangePositionTime, PositionTween.Type.Linear);
+                if (IconGO != null)
+                    PositionTween.StartTween(IconGO, Vector3.zero, originalIconPos, ChangePositionTime, PositionTween.Type.Linear);
                 if (ExpandBackgroundDimension)
                 {
                     DimensionTween.StartTween(background.gameObject, ShrinkedBackgroundSize, ExpandedBackgroundSize, ChangePositionTime, DimensionTween.Type.Linear);
@@ -272,7 +274,8 @@ public class MenuListItem : MonoBehaviour, ISelectionViewSelectable
             {
                 ScaleTween.StartTween(GetExpandableContent(), Vector2.one, new Vector2(0, 1), ChangePositionTime, ScaleTween.Type.Linear);
                 PositionTween.StartTween(GetExpandableContent(), Vector3.zero, originalExpandedContentPos, ChangePositionTime, PositionTween.Type.Linear);
-                PositionTween.StartTween(IconGO, IconGO.transform.localPosition, Vector3.zero, ChangePositionTime, PositionTween.Type.Linear);
+                if (IconGO != null)
+                    PositionTween.StartTween(IconGO, IconGO.transform.localPosition, Vector3.zero, ChangePositionTime, PositionTween.Type.Linear);
                 if (ExpandBackgroundDimension)
                 {
                     DimensionTween.StartTween(background.gameObject, ExpandedBackgroundSize, ShrinkedBackgroundSize, ChangePositionTime, DimensionTween.Type.Linear);
