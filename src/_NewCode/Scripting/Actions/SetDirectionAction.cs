@@ -40,9 +40,9 @@ public class SetDirectionAction : ScriptAction
 		}
 		else
 		{
-			Target.transform.localScale = Utils.VectorChangeX(Target.transform.localScale, dir);
+			t.transform.localScale = Utils.VectorChangeX(t.transform.localScale, dir);
 
-			NPC npc = Target.GetComponent<NPC>();
+			NPC npc = t.GetComponent<NPC>();
 
 			if (npc != null && npc.FollowerInstance != null)
 			{
