@@ -861,6 +861,10 @@ public class MenuList : MonoBehaviour
 			SelectList(ActiveListCount - 1, false, (DisplayableItemCount - 1) % MaxItemsPerList);
 			UpdateItemPositions(false);
 		}
+		else if (CurrentSelected == null)
+		{
+			SelectList(CurrentListIndex);
+		}
 		else if (!CurrentSelected.IsSelectable)
 		{
 			SelectByIndex(GetNextViableIndex(CurrentIndex, -1));
