@@ -668,6 +668,7 @@ public class MultiplayerController : MonoBehaviour
 
         if (valid && data.SwitchMonsterIndex >= 0)
         {
+            WaitingToReceiveAction = false;
             CombatController.Instance.MonsterEntersFromBackup(data.Caster, CombatController.Instance.BackupEnemies[data.SwitchMonsterIndex], false, true);
             CombatUIController.Instance.TurnTimer.Close();
             queuedAttackData.RemoveAt(0);
