@@ -37,6 +37,11 @@ public class AndCondition : ScriptCondition {
 			}
 		}
 		
+		if (inputsReceived >= inputCount)
+		{
+			inputsReceived = 0;
+		}
+		
 		inputsReceived++;
 	}
 	
