@@ -329,10 +329,10 @@ public class CombatController : MonoBehaviour
 	private HealthBar CreateHealthBar(bool champion)
 	{
 		GameObject gameObject = (!champion) ? UnityEngine.Object.Instantiate(HealthBarPrefab) : UnityEngine.Object.Instantiate(ChampionHealthBarPrefab);
-		HealthBar component = gameObject.GetComponent<HealthBar>();
+		HealthBar healthBar = gameObject.GetComponent<HealthBar>();
 		gameObject.SetActive(false);
 		UnityEngine.Object.DontDestroyOnLoad(gameObject);
-		return component;
+		return healthBar;
 	}
 
 	public List<Monster> GetAlliedMonsters(Monster monster)
@@ -471,12 +471,12 @@ public class CombatController : MonoBehaviour
 				backupEnemy.StartCombat();
 			}
 		}
-		int num = Mathf.Min(ACTIVE_MONSTER_COUNT, player.Monsters.Active.Count);
-		float num2 = (float)PlayerPos.x - (float)(num + 1) * MonsterDistance / 2f * (float)Direction;
-		player.CombatPosition = new Vector3(num2, (float)PlayerPos.y + player.Sprite.GetUntrimmedBounds().size.y / 2f, player.transform.position.z - 0.5f);
+		int activeCount = Mathf.Min(ACTIVE_MONSTER_COUNT, player.Monsters.Active.Count);
+		float playerX = (float)PlayerPos.x - (float)(activeCount + 1) * MonsterDistance / 2f * (float)Direction;
+		player.CombatPosition = new Vector3(playerX, (float)PlayerPos.y + player.Sprite.GetUntrimmedBounds().size.y / 2f, player.transform.position.z - 0.5f);
 		if (encounter.Trainer != null)
 		{
-			float x = (float)EnemyPos.x + (float)(num + 1) * MonsterDistance / 2f * (float)Direction;
+			float x = (float)EnemyPos.x + (float)(activeCount + 1) * MonsterDistance / 2f * (float)Direction;
 			encounter.Trainer.StartCombat(new Vector3(x, (float)EnemyPos.y + encounter.Trainer.GetComponent<tk2dBaseSprite>().GetUntrimmedBounds().size.y / 2f, enemyPos.z - 0.5f));
 		}
 		UnityEngine.Object.Instantiate(Prefabs.Instance.StartCombatEffect).transform.position = PlayerController.Instance.transform.position + new Vector3(0f, 0f, -3f);
@@ -501,20 +501,20 @@ public class CombatController : MonoBehaviour
 				CancelCombatExecute();
 				return;
 			}
-			Monster item = Enemies[receivedIndices[0]];
-			Monster item2 = Enemies[receivedIndices[1]];
-			Monster item3 = Enemies[receivedIndices[2]];
-			Monster item4 = Enemies[receivedIndices[3]];
-			Monster item5 = Enemies[receivedIndices[4]];
-			Monster item6 = Enemies[receivedIndices[5]];
+			Monster firstActiveEnemy = Enemies[receivedIndices[0]];
+			Monster secondActiveEnemy = Enemies[receivedIndices[1]];
+			Monster thirdActiveEnemy = Enemies[receivedIndices[2]];
+			Monster firstBackupEnemy = Enemies[receivedIndices[3]];
+			Monster secondBackupEnemy = Enemies[receivedIndices[4]];
+			Monster thirdBackupEnemy = Enemies[receivedIndices[5]];
 			Enemies.Clear();
-			Enemies.Add(item);
-			Enemies.Add(item2);
-			Enemies.Add(item3);
+			Enemies.Add(firstActiveEnemy);
+			Enemies.Add(secondActiveEnemy);
+			Enemies.Add(thirdActiveEnemy);
 			BackupEnemies = new List<Monster>();
-			BackupEnemies.Add(item4);
-			BackupEnemies.Add(item5);
-			BackupEnemies.Add(item6);
+			BackupEnemies.Add(firstBackupEnemy);
+			BackupEnemies.Add(secondBackupEnemy);
+			BackupEnemies.Add(thirdBackupEnemy);
 			for (int i = 0; i < ACTIVE_MONSTER_COUNT; i++)
 			{
 				SetupEnemy(CurrentEncounter, Enemies[i], EnemyPos, i);
@@ -583,23 +583,23 @@ public class CombatController : MonoBehaviour
 		GameController.Instance.EnemiesSpawned.Remove(Enemies[tanukiIndex]);
 		UnityEngine.Object.Destroy(Enemies[tanukiIndex].gameObject);
 		GameObject gameObject = SetupEncounterConfigEnemy(CurrentEncounter, Prefabs.Instance.Tanuki);
-		Monster component = gameObject.GetComponent<Monster>();
-		component.SetShift(shift);
-		CurrentEncounter.DeterminedEnemies[tanukiIndex] = component;
-		Enemies[tanukiIndex] = component;
+		Monster tanuki = gameObject.GetComponent<Monster>();
+		tanuki.SetShift(shift);
+		CurrentEncounter.DeterminedEnemies[tanukiIndex] = tanuki;
+		Enemies[tanukiIndex] = tanuki;
 		SetupEnemy(CurrentEncounter, Enemies[tanukiIndex], EnemyPos, tanukiIndex);
 		Enemies[tanukiIndex].Recover();
 		Enemies[tanukiIndex].MonsterEntersCombat(tanukiIndex, true);
 		Enemies[tanukiIndex].StateManager.ShowHealthbar();
-		component.Encounter = CurrentEncounter;
+		tanuki.Encounter = CurrentEncounter;
 	}
 
 	public void SetupPlayerMonster(int index)
 	{
 		float f = PlayerPos.x + (float)(PlayerMonsters.Count - 1) * MonsterDistance / 2f * (float)Direction;
-		float num = Mathf.RoundToInt(f);
+		float startX = Mathf.RoundToInt(f);
 		Monster monster = PlayerMonsters[index];
-		float x = num - ((float)index * MonsterDistance - 5f) * (float)Direction;
+		float x = startX - ((float)index * MonsterDistance - 5f) * (float)Direction;
 		Vector3 combatPos = new Vector3(x, (float)PlayerPos.y + (monster.Sprite.GetUntrimmedBounds().size.y + monster.Sprite.GetUntrimmedBounds().size.y % 2f) / 2f + monster.FlyingOffset, (float)index * -0.1f);
 		monster.CombatPos = combatPos;
 		monster.transform.position = combatPos;
@@ -619,8 +619,8 @@ public class CombatController : MonoBehaviour
 		List<Monster> list = (!encounter.IsKeeperBattle) ? SetupEncounterConfigEnemies(encounter, isChampion) : SetupKeeperBattleEnemies(encounter);
 		if (!encounter.IsOnlineBattle)
 		{
-			int num = (int)Mathf.Min(list.Count, ACTIVE_MONSTER_COUNT);
-			for (int i = 0; i < num; i++)
+			int activeCount = (int)Mathf.Min(list.Count, ACTIVE_MONSTER_COUNT);
+			for (int i = 0; i < activeCount; i++)
 			{
 				SetupEnemy(encounter, list[i], enemyPos, i);
 			}
@@ -658,21 +658,21 @@ public class CombatController : MonoBehaviour
 	{
 		List<Monster> list = new List<Monster>();
 		MonsterEncounter.EncounterConfig encounterConfig = encounter.DetermineEnemy();
-		int num = Mathf.Min(ACTIVE_MONSTER_COUNT, PlayerController.Instance.Monsters.Active.Count);
-		int num2 = 0;
+		int maxEnemyCount = Mathf.Min(ACTIVE_MONSTER_COUNT, PlayerController.Instance.Monsters.Active.Count);
+		int spawnedCount = 0;
 		foreach (GameObject monster in encounterConfig.Monster)
 		{
-			if (num2 >= num)
+			if (spawnedCount >= maxEnemyCount)
 			{
 				break;
 			}
-			Monster component = SetupEncounterConfigEnemy(encounter, monster).GetComponent<Monster>();
-			list.Add(component);
+			Monster enemy = SetupEncounterConfigEnemy(encounter, monster).GetComponent<Monster>();
+			list.Add(enemy);
 			if (isChampion)
 			{
-				component.SkillManager.LearnChampionSkills();
+				enemy.SkillManager.LearnChampionSkills();
 			}
-			num2++;
+			spawnedCount++;
 		}
 		if (ProgressManager.Instance.GetBool("SanctuaryShifted") && !isChampion && encounter.IsNormalEncounter)
 		{
@@ -706,11 +706,11 @@ public class CombatController : MonoBehaviour
 	protected GameObject SetupEncounterConfigEnemy(MonsterEncounter encounter, GameObject monsterPrefab)
 	{
 		GameObject gameObject = UnityEngine.Object.Instantiate(monsterPrefab);
-		Monster component = gameObject.GetComponent<Monster>();
-		GameController.Instance.EnemiesSpawned.Add(component);
-		component.Level = encounter.Level;
-		component.SkillManager.LearnAISkills();
-		component.SetDirection(-Direction);
+		Monster monster = gameObject.GetComponent<Monster>();
+		GameController.Instance.EnemiesSpawned.Add(monster);
+		monster.Level = encounter.Level;
+		monster.SkillManager.LearnAISkills();
+		monster.SetDirection(-Direction);
 		return gameObject;
 	}
 
@@ -718,7 +718,7 @@ public class CombatController : MonoBehaviour
 	{
 		List<Monster> list = new List<Monster>();
 		NPCKeeperMonster[] components = encounter.GetComponents<NPCKeeperMonster>();
-		bool flag = false;
+		bool familiarAdded = false;
 		for (int i = 0; i < components.Length; i++)
 		{
 			if (components[i].MarkedForDestruction)
@@ -728,14 +728,14 @@ public class CombatController : MonoBehaviour
 			NPCKeeperMonster nPCKeeperMonster = components[i];
 			if (!encounter.IsOnlineBattle)
 			{
-				MonsterFamiliar component = nPCKeeperMonster.MonsterPrefab.GetComponent<MonsterFamiliar>();
-				if (component != null)
+				MonsterFamiliar familiar = nPCKeeperMonster.MonsterPrefab.GetComponent<MonsterFamiliar>();
+				if (familiar != null)
 				{
-					if (flag || component.FamiliarType == PlayerController.Instance.Monsters.Familiar.GetComponent<MonsterFamiliar>().FamiliarType)
+					if (familiarAdded || familiar.FamiliarType == PlayerController.Instance.Monsters.Familiar.GetComponent<MonsterFamiliar>().FamiliarType)
 					{
 						continue;
 					}
-					flag = true;
+					familiarAdded = true;
 				}
 			}
 			Monster monster = UnityEngine.Object.Instantiate(nPCKeeperMonster.MonsterPrefab).GetComponent<Monster>();
@@ -764,10 +764,10 @@ public class CombatController : MonoBehaviour
 	public void SetupEnemyPosition(Monster enemy, Vector3 enemyPos, int index, bool reposition = true)
 	{
 		PositionTween.EndTween(enemy.gameObject);
-		int num = Mathf.Min(ACTIVE_MONSTER_COUNT, PlayerController.Instance.Monsters.Active.Count);
-		float f = enemyPos.x - (float)(num - 1) * MonsterDistance / 2f * (float)Direction;
-		float num2 = Mathf.RoundToInt(f);
-		float x = num2 + (float)index * MonsterDistance * (float)Direction;
+		int activeCount = Mathf.Min(ACTIVE_MONSTER_COUNT, PlayerController.Instance.Monsters.Active.Count);
+		float f = enemyPos.x - (float)(activeCount - 1) * MonsterDistance / 2f * (float)Direction;
+		float startX = Mathf.RoundToInt(f);
+		float x = startX + (float)index * MonsterDistance * (float)Direction;
 		Vector3 combatPos = new Vector3(x, (float)enemyPos.y + (enemy.Sprite.GetUntrimmedBounds().size.y + enemy.Sprite.GetUntrimmedBounds().size.y % 2f) / 2f + enemy.FlyingOffset, (float)index * -0.1f);
 		enemy.CombatPos = combatPos;
 		if (reposition)
@@ -852,13 +852,13 @@ public class CombatController : MonoBehaviour
 		{
 			UpkeepManager.StartUpkeep();
 		}
-		int num = 0;
+		int triggeredCount = 0;
 		foreach (Monster monster in monsters)
 		{
 			if (!monster.IsDead())
 			{
-				monster.TriggerUpkeepEffects((float)num * 0.2f, TurnCount != 0, false);
-				num++;
+				monster.TriggerUpkeepEffects((float)triggeredCount * 0.2f, TurnCount != 0, false);
+				triggeredCount++;
 			}
 		}
 		if (UpkeepManager.HasUnresolvedUpkeepTrigger())
@@ -944,51 +944,51 @@ public class CombatController : MonoBehaviour
 
 	public void MonsterEntersFromBackup(int index, Monster monster, bool isPlayerMonster, bool isSwitch)
 	{
-		List<Monster> list = (!isPlayerMonster) ? Enemies : PlayerMonsters;
-		List<Monster> list2 = (!isPlayerMonster) ? BackupEnemies : BackupPlayerMonsters;
-		List<Monster> list3 = (!isPlayerMonster) ? DeadEnemies : DeadPlayerMonsters;
+		List<Monster> activeMonsters = (!isPlayerMonster) ? Enemies : PlayerMonsters;
+		List<Monster> backupMonsters = (!isPlayerMonster) ? BackupEnemies : BackupPlayerMonsters;
+		List<Monster> deadMonsters = (!isPlayerMonster) ? DeadEnemies : DeadPlayerMonsters;
 		((!isPlayerMonster) ? EnemyHealthBars : PlayerHealthBars)[index].Cleanup();
 		if (isSwitch)
 		{
-			list[index].ClearRedirects();
-			list2.Add(list[index]);
-			list[index].gameObject.SetActive(false);
+			activeMonsters[index].ClearRedirects();
+			backupMonsters.Add(activeMonsters[index]);
+			activeMonsters[index].gameObject.SetActive(false);
 		}
 		else
 		{
-			list3.Add(list[index]);
+			deadMonsters.Add(activeMonsters[index]);
 		}
-		list[index] = monster;
-		list2.Remove(monster);
+		activeMonsters[index] = monster;
+		backupMonsters.Remove(monster);
 		if (isPlayerMonster)
 		{
 			SetupPlayerMonster(index);
 		}
 		else
 		{
-			SetupEnemy(CurrentEncounter, list[index], EnemyPos, index);
+			SetupEnemy(CurrentEncounter, activeMonsters[index], EnemyPos, index);
 		}
-		list[index].MonsterEntersCombat(index);
-		list[index].StateManager.ShowHealthbar();
-		list[index].EnteredFromBackup = true;
+		activeMonsters[index].MonsterEntersCombat(index);
+		activeMonsters[index].StateManager.ShowHealthbar();
+		activeMonsters[index].EnteredFromBackup = true;
 		if (!monster.TriggeredStartCombatEffects)
 		{
 			monster.CurrentMana = monster.MaxMana;
 		}
 		if (CurrentEncounter.IsKeeperBattle)
 		{
-			int num = 0;
-			num = ((!CurrentEncounter.IsOnlineBattle) ? (TurnCount - 10) : ((monster.BelongsToPlayer != IsStartingPlayer()) ? (TurnCount - 6) : (TurnCount - 7)));
+			int infinityStacks = 0;
+			infinityStacks = ((!CurrentEncounter.IsOnlineBattle) ? (TurnCount - 10) : ((monster.BelongsToPlayer != IsStartingPlayer()) ? (TurnCount - 6) : (TurnCount - 7)));
 			if (isSwitch)
 			{
-				num++;
+				infinityStacks++;
 			}
-			num -= monster.BuffManager.GetSpecialBuffStacks(BuffManager.ESpecialBuff.Infinity);
-			if (num > 0)
+			infinityStacks -= monster.BuffManager.GetSpecialBuffStacks(BuffManager.ESpecialBuff.Infinity);
+			if (infinityStacks > 0)
 			{
-				UnityEngine.Debug.Log("MonsterEntersFromBackup: " + monster.Name + " has stacks: " + monster.BuffManager.GetSpecialBuffStacks(BuffManager.ESpecialBuff.Infinity) + " gains stacks: " + num);
+				UnityEngine.Debug.Log("MonsterEntersFromBackup: " + monster.Name + " has stacks: " + monster.BuffManager.GetSpecialBuffStacks(BuffManager.ESpecialBuff.Infinity) + " gains stacks: " + infinityStacks);
 				UnityEngine.Debug.Log("IsStartingPlayer(): " + IsStartingPlayer() + " turn count: " + TurnCount);
-				monster.BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Infinity, num, true);
+				monster.BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Infinity, infinityStacks, true);
 			}
 		}
 		UpdateAllMonsterStats();
@@ -1016,7 +1016,7 @@ public class CombatController : MonoBehaviour
 
 	private bool TriggerBackupmonsterEntersCombatEffects(List<Monster> monsters, bool regenerateMana = true, bool isSwitch = false)
 	{
-		int num = 0;
+		int triggeredCount = 0;
 		bool result = false;
 		foreach (Monster monster in monsters)
 		{
@@ -1028,9 +1028,9 @@ public class CombatController : MonoBehaviour
 				}
 				TriggerStartCombatEffects(monster, true);
 				monster.StartCombatRound();
-				monster.TriggerUpkeepEffects((float)num * 0.2f, monster.TriggeredStartCombatEffects & regenerateMana, isSwitch);
+				monster.TriggerUpkeepEffects((float)triggeredCount * 0.2f, monster.TriggeredStartCombatEffects & regenerateMana, isSwitch);
 				monster.EnteredFromBackup = false;
-				num++;
+				triggeredCount++;
 				result = true;
 			}
 		}
@@ -1449,10 +1449,10 @@ public class CombatController : MonoBehaviour
 		}
 		if (CurrentEncounter.Trainer != null)
 		{
-			ScriptOwner component = CurrentEncounter.Trainer.GetComponent<ScriptOwner>();
-			if (component != null)
+			ScriptOwner trainerScript = CurrentEncounter.Trainer.GetComponent<ScriptOwner>();
+			if (trainerScript != null)
 			{
-				component.MonsterEndCombatTurn();
+				trainerScript.MonsterEndCombatTurn();
 			}
 		}
 		Time.timeScale = 1f;
@@ -1559,24 +1559,24 @@ public class CombatController : MonoBehaviour
 	{
 		if (CurrentEncounter.IsKeeperBattle && TurnCount == 0 && isStartingPlayer)
 		{
-			int num = 0;
+			int finishedCount = 0;
 			foreach (Monster monster in monsters)
 			{
 				if (monster.FinishedTurn)
 				{
-					num++;
+					finishedCount++;
 				}
 			}
-			if (num >= 2)
+			if (finishedCount >= 2)
 			{
 				return false;
 			}
 		}
-		foreach (Monster monster2 in monsters)
+		foreach (Monster readyMonster in monsters)
 		{
-			if (!monster2.FinishedTurn && !monster2.IsDead())
+			if (!readyMonster.FinishedTurn && !readyMonster.IsDead())
 			{
-				SelectMonster(monster2);
+				SelectMonster(readyMonster);
 				if (IsPlayerTurn)
 				{
 					CombatUIController.Instance.TurnTimer.StartMonsterTurn(true);
@@ -1680,16 +1680,16 @@ public class CombatController : MonoBehaviour
 
 	public bool CheckEndCombat()
 	{
-		bool flag = true;
+		bool allEnemiesDead = true;
 		foreach (Monster enemy in Enemies)
 		{
 			if (!enemy.IsDead())
 			{
-				flag = false;
+				allEnemiesDead = false;
 				break;
 			}
 		}
-		if (flag)
+		if (allEnemiesDead)
 		{
 			if (CurrentEncounter.IsKeeperBattle && BackupEnemies.Count > 0)
 			{
@@ -1709,16 +1709,16 @@ public class CombatController : MonoBehaviour
 			}
 			return true;
 		}
-		bool flag2 = true;
+		bool allPlayerMonstersDead = true;
 		foreach (Monster playerMonster in PlayerMonsters)
 		{
 			if (!playerMonster.IsDead())
 			{
-				flag2 = false;
+				allPlayerMonstersDead = false;
 				break;
 			}
 		}
-		if (flag2)
+		if (allPlayerMonstersDead)
 		{
 			if (CurrentEncounter.IsKeeperBattle && BackupPlayerMonsters.Count > 0)
 			{
@@ -1824,9 +1824,9 @@ public class CombatController : MonoBehaviour
 			Monster champion = GetChampion();
 			int championScore = ProgressManager.Instance.GetChampionScore(champion);
 			ProgressManager.Instance.ChampionKilled(champion, CombatResult.StarsGained, CombatResult.TotalPoints);
-			int num = Mathf.Min(CombatResult.StarsGained, champion.RewardsCommon.Count);
-			int num2 = Mathf.Max(0, Mathf.Min(CombatResult.StarsGained - 2, champion.RewardsRare.Count));
-			for (int i = 0; i < num; i++)
+			int commonRewardCount = Mathf.Min(CombatResult.StarsGained, champion.RewardsCommon.Count);
+			int rareRewardCount = Mathf.Max(0, Mathf.Min(CombatResult.StarsGained - 2, champion.RewardsRare.Count));
+			for (int i = 0; i < commonRewardCount; i++)
 			{
 				if (i >= championScore)
 				{
@@ -1834,7 +1834,7 @@ public class CombatController : MonoBehaviour
 					ProgressManager.Instance.ReceiveItemFromMonster(champion, champion.RewardsCommon[i].GetComponent<BaseItem>());
 				}
 			}
-			for (int j = 0; j < num2; j++)
+			for (int j = 0; j < rareRewardCount; j++)
 			{
 				if (j >= championScore - 2)
 				{
@@ -1859,41 +1859,41 @@ public class CombatController : MonoBehaviour
 		}
 		else if (CurrentEncounter.IsChampion)
 		{
-			Monster champion2 = GetChampion();
-			ProgressManager.Instance.ChampionKilled(champion2, CombatResult.StarsGained, CombatResult.TotalPoints);
-			int num3 = Mathf.Min(CombatResult.StarsGained, champion2.RewardsCommon.Count);
-			int num4 = Mathf.Max(0, Mathf.Min(CombatResult.StarsGained - 2, champion2.RewardsRare.Count));
-			for (int k = 0; k < num3; k++)
+			Monster defeatedChampion = GetChampion();
+			ProgressManager.Instance.ChampionKilled(defeatedChampion, CombatResult.StarsGained, CombatResult.TotalPoints);
+			int championCommonCount = Mathf.Min(CombatResult.StarsGained, defeatedChampion.RewardsCommon.Count);
+			int championRareCount = Mathf.Max(0, Mathf.Min(CombatResult.StarsGained - 2, defeatedChampion.RewardsRare.Count));
+			for (int k = 0; k < championCommonCount; k++)
 			{
-				AddRewardItem(commonRewards, champion2.RewardsCommon[k].GetComponent<BaseItem>(), CombatResult.StarsGained == 6 ? 2 : 1);
-				ProgressManager.Instance.ReceiveItemFromMonster(champion2, champion2.RewardsCommon[k].GetComponent<BaseItem>());
+				AddRewardItem(commonRewards, defeatedChampion.RewardsCommon[k].GetComponent<BaseItem>(), CombatResult.StarsGained == 6 ? 2 : 1);
+				ProgressManager.Instance.ReceiveItemFromMonster(defeatedChampion, defeatedChampion.RewardsCommon[k].GetComponent<BaseItem>());
 			}
-			for (int l = 0; l < num4; l++)
+			for (int l = 0; l < championRareCount; l++)
 			{
-				AddRewardItem(rareRewards, champion2.RewardsRare[l].GetComponent<BaseItem>());
-				ProgressManager.Instance.ReceiveItemFromMonster(champion2, champion2.RewardsRare[l].GetComponent<BaseItem>());
+				AddRewardItem(rareRewards, defeatedChampion.RewardsRare[l].GetComponent<BaseItem>());
+				ProgressManager.Instance.ReceiveItemFromMonster(defeatedChampion, defeatedChampion.RewardsRare[l].GetComponent<BaseItem>());
 			}
 			if (CombatResult.StarsGained == 6)
 			{
-				PassiveChampion championPassive2 = champion2.SkillManager.GetChampionPassive();
-				AddRewardItem(rareRewards, championPassive2.Reward6thStar.GetComponent<BaseItem>(), championPassive2.RewardQuantity);
+				PassiveChampion defeatedChampionPassive = defeatedChampion.SkillManager.GetChampionPassive();
+				AddRewardItem(rareRewards, defeatedChampionPassive.Reward6thStar.GetComponent<BaseItem>(), defeatedChampionPassive.RewardQuantity);
 			}
 		}
 		else
 		{
 			if (UnityEngine.Random.value <= CombatResult.RareLootChance || CurrentEncounter.EncounterType == EEncounterType.GuaranteedEggDrop)
 			{
-				bool flag = false;
+				bool addedShiftedReward = false;
 				foreach (Monster enemy in Enemies)
 				{
 					if (enemy.Shift != 0)
 					{
 						AddRewardItem(rareRewards, enemy.RewardsRare[2].GetComponent<BaseItem>(), 1, (int)enemy.Shift);
-						flag = true;
+						addedShiftedReward = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!addedShiftedReward)
 				{
 					AddRewardItem(rareRewards, GetRandomReward(true));
 				}
@@ -1902,27 +1902,27 @@ public class CombatController : MonoBehaviour
 					AddRewardItem(rareRewards, GetRandomReward(true, rareRewards[0].Item));
 				}
 			}
-			int num5 = (!(UnityEngine.Random.Range(0f, 1f) < CombatResult.DoubleCommonLootChance)) ? 1 : 2;
-			for (int m = 0; m < num5; m++)
+			int commonRollCount = (!(UnityEngine.Random.Range(0f, 1f) < CombatResult.DoubleCommonLootChance)) ? 1 : 2;
+			for (int m = 0; m < commonRollCount; m++)
 			{
 				AddRewardItem(commonRewards, GetRandomReward(false));
 			}
 		}
-		int num6 = 0;
-		foreach (Monster enemy2 in Enemies)
+		int goldReward = 0;
+		foreach (Monster defeatedEnemy in Enemies)
 		{
-			num6 += enemy2.GetGoldReward();
+			goldReward += defeatedEnemy.GetGoldReward();
 		}
 		foreach (Monster playerMonster in PlayerMonsters)
 		{
 			if (!playerMonster.IsDead())
 			{
-				num6 = Mathf.RoundToInt((float)num6 * playerMonster.SkillManager.GetGoldMultiplicator());
+				goldReward = Mathf.RoundToInt((float)goldReward * playerMonster.SkillManager.GetGoldMultiplicator());
 			}
 		}
-		num6 = Mathf.RoundToInt((float)num6 * CombatResult.GoldBonus);
-		PlayerController.Instance.Gold += num6;
-		PopupController.Instance.ShowRewards(commonRewards, rareRewards, num6, combatUi.ResultScreen.Close, true);
+		goldReward = Mathf.RoundToInt((float)goldReward * CombatResult.GoldBonus);
+		PlayerController.Instance.Gold += goldReward;
+		PopupController.Instance.ShowRewards(commonRewards, rareRewards, goldReward, combatUi.ResultScreen.Close, true);
 		rareRewards.Clear();
 		commonRewards.Clear();
 	}
@@ -1936,11 +1936,11 @@ public class CombatController : MonoBehaviour
 
 	public void AddRewardItem(List<InventoryItem> items, BaseItem item, int quantity = 1, int variation = 0)
 	{
-		foreach (InventoryItem item2 in items)
+		foreach (InventoryItem existingItem in items)
 		{
-			if (item2.Item == item)
+			if (existingItem.Item == item)
 			{
-				item2.Quantity += quantity;
+				existingItem.Quantity += quantity;
 				PlayerController.Instance.Inventory.AddItem(item, quantity);
 				return;
 			}
@@ -1957,72 +1957,72 @@ public class CombatController : MonoBehaviour
 	{
 		BaseItem result = null;
 		Monster monster = null;
-		float num = -1f;
+		float bestMonsterRoll = -1f;
 		foreach (Monster enemy in Enemies)
 		{
-			float num2 = 1f;
+			float monsterWeight = 1f;
 			if (rare && PlayerController.Instance.Monsters.Active.Count == 2 && enemy.Name == "Blob")
 			{
-				num2 = 0f;
+				monsterWeight = 0f;
 			}
 			if (rare && !PlayerController.Instance.HasCatchedMonster(enemy))
 			{
-				num2 *= 2f;
+				monsterWeight *= 2f;
 			}
-			float num3 = UnityEngine.Random.Range(0f, 1f) * num2;
-			if (num3 >= num)
+			float monsterRoll = UnityEngine.Random.Range(0f, 1f) * monsterWeight;
+			if (monsterRoll >= bestMonsterRoll)
 			{
 				monster = enemy;
-				num = num3;
+				bestMonsterRoll = monsterRoll;
 			}
 		}
 		if (rare)
 		{
-			float num4 = -1f;
-			foreach (GameObject item3 in monster.RewardsRare)
+			float bestRareRoll = -1f;
+			foreach (GameObject rarePrefab in monster.RewardsRare)
 			{
-				float num5 = 1f;
-				BaseItem component = item3.GetComponent<BaseItem>();
-				Egg egg = component as Egg;
+				float rareWeight = 1f;
+				BaseItem rareItem = rarePrefab.GetComponent<BaseItem>();
+				Egg egg = rareItem as Egg;
 				if (PlayerController.Instance.Monsters.Active.Count == 2 && egg != null && monster.Name == "Blob")
 				{
-					num5 = 0f;
+					rareWeight = 0f;
 				}
 				else if (PlayerController.Instance.Monsters.Active.Count < 3 && (monster.Name != "Blob" || PlayerController.Instance.Monsters.Active.Count == 1))
 				{
-					num5 = ((egg == null) ? 0f : 1f);
+					rareWeight = ((egg == null) ? 0f : 1f);
 				}
-				if (component == excludeReward)
+				if (rareItem == excludeReward)
 				{
-					num5 = 0f;
+					rareWeight = 0f;
 				}
 				if (egg != null && !PlayerController.Instance.HasCatchedMonster(egg.Monster.GetComponent<Monster>()))
 				{
-					num5 *= 2.5f;
+					rareWeight *= 2.5f;
 				}
-				float num6 = UnityEngine.Random.Range(0f, 1f) * num5;
-				if (num6 >= num4)
+				float rareRoll = UnityEngine.Random.Range(0f, 1f) * rareWeight;
+				if (rareRoll >= bestRareRoll)
 				{
-					num4 = num6;
-					result = component;
+					bestRareRoll = rareRoll;
+					result = rareItem;
 				}
 			}
 		}
 		else
 		{
-			float num7 = -1f;
-			foreach (GameObject item4 in monster.RewardsCommon)
+			float bestCommonRoll = -1f;
+			foreach (GameObject commonPrefab in monster.RewardsCommon)
 			{
-				BaseItem component2 = item4.GetComponent<BaseItem>();
-				float num8 = UnityEngine.Random.Range(0f, 1f);
-				if (component2 == excludeReward)
+				BaseItem commonItem = commonPrefab.GetComponent<BaseItem>();
+				float commonRoll = UnityEngine.Random.Range(0f, 1f);
+				if (commonItem == excludeReward)
 				{
-					num8 = -0.001f;
+					commonRoll = -0.001f;
 				}
-				if (num8 > num7)
+				if (commonRoll > bestCommonRoll)
 				{
-					result = component2;
-					num7 = num8;
+					result = commonItem;
+					bestCommonRoll = commonRoll;
 				}
 			}
 		}
@@ -2072,16 +2072,16 @@ public class CombatController : MonoBehaviour
 			EnemyHealthBars[i].Cleanup();
 		}
 		ChampionHealthBar.Cleanup();
-		foreach (Monster enemy2 in Enemies)
+		foreach (Monster activeEnemy in Enemies)
 		{
 			if (WonCombat || !CurrentEncounter.IsAutoStart)
 			{
-				GameController.Instance.EnemiesSpawned.Remove(enemy2);
-				UnityEngine.Object.Destroy(enemy2.gameObject);
+				GameController.Instance.EnemiesSpawned.Remove(activeEnemy);
+				UnityEngine.Object.Destroy(activeEnemy.gameObject);
 			}
-			else if (enemy2.IsDead())
+			else if (activeEnemy.IsDead())
 			{
-				enemy2.StateManager.Revive();
+				activeEnemy.StateManager.Revive();
 			}
 		}
 		if (WonCombat || !CurrentEncounter.IsAutoStart)
@@ -2101,7 +2101,7 @@ public class CombatController : MonoBehaviour
 			}
 		}
 		Enemies = null;
-		bool flag = MultiplayerController.Instance.CancelCombatType == MultiplayerController.ECancelCombatType.Disconnected || MultiplayerController.Instance.CancelCombatType == MultiplayerController.ECancelCombatType.WentOutOfSync;
+		bool isDisconnectedOrOutOfSync = MultiplayerController.Instance.CancelCombatType == MultiplayerController.ECancelCombatType.Disconnected || MultiplayerController.Instance.CancelCombatType == MultiplayerController.ECancelCombatType.WentOutOfSync;
 		if (CurrentEncounter.EncounterType == EEncounterType.InfinityArena)
 		{
 			if (WonCombat)
@@ -2114,7 +2114,7 @@ public class CombatController : MonoBehaviour
 				InfinityArenaNPC.FinishInfinityArena();
 			}
 		}
-		else if (CurrentEncounter.IsOnlineBattle && flag && UsedConsumables.Count > 0)
+		else if (CurrentEncounter.IsOnlineBattle && isDisconnectedOrOutOfSync && UsedConsumables.Count > 0)
 		{
 			GiveBackConsumables(CleanupCombat);
 		}
@@ -2177,9 +2177,9 @@ public class CombatController : MonoBehaviour
 		}
 		else if (CurrentEncounter.IsNormalEncounter && !RetreatedCombat)
 		{
-			int num = Mathf.Min(PlayerController.Instance.Gold, CurrentEncounter.LoseGoldAmount);
-			PlayerController.Instance.Gold -= num;
-			PopupController.Instance.ShowMessage(Utils.LOCA("Lost Battle!", ELoca.UI), string.Format(Utils.LOCA("Lost {0}", ELoca.UI), num + GameDefines.FormatTextAsGold("G", false)), TriggerPostCombatScript);
+			int lostGold = Mathf.Min(PlayerController.Instance.Gold, CurrentEncounter.LoseGoldAmount);
+			PlayerController.Instance.Gold -= lostGold;
+			PopupController.Instance.ShowMessage(Utils.LOCA("Lost Battle!", ELoca.UI), string.Format(Utils.LOCA("Lost {0}", ELoca.UI), lostGold + GameDefines.FormatTextAsGold("G", false)), TriggerPostCombatScript);
 		}
 		else
 		{
@@ -2204,27 +2204,27 @@ public class CombatController : MonoBehaviour
 
 	public int GetMonsterCountStillToAct()
 	{
-		int num = 0;
+		int stillToActCount = 0;
 		foreach (Monster playerMonster in PlayerMonsters)
 		{
 			if (!playerMonster.IsDead() && !playerMonster.FinishedTurn)
 			{
-				num++;
+				stillToActCount++;
 			}
 		}
-		return num;
+		return stillToActCount;
 	}
 
 	public int GetMonsterActedCount()
 	{
-		int num = 0;
+		int actedCount = 0;
 		if (IsPlayerTurn)
 		{
 			foreach (Monster playerMonster in PlayerMonsters)
 			{
 				if (!playerMonster.IsDead() && playerMonster.FinishedTurn)
 				{
-					num++;
+					actedCount++;
 				}
 			}
 		}
@@ -2234,11 +2234,11 @@ public class CombatController : MonoBehaviour
 			{
 				if (!enemy.IsDead() && enemy.FinishedTurn)
 				{
-					num++;
+					actedCount++;
 				}
 			}
 		}
-		return num;
+		return actedCount;
 	}
 
 	public void PreviewAction(BaseAction action)
@@ -2314,15 +2314,15 @@ public class CombatController : MonoBehaviour
 		{
 			return;
 		}
-		int index2 = (Direction == 1) ? (PlayerMonsters.Count - 1 - index) : index;
-		if (PlayerMonsters[index2].IsDead() || PlayerMonsters[index2].FinishedTurn)
+		int monsterIndex = (Direction == 1) ? (PlayerMonsters.Count - 1 - index) : index;
+		if (PlayerMonsters[monsterIndex].IsDead() || PlayerMonsters[monsterIndex].FinishedTurn)
 		{
 			SFXController.Instance.PlaySFX(SFXController.Instance.SFXMenuCancel);
 			return;
 		}
 		combatUi.Menu.MenuList.SetLocked(false);
 		combatUi.ItemMenu.MenuList.SetLocked(false);
-		SelectMonster(PlayerMonsters[index2]);
+		SelectMonster(PlayerMonsters[monsterIndex]);
 	}
 
 	public void TrySelectMonsterLevel()
