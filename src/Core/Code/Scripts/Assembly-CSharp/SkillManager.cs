@@ -54,14 +54,14 @@ public class SkillManager : MonoBehaviour
 			{
 				BaseSkills[0] = baseSkill;
 			}
-			BaseSkill component = baseSkill.GetComponent<BaseSkill>();
-			if (component is PassiveSkill)
+			BaseSkill skill = baseSkill.GetComponent<BaseSkill>();
+			if (skill is PassiveSkill)
 			{
-				Passives.Add((PassiveSkill)component);
+				Passives.Add((PassiveSkill)skill);
 			}
 			else
 			{
-				Actions.Add((BaseAction)component);
+				Actions.Add((BaseAction)skill);
 			}
 		}
 	}
@@ -86,11 +86,11 @@ public class SkillManager : MonoBehaviour
 		}
 		Actions.Clear();
 		ParentActions.Clear();
-		for (int num = Passives.Count - 1; num >= 0; num--)
+		for (int passiveIndex = Passives.Count - 1; passiveIndex >= 0; passiveIndex--)
 		{
-			if (Passives[num] != null && !BaseSkills.Contains(Passives[num].gameObject) && GetShiftPassive() != Passives[num])
+			if (Passives[passiveIndex] != null && !BaseSkills.Contains(Passives[passiveIndex].gameObject) && GetShiftPassive() != Passives[passiveIndex])
 			{
-				Passives.RemoveAt(num);
+				Passives.RemoveAt(passiveIndex);
 			}
 		}
 	}
@@ -115,23 +115,23 @@ public class SkillManager : MonoBehaviour
 
 	public bool CheckOncePerActionTrigger(PassiveSkill passive)
 	{
-		int num = 0;
-		int num2 = 0;
+		int ownedCount = 0;
+		int triggeredCount = 0;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
 			if (passive == passiveSkill)
 			{
-				num++;
+				ownedCount++;
 			}
 		}
 		foreach (PassiveSkill item in oncePerActionTrigger)
 		{
 			if (passive == item)
 			{
-				num2++;
+				triggeredCount++;
 			}
 		}
-		if (num2 < num)
+		if (triggeredCount < ownedCount)
 		{
 			oncePerActionTrigger.Add(passive);
 			return true;
@@ -187,14 +187,14 @@ public class SkillManager : MonoBehaviour
 
 	public void LearnSkill(GameObject skillGO)
 	{
-		BaseSkill component = skillGO.GetComponent<BaseSkill>();
-		if (component is PassiveSkill)
+		BaseSkill skill = skillGO.GetComponent<BaseSkill>();
+		if (skill is PassiveSkill)
 		{
-			Passives.Add((PassiveSkill)component);
+			Passives.Add((PassiveSkill)skill);
 		}
 		else
 		{
-			Actions.Add((BaseAction)component);
+			Actions.Add((BaseAction)skill);
 		}
 	}
 
@@ -202,10 +202,10 @@ public class SkillManager : MonoBehaviour
 	{
 		foreach (GameObject championSkill in ChampionSkills)
 		{
-			PassiveChampion component = championSkill.GetComponent<PassiveChampion>();
-			if (component != null)
+			PassiveChampion championPassive = championSkill.GetComponent<PassiveChampion>();
+			if (championPassive != null)
 			{
-				return component;
+				return championPassive;
 			}
 		}
 		return null;
@@ -215,14 +215,14 @@ public class SkillManager : MonoBehaviour
 	{
 		foreach (GameObject championSkill in ChampionSkills)
 		{
-			BaseSkill component = championSkill.GetComponent<BaseSkill>();
-			if (component is PassiveSkill)
+			BaseSkill skill = championSkill.GetComponent<BaseSkill>();
+			if (skill is PassiveSkill)
 			{
-				Passives.Add((PassiveSkill)component);
+				Passives.Add((PassiveSkill)skill);
 			}
 			else
 			{
-				Actions.Add((BaseAction)component);
+				Actions.Add((BaseAction)skill);
 			}
 		}
 	}
@@ -369,15 +369,15 @@ public class SkillManager : MonoBehaviour
 
 	public int GetPassiveSkillCount(Type type)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
 			if (passiveSkill.GetType() == type)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public GameObject GetDefaultAttackReplacement()
@@ -473,7 +473,7 @@ public class SkillManager : MonoBehaviour
 
 	public float GetBuffBonus(BuffManager.BuffType buffType)
 	{
-		float num = 0f;
+		float buffBonus = 0f;
 		List<Monster> alliedMonsters = CombatController.Instance.GetAlliedMonsters(monster);
 		foreach (Monster item in alliedMonsters)
 		{
@@ -485,12 +485,12 @@ public class SkillManager : MonoBehaviour
 			{
 				if (CheckUnique(passiveSkill))
 				{
-					num += passiveSkill.GetBuffBonus(buffType);
+					buffBonus += passiveSkill.GetBuffBonus(buffType);
 				}
 			}
 		}
 		CombatController.Instance.UniqueTrigger.Clear();
-		return num;
+		return buffBonus;
 	}
 
 	public void OnActionBuffStarted(ActionBuff action)
@@ -555,10 +555,10 @@ public class SkillManager : MonoBehaviour
 
 	public float GetCritChanceBonus(Monster target, ActionDamage action)
 	{
-		float num = 0f;
+		float critChanceBonus = 0f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += passiveSkill.GetCritChanceBonus(target, action);
+			critChanceBonus += passiveSkill.GetCritChanceBonus(target, action);
 		}
 		List<Monster> alliedMonsters = CombatController.Instance.GetAlliedMonsters(monster);
 		foreach (Monster item in alliedMonsters)
@@ -571,12 +571,12 @@ public class SkillManager : MonoBehaviour
 			{
 				if (CheckUnique(allyPassive))
 				{
-					num += allyPassive.GetAllyCritChanceBonus(target, action);
+					critChanceBonus += allyPassive.GetAllyCritChanceBonus(target, action);
 				}
 			}
 		}
 		CombatController.Instance.UniqueTrigger.Clear();
-		return num;
+		return critChanceBonus;
 	}
 
 	public bool IsActionHitUndodgeable(Monster target, ActionDamage action)
@@ -593,10 +593,10 @@ public class SkillManager : MonoBehaviour
 
 	public float GetDodgeChance(Monster attacker)
 	{
-		float num = 0f;
+		float dodgeChance = 0f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += (1f - num) * passiveSkill.GetDodgeChance(monster, attacker);
+			dodgeChance += (1f - dodgeChance) * passiveSkill.GetDodgeChance(monster, attacker);
 		}
 		List<Monster> alliedMonsters = CombatController.Instance.GetAlliedMonsters(monster);
 		foreach (Monster item in alliedMonsters)
@@ -609,12 +609,12 @@ public class SkillManager : MonoBehaviour
 			{
 				if (CheckUnique(allyPassive))
 				{
-					num += (1f - num) * allyPassive.GetAllyDodgeChance(attacker);
+					dodgeChance += (1f - dodgeChance) * allyPassive.GetAllyDodgeChance(attacker);
 				}
 			}
 		}
 		CombatController.Instance.UniqueTrigger.Clear();
-		return num;
+		return dodgeChance;
 	}
 
 	public void OnDodgedHit()
@@ -639,12 +639,12 @@ public class SkillManager : MonoBehaviour
 
 	public float GetCritChanceBonus(Monster target, ActionHeal action)
 	{
-		float num = 0f;
+		float critChanceBonus = 0f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += passiveSkill.GetCritChanceBonus(action);
+			critChanceBonus += passiveSkill.GetCritChanceBonus(action);
 		}
-		return num;
+		return critChanceBonus;
 	}
 
 	public void OnActionDamageHit(ActionDamage action, Monster target, ref float damage, bool isCritical, EProcType procType)
@@ -720,22 +720,22 @@ public class SkillManager : MonoBehaviour
 
 	public float GetGoldMultiplicator()
 	{
-		float num = 1f;
+		float goldMultiplicator = 1f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += passiveSkill.GetGoldIncrease();
+			goldMultiplicator += passiveSkill.GetGoldIncrease();
 		}
-		return num;
+		return goldMultiplicator;
 	}
 
 	public float GetRedirectAttackChance(Monster target, Monster redirectTo, Monster attacker)
 	{
-		float num = 0f;
+		float redirectChance = 0f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += passiveSkill.GetRedirectAttackChance(monster, redirectTo, target, attacker);
+			redirectChance += passiveSkill.GetRedirectAttackChance(monster, redirectTo, target, attacker);
 		}
-		return num;
+		return redirectChance;
 	}
 
 	public bool PreventDeath()
@@ -1050,7 +1050,7 @@ public class SkillManager : MonoBehaviour
 
 	public float GetShockBaseDamageBonus()
 	{
-		float num = 0f;
+		float shockBonusDamage = 0f;
 		List<Monster> alliedMonsters = CombatController.Instance.GetAlliedMonsters(monster);
 		foreach (Monster item in alliedMonsters)
 		{
@@ -1062,11 +1062,11 @@ public class SkillManager : MonoBehaviour
 			{
 				if (CheckUnique(passiveSkill))
 				{
-					num += passiveSkill.AllyGetShockBonusDamage();
+					shockBonusDamage += passiveSkill.AllyGetShockBonusDamage();
 				}
 			}
 		}
-		return num;
+		return shockBonusDamage;
 	}
 
 	public void OnEnemyDeath(Monster enemy)
@@ -1079,30 +1079,30 @@ public class SkillManager : MonoBehaviour
 
 	public int GetAdditionalDebuffStackCount(BuffManager.DebuffType type, Monster source)
 	{
-		int num = 0;
+		int additionalStacks = 0;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += passiveSkill.GetAdditionalDebuffStackCountIncrease(monster, source, type);
+			additionalStacks += passiveSkill.GetAdditionalDebuffStackCountIncrease(monster, source, type);
 		}
-		return num;
+		return additionalStacks;
 	}
 
 	public int GetAdditionalBuffStackCount(BuffManager.BuffType type, Monster source)
 	{
-		int num = 0;
+		int additionalStacks = 0;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += passiveSkill.GetAdditionalBuffStackCountIncrease(monster, source, type);
+			additionalStacks += passiveSkill.GetAdditionalBuffStackCountIncrease(monster, source, type);
 		}
-		return num;
+		return additionalStacks;
 	}
 
 	public float GetDamageMultiplier(EElement element, EElement type, EElement ignoreResistance = EElement.NoElement)
 	{
-		float num = 1f;
+		float damageMultiplier = 1f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += passiveSkill.GetElementalModifier(monster, element, type, ignoreResistance);
+			damageMultiplier += passiveSkill.GetElementalModifier(monster, element, type, ignoreResistance);
 		}
 		if (CombatController.Instance.GetAlliedMonsters(monster) != null)
 		{
@@ -1114,28 +1114,28 @@ public class SkillManager : MonoBehaviour
 					{
 						if (allyPassive.IsAura)
 						{
-							num += allyPassive.GetElementalModifier(monster, element, type, ignoreResistance);
+							damageMultiplier += allyPassive.GetElementalModifier(monster, element, type, ignoreResistance);
 						}
 					}
 				}
 			}
 		}
-		foreach (Monster item2 in CombatController.Instance.GetOppositeMonsters(monster))
+		foreach (Monster enemy in CombatController.Instance.GetOppositeMonsters(monster))
 		{
-			if (item2.IsDead())
+			if (enemy.IsDead())
 			{
 				continue;
 			}
-			foreach (PassiveSkill enemyPassive in item2.SkillManager.Passives)
+			foreach (PassiveSkill enemyPassive in enemy.SkillManager.Passives)
 			{
-				num += enemyPassive.GetEnemyElementalModifier(item2, monster, element, type);
+				damageMultiplier += enemyPassive.GetEnemyElementalModifier(enemy, monster, element, type);
 			}
 		}
 		if (type == EElement.Debuff || element == EElement.Debuff)
 		{
-			num *= monster.CurrentStats.debuffMultiplicator;
+			damageMultiplier *= monster.CurrentStats.debuffMultiplicator;
 		}
-		return Mathf.Max(num, 0.1f);
+		return Mathf.Max(damageMultiplier, 0.1f);
 	}
 
 	public EElement GetIgnoreElement(ActionDamage action)
@@ -1153,10 +1153,10 @@ public class SkillManager : MonoBehaviour
 
 	public float GetManaModifier(BaseAction action)
 	{
-		float num = 0f;
+		float manaModifier = 0f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num += passiveSkill.GetManaModifier(action, monster);
+			manaModifier += passiveSkill.GetManaModifier(action, monster);
 		}
 		if (GameStateManager.Instance.IsCombat())
 		{
@@ -1168,19 +1168,19 @@ public class SkillManager : MonoBehaviour
 				}
 				foreach (PassiveSkill allyPassive in item.SkillManager.Passives)
 				{
-					num += allyPassive.GetAllyManaModifier(action, item, monster);
+					manaModifier += allyPassive.GetAllyManaModifier(action, item, monster);
 				}
 			}
 		}
-		return num;
+		return manaModifier;
 	}
 
 	public float GetEquipmentStatMultiplier(Equipment equipment, EStat stat)
 	{
-		float num = 1f;
+		float statMultiplier = 1f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num *= passiveSkill.GetEquipmentStatMultiplier(monster, equipment, stat);
+			statMultiplier *= passiveSkill.GetEquipmentStatMultiplier(monster, equipment, stat);
 		}
 		if (GameStateManager.Instance.IsCombat())
 		{
@@ -1192,23 +1192,23 @@ public class SkillManager : MonoBehaviour
 					{
 						if (allyPassive.IsAura)
 						{
-							num *= allyPassive.GetEquipmentStatMultiplier(monster, equipment, stat);
+							statMultiplier *= allyPassive.GetEquipmentStatMultiplier(monster, equipment, stat);
 						}
 					}
 				}
 			}
 		}
-		return num;
+		return statMultiplier;
 	}
 
 	public float GetPotionMultiplier()
 	{
-		float num = 1f;
+		float potionMultiplier = 1f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num *= passiveSkill.GetPotionMultiplier();
+			potionMultiplier *= passiveSkill.GetPotionMultiplier();
 		}
-		return num;
+		return potionMultiplier;
 	}
 
 	public bool HasWeakness(EElement element, EElement attackType)
@@ -1218,12 +1218,12 @@ public class SkillManager : MonoBehaviour
 
 	public float GetEnemyBleedMultiplier()
 	{
-		float num = 1f;
+		float bleedMultiplier = 1f;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
-			num *= passiveSkill.GetEnemyBleedMultiplier();
+			bleedMultiplier *= passiveSkill.GetEnemyBleedMultiplier();
 		}
-		return num;
+		return bleedMultiplier;
 	}
 
 	public void OnEnemyBleed(Monster enemy, int damage)
@@ -1272,28 +1272,28 @@ public class SkillManager : MonoBehaviour
 
 	public int GetSkillCount()
 	{
-		int num = 0;
+		int learnedPassiveCount = 0;
 		foreach (PassiveSkill passiveSkill in Passives)
 		{
 			if (!BaseSkills.Contains(passiveSkill.gameObject) && LightSkill != passiveSkill.gameObject && DarkSkill != passiveSkill.gameObject)
 			{
-				num++;
+				learnedPassiveCount++;
 			}
 		}
-		return num + Actions.Count + ParentActions.Count;
+		return learnedPassiveCount + Actions.Count + ParentActions.Count;
 	}
 
 	public int GetSupposedSkillCount(int level, bool skillPotion)
 	{
-		int num = level + ((!skillPotion) ? (-1) : 0);
+		int supposedSkillCount = level + ((!skillPotion) ? (-1) : 0);
 		foreach (GameObject baseSkill in BaseSkills)
 		{
 			if (baseSkill.GetComponent<BaseAction>() != null)
 			{
-				num++;
+				supposedSkillCount++;
 			}
 		}
-		return num;
+		return supposedSkillCount;
 	}
 
 	public void SaveGame(MonsterSaveGameData saveGameData)
@@ -1329,17 +1329,17 @@ public class SkillManager : MonoBehaviour
 					{
 						continue;
 					}
-					int num = (passiveOccurances.ContainsKey(skillTreeEntry.Skill.ID) ? passiveOccurances[skillTreeEntry.Skill.ID] : 0);
+					int occurrence = (passiveOccurances.ContainsKey(skillTreeEntry.Skill.ID) ? passiveOccurances[skillTreeEntry.Skill.ID] : 0);
 					if (skillTreeEntry.Learned)
 					{
 						PassiveSkillEntry item;
 						item.OccurenceNr = -1;
 						item.SkillId = skillTreeEntry.Skill.ID;
 						item.SkillTreeNr = i;
-						item.SkillTreeOccurence = num;
+						item.SkillTreeOccurence = occurrence;
 						passives.Add(item);
 					}
-					if (num == 0)
+					if (occurrence == 0)
 					{
 						passiveOccurances.Add(skillTreeEntry.Skill.ID, 1);
 					}
@@ -1367,16 +1367,16 @@ public class SkillManager : MonoBehaviour
 		int supposedSkillCount = GetSupposedSkillCount(monster.Level, UsedSkillPotion);
 		foreach (GameObject baseSkill in BaseSkills)
 		{
-			PassiveSkill component = baseSkill.GetComponent<PassiveSkill>();
-			if (component != null)
+			PassiveSkill basePassive = baseSkill.GetComponent<PassiveSkill>();
+			if (basePassive != null)
 			{
-				Passives.Add(component);
+				Passives.Add(basePassive);
 			}
 		}
-		int num = passives.Count + actions.Count + parentActions.Count;
-		if (num <= supposedSkillCount)
+		int savedSkillCount = passives.Count + actions.Count + parentActions.Count;
+		if (savedSkillCount <= supposedSkillCount)
 		{
-			SkillPoints = supposedSkillCount - num;
+			SkillPoints = supposedSkillCount - savedSkillCount;
 			foreach (PassiveSkillEntry passiveEntry in passives)
 			{
 				LearnPassiveFromSavegame(passiveEntry);
@@ -1421,7 +1421,7 @@ public class SkillManager : MonoBehaviour
 
 	protected void LearnPassiveFromSavegame(PassiveSkillEntry passive)
 	{
-		int num = 0;
+		int occurrence = 0;
 		if (passive.OccurenceNr >= 0)
 		{
 			SkillTree[] skillTrees = SkillTrees;
@@ -1434,13 +1434,13 @@ public class SkillManager : MonoBehaviour
 					{
 						if (skillTreeEntry.Skill != null && skillTreeEntry.Skill.ID == passive.SkillId)
 						{
-							if (num == passive.OccurenceNr)
+							if (occurrence == passive.OccurenceNr)
 							{
 								skillTreeEntry.Learned = true;
 								Passives.Add(GameController.Instance.WorldData.GetReferenceable<PassiveSkill>(passive.SkillId));
 								return;
 							}
-							num++;
+							occurrence++;
 						}
 					}
 				}
@@ -1448,21 +1448,21 @@ public class SkillManager : MonoBehaviour
 		}
 		else if (passive.SkillTreeNr < SkillTrees.Length)
 		{
-			SkillTree skillTree2 = SkillTrees[passive.SkillTreeNr];
+			SkillTree savedTree = SkillTrees[passive.SkillTreeNr];
 			for (int k = 0; k < SkillTree.TierCount; k++)
 			{
-				List<SkillTreeEntry> skillsByTier2 = skillTree2.GetSkillsByTier(k);
-				foreach (SkillTreeEntry skillTreeEntry2 in skillsByTier2)
+				List<SkillTreeEntry> savedTreeTierSkills = savedTree.GetSkillsByTier(k);
+				foreach (SkillTreeEntry savedTreeEntry in savedTreeTierSkills)
 				{
-					if (skillTreeEntry2.Skill != null && skillTreeEntry2.Skill.ID == passive.SkillId)
+					if (savedTreeEntry.Skill != null && savedTreeEntry.Skill.ID == passive.SkillId)
 					{
-						if (num == passive.SkillTreeOccurence)
+						if (occurrence == passive.SkillTreeOccurence)
 						{
-							skillTreeEntry2.Learned = true;
+							savedTreeEntry.Learned = true;
 							Passives.Add(GameController.Instance.WorldData.GetReferenceable<PassiveSkill>(passive.SkillId));
 							return;
 						}
-						num++;
+						occurrence++;
 					}
 				}
 			}
@@ -1492,7 +1492,7 @@ public class SkillManager : MonoBehaviour
 
 	public bool HasPassiveSkillEntry(PassiveSkillEntry passive)
 	{
-		int num = 0;
+		int occurrence = 0;
 		if (passive.SkillTreeNr < SkillTrees.Length)
 		{
 			SkillTree skillTree = SkillTrees[passive.SkillTreeNr];
@@ -1503,11 +1503,11 @@ public class SkillManager : MonoBehaviour
 				{
 					if (skillTreeEntry.Skill != null && skillTreeEntry.Skill.ID == passive.SkillId)
 					{
-						if (num == passive.SkillTreeOccurence)
+						if (occurrence == passive.SkillTreeOccurence)
 						{
 							return true;
 						}
-						num++;
+						occurrence++;
 					}
 				}
 			}
@@ -1532,15 +1532,15 @@ public class SkillManager : MonoBehaviour
 				}
 			}
 		}
-		for (int num = ParentActions.Count - 1; num >= 0; num--)
+		for (int parentIndex = ParentActions.Count - 1; parentIndex >= 0; parentIndex--)
 		{
-			BaseAction baseAction = ParentActions[num];
-			bool flag = false;
+			BaseAction baseAction = ParentActions[parentIndex];
+			bool hasChild = false;
 			foreach (BaseAction action in Actions)
 			{
 				if (action.ParentAction == baseAction)
 				{
-					flag = true;
+					hasChild = true;
 					break;
 				}
 			}
@@ -1548,13 +1548,13 @@ public class SkillManager : MonoBehaviour
 			{
 				if (parentAction.ParentAction == baseAction)
 				{
-					flag = true;
+					hasChild = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!hasChild)
 			{
-				ParentActions.RemoveAt(num);
+				ParentActions.RemoveAt(parentIndex);
 				Actions.Add(baseAction);
 			}
 		}
