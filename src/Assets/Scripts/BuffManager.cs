@@ -143,15 +143,15 @@ public class BuffManager : MonoBehaviour
 
 	private int GetBuffMasteryStackIncrease(BuffType buffType, Monster monster)
 	{
-		int num = 0;
+		int stackIncrease = 0;
 		foreach (BuffMasteryEntry buffMasteryEntry in buffMasteryEntries)
 		{
 			if (buffMasteryEntry.ApplyingMonster != monster && buffMasteryEntry.BuffType == buffType)
 			{
-				num++;
+				stackIncrease++;
 			}
 		}
-		return num;
+		return stackIncrease;
 	}
 
 	private void AddBuffMasteryEntry(BuffType buffType, Monster monster)
@@ -188,15 +188,15 @@ public class BuffManager : MonoBehaviour
 
 	private int GetDebuffMasteryStackIncrease(DebuffType debuffType, Monster monster)
 	{
-		int num = 0;
+		int stackIncrease = 0;
 		foreach (DebuffMasteryEntry debuffMasteryEntry in debuffMasteryEntries)
 		{
 			if (debuffMasteryEntry.ApplyingMonster != monster && debuffMasteryEntry.DebuffType == debuffType)
 			{
-				num++;
+				stackIncrease++;
 			}
 		}
-		return num;
+		return stackIncrease;
 	}
 
 	private void AddDebuffMasteryEntry(DebuffType debuffType, Monster monster)
@@ -293,18 +293,18 @@ public class BuffManager : MonoBehaviour
 	public void RemoveNegativeSpecialBuff()
 	{
 		SpecialBuff specialBuff = null;
-		float num = -1f;
-		foreach (SpecialBuff specialBuff2 in SpecialBuffs)
+		float highestRoll = -1f;
+		foreach (SpecialBuff candidateBuff in SpecialBuffs)
 		{
-			if (!specialBuff2.IsNegative)
+			if (!candidateBuff.IsNegative)
 			{
 				continue;
 			}
 			float value = UnityEngine.Random.Range(0f, 1f);
-			if (value >= num)
+			if (value >= highestRoll)
 			{
-				specialBuff = specialBuff2;
-				num = value;
+				specialBuff = candidateBuff;
+				highestRoll = value;
 			}
 		}
 		if (specialBuff != null)
@@ -366,13 +366,13 @@ public class BuffManager : MonoBehaviour
 	public void AddRandomPandoraBuff(Monster source)
 	{
 		BuffType type = BuffType.Sidekick;
-		float num = 0f;
+		float highestRoll = 0f;
 		for (int i = 0; i < BuffTypeCount; i++)
 		{
-			float num2 = UnityEngine.Random.Range(0f, 1f);
-			if (num2 > num)
+			float roll = UnityEngine.Random.Range(0f, 1f);
+			if (roll > highestRoll)
 			{
-				num = num2;
+				highestRoll = roll;
 				type = (BuffType)i;
 			}
 		}
@@ -382,15 +382,15 @@ public class BuffManager : MonoBehaviour
 	public void AddRandomBuff(BuffSourceChain source)
 	{
 		BuffType type = BuffType.Sidekick;
-		float num = 0f;
+		float highestRoll = 0f;
 		for (int i = 0; i < BuffTypeCount; i++)
 		{
 			if (CanApplyBuff((BuffType)i, source.Source))
 			{
-				float num2 = UnityEngine.Random.Range(0f, 1f);
-				if (num2 > num)
+				float roll = UnityEngine.Random.Range(0f, 1f);
+				if (roll > highestRoll)
 				{
-					num = num2;
+					highestRoll = roll;
 					type = (BuffType)i;
 				}
 			}
@@ -401,20 +401,20 @@ public class BuffManager : MonoBehaviour
 	public void AddRandomDebuff(Monster source, BaseAction action = null)
 	{
 		DebuffType type = DebuffType.Weakness;
-		float num = -1f;
+		float highestRoll = -1f;
 		for (int i = 0; i < DebuffTypeCount; i++)
 		{
 			if (CanApplyDebuff((DebuffType)i, source))
 			{
-				float num2 = UnityEngine.Random.Range(0f, 1f);
-				if (num2 > num)
+				float roll = UnityEngine.Random.Range(0f, 1f);
+				if (roll > highestRoll)
 				{
-					num = num2;
+					highestRoll = roll;
 					type = (DebuffType)i;
 				}
 			}
 		}
-		if (num >= 0f)
+		if (highestRoll >= 0f)
 		{
 			AddDebuff(source, type, action);
 		}
@@ -423,20 +423,20 @@ public class BuffManager : MonoBehaviour
 	public void RemoveRandomDebuff()
 	{
 		DebuffType type = DebuffType.Weakness;
-		float num = -1f;
+		float highestRoll = -1f;
 		for (int i = 0; i < CurrentDebuffs.Length; i++)
 		{
 			if (CurrentDebuffs[i] > 0)
 			{
-				float num2 = UnityEngine.Random.Range(0f, 1f);
-				if (num2 > num)
+				float roll = UnityEngine.Random.Range(0f, 1f);
+				if (roll > highestRoll)
 				{
-					num = num2;
+					highestRoll = roll;
 					type = (DebuffType)i;
 				}
 			}
 		}
-		if (num >= 0f)
+		if (highestRoll >= 0f)
 		{
 			RemoveDebuff(type);
 		}
@@ -445,20 +445,20 @@ public class BuffManager : MonoBehaviour
 	public BuffType RemoveRandomBuff(ActionDamage action)
 	{
 		BuffType result = BuffType.Might;
-		float num = -1f;
+		float highestRoll = -1f;
 		for (int i = 0; i < CurrentBuffs.Length; i++)
 		{
 			if (CurrentBuffs[i] > 0)
 			{
-				float num2 = UnityEngine.Random.Range(0f, 1f);
-				if (num2 > num)
+				float roll = UnityEngine.Random.Range(0f, 1f);
+				if (roll > highestRoll)
 				{
-					num = num2;
+					highestRoll = roll;
 					result = (BuffType)i;
 				}
 			}
 		}
-		if (num >= 0f)
+		if (highestRoll >= 0f)
 		{
 			RemoveBuff(result);
 			action.Action.Caster.SkillManager.OnRemoveBuff(action, monster, result);
@@ -532,17 +532,17 @@ public class BuffManager : MonoBehaviour
 
 	public int GetBuffMaxStackCount(BuffType type, Monster source)
 	{
-		int num = 1;
-		num += monster.Equipment.GetBuffStackCountIncrease(type);
+		int maxStacks = 1;
+		maxStacks += monster.Equipment.GetBuffStackCountIncrease(type);
 		foreach (Monster alliedMonster in CombatController.Instance.GetAlliedMonsters(monster))
 		{
 			if (!alliedMonster.IsDead())
 			{
-				num += alliedMonster.SkillManager.GetAdditionalBuffStackCount(type, source);
+				maxStacks += alliedMonster.SkillManager.GetAdditionalBuffStackCount(type, source);
 			}
 		}
-		num += GetBuffMasteryStackIncrease(type, source);
-		return num;
+		maxStacks += GetBuffMasteryStackIncrease(type, source);
+		return maxStacks;
 	}
 
 	public bool CanApplyAnyDebuff(Monster source)
@@ -569,16 +569,16 @@ public class BuffManager : MonoBehaviour
 
 	public int GetDebuffMaxStackCount(DebuffType type, Monster source)
 	{
-		int num = 1;
+		int maxStacks = 1;
 		foreach (Monster oppositeMonster in CombatController.Instance.GetOppositeMonsters(monster))
 		{
 			if (!oppositeMonster.IsDead())
 			{
-				num += oppositeMonster.SkillManager.GetAdditionalDebuffStackCount(type, source);
+				maxStacks += oppositeMonster.SkillManager.GetAdditionalDebuffStackCount(type, source);
 			}
 		}
-		num += GetDebuffMasteryStackIncrease(type, source);
-		return num;
+		maxStacks += GetDebuffMasteryStackIncrease(type, source);
+		return maxStacks;
 	}
 
 	public void AddDebuff(Monster source, DebuffType type, BaseAction action = null, bool recursiveCall = false)
@@ -609,8 +609,8 @@ public class BuffManager : MonoBehaviour
 			obj.transform.position = monster.GetCenterPosition() + new Vector3(0f, 16f, -50f);
 			if (type == DebuffType.Chill)
 			{
-				float num = ((CurrentDebuffs[(int)type] <= 1) ? 0.1f : 0.05f);
-				monster.ModifyMana(-Mathf.RoundToInt(num * (float)monster.MaxMana * monster.SkillManager.GetDamageMultiplier(EElement.Debuff, EElement.Debuff, EElement.NoElement)));
+				float manaLossFraction = ((CurrentDebuffs[(int)type] <= 1) ? 0.1f : 0.05f);
+				monster.ModifyMana(-Mathf.RoundToInt(manaLossFraction * (float)monster.MaxMana * monster.SkillManager.GetDamageMultiplier(EElement.Debuff, EElement.Debuff, EElement.NoElement)));
 			}
 			if (OnDebuffAdded != null)
 			{
@@ -686,12 +686,12 @@ public class BuffManager : MonoBehaviour
 
 	public float GetBuffStrength(BuffType type)
 	{
-		float num = 0f;
+		float strength = 0f;
 		if (CurrentBuffs[(int)type] > 0)
 		{
-			num += 1f + (float)(GetBuffStacks(type) - 1) * 0.5f;
+			strength += 1f + (float)(GetBuffStacks(type) - 1) * 0.5f;
 		}
-		return num;
+		return strength;
 	}
 
 	public float GetDebuffMultiplier(float baseMultiplier, DebuffType type, bool multiplicative)
@@ -710,12 +710,12 @@ public class BuffManager : MonoBehaviour
 
 	public float GetDebuffStrength(DebuffType type)
 	{
-		float num = 0f;
+		float strength = 0f;
 		if (CurrentDebuffs[(int)type] > 0)
 		{
-			num += 1f + (float)(GetDebuffStacks(type) - 1) * 0.5f;
+			strength += 1f + (float)(GetDebuffStacks(type) - 1) * 0.5f;
 		}
-		return num;
+		return strength;
 	}
 
 	public int GetBuffStacks(BuffType type)
@@ -735,42 +735,42 @@ public class BuffManager : MonoBehaviour
 
 	public int GetTotalDebuffCount()
 	{
-		int num = 0;
+		int totalCount = 0;
 		for (int i = 0; i < DebuffTypeCount; i++)
 		{
-			num += CurrentDebuffs[i];
+			totalCount += CurrentDebuffs[i];
 		}
-		return num;
+		return totalCount;
 	}
 
 	public float GetTotalDebuffStrength()
 	{
-		float num = 0f;
+		float totalStrength = 0f;
 		for (int i = 0; i < DebuffTypeCount; i++)
 		{
-			num += GetDebuffStrength((DebuffType)i);
+			totalStrength += GetDebuffStrength((DebuffType)i);
 		}
-		return num;
+		return totalStrength;
 	}
 
 	public int GetTotalBuffCount()
 	{
-		int num = 0;
+		int totalCount = 0;
 		for (int i = 0; i < BuffTypeCount; i++)
 		{
-			num += CurrentBuffs[i];
+			totalCount += CurrentBuffs[i];
 		}
-		return num;
+		return totalCount;
 	}
 
 	public float GetTotalBuffStrength()
 	{
-		float num = 0f;
+		float totalStrength = 0f;
 		for (int i = 0; i < BuffTypeCount; i++)
 		{
-			num += GetBuffStrength((BuffType)i);
+			totalStrength += GetBuffStrength((BuffType)i);
 		}
-		return num;
+		return totalStrength;
 	}
 
 	public bool HasAnyBuffs()
@@ -799,20 +799,20 @@ public class BuffManager : MonoBehaviour
 
 	public float GetAttackDamageMultiplier(EDamageType damageType)
 	{
-		float num = 1f;
+		float multiplier = 1f;
 		if (damageType == EDamageType.Physical)
 		{
-			num *= 1f + GetBuffMultiplier(0.2f, BuffType.Might, false);
+			multiplier *= 1f + GetBuffMultiplier(0.2f, BuffType.Might, false);
 		}
 		else if (damageType == EDamageType.Magical)
 		{
-			num *= 1f + GetBuffMultiplier(0.2f, BuffType.Sorcery, false);
+			multiplier *= 1f + GetBuffMultiplier(0.2f, BuffType.Sorcery, false);
 		}
 		if (HasDebuff(DebuffType.Weakness))
 		{
-			num *= 1f - GetDebuffMultiplier(0.2f, DebuffType.Weakness, true);
+			multiplier *= 1f - GetDebuffMultiplier(0.2f, DebuffType.Weakness, true);
 		}
-		return num;
+		return multiplier;
 	}
 
 	public float GetDamageReductionMultiplier()
@@ -907,25 +907,25 @@ public class BuffManager : MonoBehaviour
 				}
 			}
 			float time = ((i == 0) ? 0.4f : 0.25f);
-			float num = (0.4f + monster.SkillManager.GetBuffBonus(BuffType.Sidekick)) * monster.CurrentStats.BuffMultiplier;
-			action.AddDamageToQueue(target, num * action.GetAttackStatValue(), action.GetLastDamageQueueItemForMonster(target).time + time, null, EProcType.Sidekick);
+			float damageMultiplier = (0.4f + monster.SkillManager.GetBuffBonus(BuffType.Sidekick)) * monster.CurrentStats.BuffMultiplier;
+			action.AddDamageToQueue(target, damageMultiplier * action.GetAttackStatValue(), action.GetLastDamageQueueItemForMonster(target).time + time, null, EProcType.Sidekick);
 			if (!isPreview)
 			{
 				action.Action.Duration += time;
 				Timer.StartTimer(base.gameObject, action.GetLastDamageQueueItemForMonster(target).time - 0.3f, SidekickProcEffect, target);
 			}
 		}
-		for (int num2 = SpecialBuffs.Count - 1; num2 >= 0; num2--)
+		for (int specialBuffIndex = SpecialBuffs.Count - 1; specialBuffIndex >= 0; specialBuffIndex--)
 		{
-			SpecialBuffs[num2].OnActionDamageStarted(action, isPreview);
+			SpecialBuffs[specialBuffIndex].OnActionDamageStarted(action, isPreview);
 		}
 	}
 
 	public void OnActionHealStarted(ActionHeal action, bool isPreview)
 	{
-		for (int num = SpecialBuffs.Count - 1; num >= 0; num--)
+		for (int specialBuffIndex = SpecialBuffs.Count - 1; specialBuffIndex >= 0; specialBuffIndex--)
 		{
-			SpecialBuffs[num].OnActionHealStarted(action, isPreview);
+			SpecialBuffs[specialBuffIndex].OnActionHealStarted(action, isPreview);
 		}
 	}
 
@@ -942,8 +942,8 @@ public class BuffManager : MonoBehaviour
 			{
 				continue;
 			}
-			float num = (0.4f + monster.SkillManager.GetShockBaseDamageBonus()) * monster.CurrentStats.shockMultiplicator * action.GetAttackStatValue() * monster.SkillManager.GetDamageMultiplier(EElement.Debuff, EElement.Debuff, EElement.NoElement);
-			action.AddDamageToQueue(monster, num, action.GetLastDamageQueueItemForMonster(monster).time + 0.4f, null, EProcType.Shock);
+			float shockDamage = (0.4f + monster.SkillManager.GetShockBaseDamageBonus()) * monster.CurrentStats.shockMultiplicator * action.GetAttackStatValue() * monster.SkillManager.GetDamageMultiplier(EElement.Debuff, EElement.Debuff, EElement.NoElement);
+			action.AddDamageToQueue(monster, shockDamage, action.GetLastDamageQueueItemForMonster(monster).time + 0.4f, null, EProcType.Shock);
 			if (!action.IsPreview())
 			{
 				Timer.StartTimer(monster.gameObject, action.GetLastDamageQueueItemForMonster(monster).time - 0.4f, TriggerShockEffect, action.Action.Caster, i);
@@ -964,20 +964,20 @@ public class BuffManager : MonoBehaviour
 
 	public void EndCombatRound()
 	{
-		for (int num = SpecialBuffs.Count - 1; num >= 0; num--)
+		for (int specialBuffIndex = SpecialBuffs.Count - 1; specialBuffIndex >= 0; specialBuffIndex--)
 		{
-			if (SpecialBuffs[num].EndsOnTurnEnd)
+			if (SpecialBuffs[specialBuffIndex].EndsOnTurnEnd)
 			{
-				RemoveSpecialBuff(SpecialBuffs[num].BuffType);
+				RemoveSpecialBuff(SpecialBuffs[specialBuffIndex].BuffType);
 			}
 		}
 	}
 
 	public void OnActionFinished(BaseAction action)
 	{
-		for (int num = SpecialBuffs.Count - 1; num >= 0; num--)
+		for (int specialBuffIndex = SpecialBuffs.Count - 1; specialBuffIndex >= 0; specialBuffIndex--)
 		{
-			SpecialBuffs[num].OnActionFinished(action);
+			SpecialBuffs[specialBuffIndex].OnActionFinished(action);
 		}
 		ChargeStackAtStartOfAction = 0;
 	}
@@ -999,15 +999,15 @@ public class BuffManager : MonoBehaviour
 
 	public void TriggerEarlyUpkeepEffects()
 	{
-		bool flag = false;
+		bool opponentHasCongeal = false;
 		foreach (Monster oppositeMonster in CombatController.Instance.GetOppositeMonsters(monster))
 		{
 			if (!oppositeMonster.IsDead() && oppositeMonster.SkillManager.HasPassiveSkill(typeof(PassiveCongeal)))
 			{
-				flag = true;
+				opponentHasCongeal = true;
 			}
 		}
-		if (flag && monster.CurrentMana < monster.MaxMana * 2)
+		if (opponentHasCongeal && monster.CurrentMana < monster.MaxMana * 2)
 		{
 			for (int i = 0; i < GetDebuffStacks(DebuffType.Chill); i++)
 			{
@@ -1053,12 +1053,12 @@ public class BuffManager : MonoBehaviour
 
 	public void RegenerateMonster(Monster monster)
 	{
-		float num = (0.075f + monster.SkillManager.GetBuffBonus(BuffType.Regeneration)) * monster.CurrentStats.regenMultiplicator * monster.CurrentStats.BuffMultiplier;
+		float healFraction = (0.075f + monster.SkillManager.GetBuffBonus(BuffType.Regeneration)) * monster.CurrentStats.regenMultiplicator * monster.CurrentStats.BuffMultiplier;
 		if (regenTriggerCounter > 0 || monster.IsChampion)
 		{
-			num *= 0.5f;
+			healFraction *= 0.5f;
 		}
-		monster.Heal(monster, Mathf.RoundToInt((float)monster.MaxHealth * num * monster.CurrentStats.healMultiplicator));
+		monster.Heal(monster, Mathf.RoundToInt((float)monster.MaxHealth * healFraction * monster.CurrentStats.healMultiplicator));
 		monster.SkillManager.OnRegenerationTrigger((regenTriggerCounter <= 0) ? 1f : 0.5f);
 		regenTriggerCounter++;
 	}
@@ -1082,18 +1082,18 @@ public class BuffManager : MonoBehaviour
 
 	public void TriggerPoisonDamage(Monster monster)
 	{
-		float num = (float)monster.MaxHealth * 0.1f * monster.CurrentStats.poisonMultiplicator;
+		float poisonDamage = (float)monster.MaxHealth * 0.1f * monster.CurrentStats.poisonMultiplicator;
 		if (poisonTriggerCounter > 0)
 		{
-			num *= 0.5f;
+			poisonDamage *= 0.5f;
 		}
-		monster.Hit(Mathf.RoundToInt(num), false, EElement.Earth, EElement.Debuff, 0.4f, true, true, EProcType.None, EElement.NoElement);
+		monster.Hit(Mathf.RoundToInt(poisonDamage), false, EElement.Earth, EElement.Debuff, 0.4f, true, true, EProcType.None, EElement.NoElement);
 		CombatController.Instance.CombatResult.TriggerDotDamage(monster, (poisonTriggerCounter <= 0) ? 1f : 0.5f);
 		foreach (Monster oppositeMonster in CombatController.Instance.GetOppositeMonsters(monster))
 		{
 			if (!oppositeMonster.IsDead())
 			{
-				oppositeMonster.SkillManager.OnTriggerPoisonDamage(monster, Mathf.RoundToInt(num), (poisonTriggerCounter <= 0) ? 1f : 0.5f);
+				oppositeMonster.SkillManager.OnTriggerPoisonDamage(monster, Mathf.RoundToInt(poisonDamage), (poisonTriggerCounter <= 0) ? 1f : 0.5f);
 			}
 		}
 		CombatController.Instance.UniqueTrigger.Clear();
@@ -1103,21 +1103,21 @@ public class BuffManager : MonoBehaviour
 
 	public void TriggerBurnDamage(Monster monster)
 	{
-		float num = Mathf.Max(monster.CurrentStats.attack, monster.CurrentStats.magic);
-		num *= monster.CurrentStats.burnMultiplicator;
+		float burnDamage = Mathf.Max(monster.CurrentStats.attack, monster.CurrentStats.magic);
+		burnDamage *= monster.CurrentStats.burnMultiplicator;
 		if (burnTriggerCounter > 0)
 		{
-			num *= 0.5f;
+			burnDamage *= 0.5f;
 		}
 		if (!monster.IsKeeperMonster)
 		{
-			num *= Mathf.Lerp(0.9f, 2.3f, (float)monster.Level / 40f);
+			burnDamage *= Mathf.Lerp(0.9f, 2.3f, (float)monster.Level / 40f);
 			if (monster.IsChampion)
 			{
-				num *= 2f;
+				burnDamage *= 2f;
 			}
 		}
-		int damage = Mathf.RoundToInt(num);
+		int damage = Mathf.RoundToInt(burnDamage);
 		monster.Hit(damage, false, EElement.Fire, EElement.Debuff, 0.4f, true, true, EProcType.None, EElement.NoElement);
 		CombatController.Instance.CombatResult.TriggerDotDamage(monster, (burnTriggerCounter <= 0) ? 1f : 0.5f);
 		foreach (Monster oppositeMonster in CombatController.Instance.GetOppositeMonsters(monster))
@@ -1134,20 +1134,20 @@ public class BuffManager : MonoBehaviour
 
 	public void TriggerCongealDamage(Monster monster)
 	{
-		float num = (float)(monster.MaxMana * 2 - monster.CurrentMana) * monster.CurrentStats.congealMultiplicator;
+		float congealDamage = (float)(monster.MaxMana * 2 - monster.CurrentMana) * monster.CurrentStats.congealMultiplicator;
 		if (congealTriggerCounter > 0)
 		{
-			num *= 0.5f;
+			congealDamage *= 0.5f;
 		}
 		if (monster.IsKeeperMonster)
 		{
-			num *= 0.75f;
+			congealDamage *= 0.75f;
 		}
 		else
 		{
-			num *= Mathf.Lerp(1f, 2.2f, (float)monster.Level / 40f);
+			congealDamage *= Mathf.Lerp(1f, 2.2f, (float)monster.Level / 40f);
 		}
-		int damage = Mathf.RoundToInt(num);
+		int damage = Mathf.RoundToInt(congealDamage);
 		monster.Hit(damage, false, EElement.Water, EElement.Debuff, 0.4f, true, true, EProcType.None, EElement.NoElement);
 		CombatController.Instance.CombatResult.TriggerDotDamage(monster, (congealTriggerCounter <= 0) ? 1f : 0.5f);
 		foreach (Monster oppositeMonster in CombatController.Instance.GetOppositeMonsters(monster))
