@@ -154,22 +154,22 @@ public class PlayerController : MonoBehaviour
 
 	public void AddSpawnExp(int exp)
 	{
-		int num = Monster.CalculateNeededExperience(CurrentSpawnLevel);
-		int num2 = 0;
-		if (CurrentSpawnExp + exp > num)
+		int neededExp = Monster.CalculateNeededExperience(CurrentSpawnLevel);
+		int overflowExp = 0;
+		if (CurrentSpawnExp + exp > neededExp)
 		{
-			num2 = exp - (num - CurrentSpawnExp);
-			exp = num - CurrentSpawnExp;
+			overflowExp = exp - (neededExp - CurrentSpawnExp);
+			exp = neededExp - CurrentSpawnExp;
 		}
 		CurrentSpawnExp += exp;
-		if (CurrentSpawnExp == num)
+		if (CurrentSpawnExp == neededExp)
 		{
 			CurrentSpawnLevel++;
 			CurrentSpawnExp = 0;
 		}
-		if (num2 > 0)
+		if (overflowExp > 0)
 		{
-			AddSpawnExp(num2);
+			AddSpawnExp(overflowExp);
 		}
 	}
 
@@ -229,9 +229,9 @@ public class PlayerController : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = false;
-		string empty = string.Empty;
-		bool flag2 = GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Cinematic) && MenuList.MenuStack.Count == 0 && !HitDamageArea;
+		bool interactHintActive = false;
+		string interactTitle = string.Empty;
+		bool cinematicWithoutMenu = GameStateManager.Instance.State.IsState(GameStateManager.GameStates.Cinematic) && MenuList.MenuStack.Count == 0 && !HitDamageArea;
 		if (InputAllowed() && CharacterVisuals == ECharacterVisuals.None)
 		{
 			Physics.SetPlayerPosition(Physics.PhysObject.RealPosition + Vector3.up * 3f);
@@ -239,13 +239,13 @@ public class PlayerController : MonoBehaviour
 			GameStateManager.Instance.StartCinematic(this);
 			return;
 		}
-		if (InputAllowed() || IsForceMovement || flag2)
+		if (InputAllowed() || IsForceMovement || cinematicWithoutMenu)
 		{
-			int num = 0;
-			int num2 = 0;
+			int horizontalInput = 0;
+			int verticalInput = 0;
 			JumpBuffered -= Time.deltaTime;
-			bool flag3 = false;
-			bool flag4 = false;
+			bool jumpPressed = false;
+			bool jumpHeld = false;
 			timeSinceCollisionBelow += Time.deltaTime;
 			if (InputAllowed())
 			{
@@ -257,51 +257,51 @@ public class PlayerController : MonoBehaviour
 						Vector2 vector = CalculateMousePosRelativeToPlayer();
 						if (Mathf.Abs(vector.x) > 10f)
 						{
-							num = (int)Mathf.Sign(vector.x);
+							horizontalInput = (int)Mathf.Sign(vector.x);
 						}
 						if (Mathf.Abs(vector.y) > 10f)
 						{
-							num2 = (int)Mathf.Sign(vector.y);
+							verticalInput = (int)Mathf.Sign(vector.y);
 						}
 					}
 					else if (instance.GetKey(EInputType.Left) && instance.GetKey(EInputType.Right))
 					{
-						num = lastHorizontalInput;
+						horizontalInput = lastHorizontalInput;
 					}
 					else if (instance.GetKey(EInputType.Left))
 					{
-						num = -1;
+						horizontalInput = -1;
 					}
 					else if (instance.GetKey(EInputType.Right))
 					{
-						num = 1;
+						horizontalInput = 1;
 					}
 					if (instance.GetKey(EInputType.Up) && instance.GetKey(EInputType.Down))
 					{
-						num2 = lastVerticalInput;
+						verticalInput = lastVerticalInput;
 					}
 					else if (instance.GetKey(EInputType.Down))
 					{
-						num2 = -1;
+						verticalInput = -1;
 					}
 					else if (instance.GetKey(EInputType.Up))
 					{
-						num2 = 1;
+						verticalInput = 1;
 					}
 				}
 				else
 				{
 					MovementDelayed -= Time.deltaTime;
 				}
-				flag3 = instance.GetKeyDown(EInputType.Jump);
-				flag4 = instance.GetKey(EInputType.Jump);
+				jumpPressed = instance.GetKeyDown(EInputType.Jump);
+				jumpHeld = instance.GetKey(EInputType.Jump);
 			}
 			else
 			{
-				num = ForceMovementDirection;
-				flag4 = jumpDownBeforeTransition;
+				horizontalInput = ForceMovementDirection;
+				jumpHeld = jumpDownBeforeTransition;
 			}
-			if (num != 0 && num != Direction)
+			if (horizontalInput != 0 && horizontalInput != Direction)
 			{
 				Flip();
 			}
@@ -309,28 +309,28 @@ public class PlayerController : MonoBehaviour
 			{
 				timeSinceCollisionBelow = 0f;
 			}
-			if (flag3)
+			if (jumpPressed)
 			{
 				JumpBuffered = JumpBufferTime;
 			}
-			else if (flag4)
+			else if (jumpHeld)
 			{
 				if (Physics.StartedJumpingTimer == 0f)
 				{
-					flag3 = JumpBuffered >= 0f;
+					jumpPressed = JumpBuffered >= 0f;
 				}
 				else
 				{
 					JumpBuffered = 0f;
 				}
 			}
-			flag3 &= MovementDelayed <= 0f;
-			flag4 &= MovementDelayed <= 0f;
-			float num3 = Time.deltaTime;
-			while (num3 > 0f)
+			jumpPressed &= MovementDelayed <= 0f;
+			jumpHeld &= MovementDelayed <= 0f;
+			float remainingTime = Time.deltaTime;
+			while (remainingTime > 0f)
 			{
-				float deltaTime = Math.Min(num3, 1f / 50f);
-				Physics.Move(deltaTime, num, num2, flag3, flag4);
+				float deltaTime = Math.Min(remainingTime, 1f / 50f);
+				Physics.Move(deltaTime, horizontalInput, verticalInput, jumpPressed, jumpHeld);
 				if (Physics.Collisions.below && Physics.Velocity.y <= 0f && Physics.Collisions.below && !OldCollisionBelow)
 				{
 					if (PlayerPosition.y < StartFallingHeight - HeightTreshholdLanding)
@@ -349,16 +349,16 @@ public class PlayerController : MonoBehaviour
 						GameController.Instance.SFX.PlaySFX(GameController.Instance.SFX.SFXLanding);
 					}
 				}
-				num3 -= deltaTime;
-				flag3 = false;
+				remainingTime -= deltaTime;
+				jumpPressed = false;
 			}
-			lastHorizontalInput = num;
-			lastVerticalInput = num2;
+			lastHorizontalInput = horizontalInput;
+			lastVerticalInput = verticalInput;
 			if (Physics.Collisions.below)
 			{
 				if (!Animator.IsPlaying("landing"))
 				{
-					if (num != 0)
+					if (horizontalInput != 0)
 					{
 						PlayAnimation("walk");
 					}
@@ -378,63 +378,63 @@ public class PlayerController : MonoBehaviour
 				StartFallingHeight = PlayerPosition.y;
 			}
 		}
-		if ((InputAllowed() || flag2 || IsForceMovement) && (!GameStateManager.Instance.IsCombat() && Animator.CurrentClip != null))
+		if ((InputAllowed() || cinematicWithoutMenu || IsForceMovement) && (!GameStateManager.Instance.IsCombat() && Animator.CurrentClip != null))
 		{
 			Follower.RecordFrame(PlayerPosition + Vector3.down * Sprite.GetUntrimmedBounds().size.y / 2f, Physics.Collisions.below);
 		}
 		if (InputAllowed())
 		{
 			Collider2D[] array = PlayerCollisionCheck();
-			bool flag5 = false;
-			bool flag6 = bInteractedWithMouse || InputController.Instance.GetKeyDown(EInputType.Interact);
+			bool touchesTransition = false;
+			bool interactPressed = bInteractedWithMouse || InputController.Instance.GetKeyDown(EInputType.Interact);
 			Collider2D[] array2 = array;
 			foreach (Collider2D collider2D in array2)
 			{
 				if (collider2D != null && collider2D.gameObject.GetComponent<Transition>() != null)
 				{
-					flag5 = true;
+					touchesTransition = true;
 				}
 			}
 			array2 = array;
-			foreach (Collider2D collider2D2 in array2)
+			foreach (Collider2D contactCollider in array2)
 			{
-				if (!(collider2D2 != null))
+				if (!(contactCollider != null))
 				{
 					continue;
 				}
-				Interactable component = collider2D2.gameObject.GetComponent<Interactable>();
-				if (component != null)
+				Interactable interactable = contactCollider.gameObject.GetComponent<Interactable>();
+				if (interactable != null)
 				{
-					component.PlayerContact();
-					if (component.CanInteract())
+					interactable.PlayerContact();
+					if (interactable.CanInteract())
 					{
-						flag = true;
-						empty = component.GetInteractTitle();
-						if (flag6)
+						interactHintActive = true;
+						interactTitle = interactable.GetInteractTitle();
+						if (interactPressed)
 						{
 							PlayAnimation("idle");
-							component.Interact();
-							ScriptOwner component2 = component.GetComponent<ScriptOwner>();
-							if (component.ConsumesInteraction() || (component2 != null && component2.CanInteract()))
+							interactable.Interact();
+							ScriptOwner scriptOwner = interactable.GetComponent<ScriptOwner>();
+							if (interactable.ConsumesInteraction() || (scriptOwner != null && scriptOwner.CanInteract()))
 							{
-								flag6 = false;
+								interactPressed = false;
 							}
 						}
 					}
 				}
-				if (!flag5 && !GhostForm)
+				if (!touchesTransition && !GhostForm)
 				{
-					Monster component3 = collider2D2.gameObject.GetComponent<Monster>();
-					if (!(component3 == null) && !(component3.Encounter == null) && component3.Encounter.IsNormalEncounter)
+					Monster touchedMonster = contactCollider.gameObject.GetComponent<Monster>();
+					if (!(touchedMonster == null) && !(touchedMonster.Encounter == null) && touchedMonster.Encounter.IsNormalEncounter)
 					{
-						component3.Encounter.StartCombat(true, component3);
+						touchedMonster.Encounter.StartCombat(true, touchedMonster);
 					}
 				}
 			}
-			if (!flag5 && InputAllowed())
+			if (!touchesTransition && InputAllowed())
 			{
 				ResetTransitions();
-				if (flag6)
+				if (interactPressed)
 				{
 					if (Follower.CanUseAction())
 					{
@@ -480,7 +480,7 @@ public class PlayerController : MonoBehaviour
 		}
 		if (currentButtonTooltip == EInputType.Interact)
 		{
-			SetInteractHintActive(flag, empty);
+			SetInteractHintActive(interactHintActive, interactTitle);
 		}
 	}
 
@@ -490,15 +490,15 @@ public class PlayerController : MonoBehaviour
 		{
 			return false;
 		}
-		bool num = Animator.CurrentClip.name == "falling";
-		bool num2 = Follower.Animator.CurrentClip.name == "startFalling" || Follower.Animator.CurrentClip.name == "falling";
-		return num || (Physics.IsRiding && num2);
+		bool isPlayerFalling = Animator.CurrentClip.name == "falling";
+		bool isFollowerFalling = Follower.Animator.CurrentClip.name == "startFalling" || Follower.Animator.CurrentClip.name == "falling";
+		return isPlayerFalling || (Physics.IsRiding && isFollowerFalling);
 	}
 
 	public Collider2D[] PlayerCollisionCheck()
 	{
-		BoxCollider2D component = GetComponent<BoxCollider2D>();
-		return global::UnityEngine.Physics2D.OverlapBoxAll(PlayerPosition + new Vector3(component.offset.x, component.offset.y), component.size, 0f, interactMask);
+		BoxCollider2D boxCollider = GetComponent<BoxCollider2D>();
+		return global::UnityEngine.Physics2D.OverlapBoxAll(PlayerPosition + new Vector3(boxCollider.offset.x, boxCollider.offset.y), boxCollider.size, 0f, interactMask);
 	}
 
 	private void ResetTransitions()
@@ -573,16 +573,16 @@ public class PlayerController : MonoBehaviour
 
 	public bool HasCatchedMonster(Monster monster)
 	{
-		foreach (Monster item in Monsters.Active)
+		foreach (Monster activeMonster in Monsters.Active)
 		{
-			if (item.ID == monster.ID)
+			if (activeMonster.ID == monster.ID)
 			{
 				return true;
 			}
 		}
-		foreach (Monster item2 in Monsters.Inactive)
+		foreach (Monster inactiveMonster in Monsters.Inactive)
 		{
-			if (item2.ID == monster.ID)
+			if (inactiveMonster.ID == monster.ID)
 			{
 				return true;
 			}
@@ -619,20 +619,20 @@ public class PlayerController : MonoBehaviour
 		Vector3 position = PlayerPosition;
 		Collider2D[] array = global::UnityEngine.Physics2D.OverlapCircleAll(PlayerPosition, 30f, Instance.InteractMask);
 		RopeBridge ropeBridge = null;
-		float num = 100f;
+		float closestDistance = 100f;
 		Collider2D[] array2 = array;
 		foreach (Collider2D collider2D in array2)
 		{
-			RopeBridge component = collider2D.gameObject.GetComponent<RopeBridge>();
-			if (!(component != null))
+			RopeBridge nearbyBridge = collider2D.gameObject.GetComponent<RopeBridge>();
+			if (!(nearbyBridge != null))
 			{
 				continue;
 			}
-			float num2 = Vector3.Distance(PlayerPosition, component.transform.position);
-			if (num2 < num)
+			float bridgeDistance = Vector3.Distance(PlayerPosition, nearbyBridge.transform.position);
+			if (bridgeDistance < closestDistance)
 			{
-				ropeBridge = component;
-				num = num2;
+				ropeBridge = nearbyBridge;
+				closestDistance = bridgeDistance;
 			}
 		}
 		if (ropeBridge != null)
@@ -752,10 +752,10 @@ public class PlayerController : MonoBehaviour
 	private Vector2 CalculateMousePosRelativeToPlayer()
 	{
 		Vector3 position = base.transform.position;
-		Vector3 position2 = CameraController.Instance.transform.position;
+		Vector3 cameraPosition = CameraController.Instance.transform.position;
 		Vector2 vector = Utils.CalculateRelativeMousePos();
-		vector.x -= 240f + (position.x - position2.x);
-		vector.y -= 135f + (position.y - position2.y);
+		vector.x -= 240f + (position.x - cameraPosition.x);
+		vector.y -= 135f + (position.y - cameraPosition.y);
 		return vector;
 	}
 
