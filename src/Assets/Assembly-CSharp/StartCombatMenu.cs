@@ -16,16 +16,16 @@ public class StartCombatMenu : MonoBehaviour
 		this.addedMonsters = false;
 		if (CombatController.Instance.CurrentEncounter.Trainer != null)
 		{
-			ScriptOwner component = CombatController.Instance.CurrentEncounter.Trainer.GetComponent<ScriptOwner>();
-			if (component != null)
+			ScriptOwner trainerScriptOwner = CombatController.Instance.CurrentEncounter.Trainer.GetComponent<ScriptOwner>();
+			if (trainerScriptOwner != null)
 			{
-				component.StartCombatScreen();
+				trainerScriptOwner.StartCombatScreen();
 			}
 		}
-		ScriptOwner component2 = CombatController.Instance.CurrentEncounter.GetComponent<ScriptOwner>();
-		if (component2 != null)
+		ScriptOwner encounterScriptOwner = CombatController.Instance.CurrentEncounter.GetComponent<ScriptOwner>();
+		if (encounterScriptOwner != null)
 		{
-			component2.StartCombatScreen();
+			encounterScriptOwner.StartCombatScreen();
 		}
 		base.gameObject.SetActive(true);
 		this.StartOnlineContainer.SetActive(CombatController.Instance.CurrentEncounter.IsOnlineBattle);
@@ -78,20 +78,20 @@ public class StartCombatMenu : MonoBehaviour
 		}
 		else
 		{
-			int num = 0;
+			int smokeBombCount = 0;
 			InventoryItem smokeBombs = PlayerController.Instance.Inventory.GetSmokeBombs();
 			if (smokeBombs != null)
 			{
-				num = smokeBombs.Quantity;
+				smokeBombCount = smokeBombs.Quantity;
 			}
 			this.BtnRetreat.Text.text = string.Concat(new object[]
 			{
 				Utils.LOCA("Retreat", ELoca.UI),
 				" (x",
-				num,
+				smokeBombCount,
 				")"
 			});
-			this.BtnRetreat.SetDisabled(!CombatController.Instance.CurrentEncounter.CanRetreat || num == 0);
+			this.BtnRetreat.SetDisabled(!CombatController.Instance.CurrentEncounter.CanRetreat || smokeBombCount == 0);
 		}
 	}
 
@@ -124,100 +124,100 @@ public class StartCombatMenu : MonoBehaviour
 
 	private void SetupKeeperMonsters(bool isOpponent)
 	{
-		List<Monster> list = (!isOpponent) ? CombatController.Instance.PlayerMonsters : CombatController.Instance.Enemies;
-		List<Monster> list2 = null;
+		List<Monster> mainMonsters = (!isOpponent) ? CombatController.Instance.PlayerMonsters : CombatController.Instance.Enemies;
+		List<Monster> backupMonsters = null;
 		if (isOpponent)
 		{
 			if (CombatController.Instance.CurrentEncounter.IsKeeperBattle)
 			{
-				list2 = CombatController.Instance.BackupEnemies;
+				backupMonsters = CombatController.Instance.BackupEnemies;
 			}
 		}
 		else
 		{
-			list2 = CombatController.Instance.BackupPlayerMonsters;
+			backupMonsters = CombatController.Instance.BackupPlayerMonsters;
 		}
-		List<MonsterStartCombatSummary> list3 = (!isOpponent) ? this.Monsters : this.Enemies;
-		int num = 0;
-		bool flag = CombatController.Instance.State.IsState(CombatController.CombatStates.Intro);
+		List<MonsterStartCombatSummary> summaries = (!isOpponent) ? this.Monsters : this.Enemies;
+		int backupStartIndex = 0;
+		bool isIntro = CombatController.Instance.State.IsState(CombatController.CombatStates.Intro);
 		int direction = (!isOpponent) ? CombatController.Instance.Direction : (-CombatController.Instance.Direction);
-		if (flag)
+		if (isIntro)
 		{
 			if (isOpponent)
 			{
 				if (CombatController.Instance.CurrentEncounter.IsOnlineBattle)
 				{
-					list2 = list;
-					num = 3;
+					backupMonsters = mainMonsters;
+					backupStartIndex = 3;
 				}
 			}
 			else
 			{
-				list = PlayerController.Instance.Monsters.Active;
-				list2 = PlayerController.Instance.Monsters.Active;
-				num = 3;
+				mainMonsters = PlayerController.Instance.Monsters.Active;
+				backupMonsters = PlayerController.Instance.Monsters.Active;
+				backupStartIndex = 3;
 			}
 		}
-		int num2 = 0;
+		int slotIndex = 0;
 		for (int i = 0; i < 6; i++)
 		{
 			Monster monster;
 			if (i < 3)
 			{
-				if (i >= list.Count)
+				if (i >= mainMonsters.Count)
 				{
 					break;
 				}
-				monster = list[i];
+				monster = mainMonsters[i];
 			}
 			else
 			{
-				if ((isOpponent && !CombatController.Instance.CurrentEncounter.IsKeeperBattle) || list2.Count <= i - 3 + num)
+				if ((isOpponent && !CombatController.Instance.CurrentEncounter.IsKeeperBattle) || backupMonsters.Count <= i - 3 + backupStartIndex)
 				{
 					break;
 				}
-				monster = list2[i - 3 + num];
+				monster = backupMonsters[i - 3 + backupStartIndex];
 			}
 			if (!monster.IsDead())
 			{
-				list3[num2].SetMonster(monster, (float)num2 * 0.05f, direction);
+				summaries[slotIndex].SetMonster(monster, (float)slotIndex * 0.05f, direction);
 				if (this.IsSwitchSelect && monster == CombatController.Instance.CurrentMonster)
 				{
-					list3[num2].SwitchSign.SetActive(true);
+					summaries[slotIndex].SwitchSign.SetActive(true);
 				}
 				if (!isOpponent)
 				{
-					if (flag)
+					if (isIntro)
 					{
-						list3[num2].MenuItem.IsSelectable = true;
-						list3[num2].SetSelected(-1);
+						summaries[slotIndex].MenuItem.IsSelectable = true;
+						summaries[slotIndex].SetSelected(-1);
 					}
 					else
 					{
-						list3[num2].MenuItem.IsSelectable = (i >= 3);
-						list3[num2].SetSelected((i >= 3) ? -1 : num2);
+						summaries[slotIndex].MenuItem.IsSelectable = (i >= 3);
+						summaries[slotIndex].SetSelected((i >= 3) ? -1 : slotIndex);
 					}
 				}
 				else
 				{
-					list3[num2].SetSelected(-1);
+					summaries[slotIndex].SetSelected(-1);
 				}
 			}
 			else
 			{
-				list3[i].SetMonster(null, (float)i * 0.05f, direction);
-				list3[i].SetSelected(-1);
-				list3[i].MenuItem.IsSelectable = false;
+				summaries[i].SetMonster(null, (float)i * 0.05f, direction);
+				summaries[i].SetSelected(-1);
+				summaries[i].MenuItem.IsSelectable = false;
 			}
-			num2++;
+			slotIndex++;
 		}
 		if (!isOpponent || CombatController.Instance.CurrentEncounter.IsKeeperBattle)
 		{
-			for (int j = num2; j < 6; j++)
+			for (int j = slotIndex; j < 6; j++)
 			{
-				list3[j].SetMonster(null, (float)j * 0.05f, direction);
-				list3[j].SetSelected(-1);
-				list3[j].MenuItem.IsSelectable = false;
+				summaries[j].SetMonster(null, (float)j * 0.05f, direction);
+				summaries[j].SetSelected(-1);
+				summaries[j].MenuItem.IsSelectable = false;
 			}
 		}
 	}
@@ -269,9 +269,9 @@ public class StartCombatMenu : MonoBehaviour
 		{
 			monsterStartCombatSummary.Close();
 		}
-		foreach (MonsterStartCombatSummary monsterStartCombatSummary2 in this.Enemies)
+		foreach (MonsterStartCombatSummary enemySummary in this.Enemies)
 		{
-			monsterStartCombatSummary2.Close();
+			enemySummary.Close();
 		}
 		ScaleTween.StartTween(this.VSSprite.gameObject, Vector2.one, new Vector2(4f, 0f), 0.1f, ScaleTween.Type.Linear, 0f);
 	}
@@ -383,8 +383,8 @@ public class StartCombatMenu : MonoBehaviour
 		{
 			this.addedMonsters = true;
 			CombatController.Instance.PlayerMonsters.Clear();
-			int num = Mathf.Min(3, PlayerController.Instance.Monsters.Active.Count);
-			for (int i = 0; i < num; i++)
+			int combatMonsterCount = Mathf.Min(3, PlayerController.Instance.Monsters.Active.Count);
+			for (int i = 0; i < combatMonsterCount; i++)
 			{
 				foreach (MonsterStartCombatSummary monsterStartCombatSummary in this.Monsters)
 				{
@@ -395,11 +395,11 @@ public class StartCombatMenu : MonoBehaviour
 					}
 				}
 			}
-			foreach (MonsterStartCombatSummary monsterStartCombatSummary2 in this.Monsters)
+			foreach (MonsterStartCombatSummary playerSummary in this.Monsters)
 			{
-				if (monsterStartCombatSummary2.SelectedMonsterIndex < 0 && monsterStartCombatSummary2.Monster != null)
+				if (playerSummary.SelectedMonsterIndex < 0 && playerSummary.Monster != null)
 				{
-					CombatController.Instance.BackupPlayerMonsters.Add(monsterStartCombatSummary2.Monster);
+					CombatController.Instance.BackupPlayerMonsters.Add(playerSummary.Monster);
 				}
 			}
 			if (CombatController.Instance.CurrentEncounter.IsOnlineBattle)
@@ -417,20 +417,20 @@ public class StartCombatMenu : MonoBehaviour
 			{
 				monster.StartCombat();
 			}
-			foreach (Monster monster2 in CombatController.Instance.BackupPlayerMonsters)
+			foreach (Monster backupMonster in CombatController.Instance.BackupPlayerMonsters)
 			{
-				monster2.StartCombat();
+				backupMonster.StartCombat();
 			}
 			CombatController.Instance.SetupPlayerMonsters();
 			if (CombatController.Instance.CurrentEncounter.IsOnlineBattle)
 			{
-				foreach (Monster monster3 in CombatController.Instance.Enemies)
+				foreach (Monster enemyMonster in CombatController.Instance.Enemies)
 				{
-					monster3.StartCombat();
+					enemyMonster.StartCombat();
 				}
-				foreach (Monster monster4 in CombatController.Instance.BackupEnemies)
+				foreach (Monster backupEnemy in CombatController.Instance.BackupEnemies)
 				{
-					monster4.StartCombat();
+					backupEnemy.StartCombat();
 				}
 			}
 			this.Close();
@@ -458,9 +458,9 @@ public class StartCombatMenu : MonoBehaviour
 		{
 			monsterStartCombatSummary.Close();
 		}
-		foreach (MonsterStartCombatSummary monsterStartCombatSummary2 in this.Enemies)
+		foreach (MonsterStartCombatSummary enemySummary in this.Enemies)
 		{
-			monsterStartCombatSummary2.Close();
+			enemySummary.Close();
 		}
 		ScaleTween.StartTween(this.VSSprite.gameObject, Vector2.one, new Vector2(4f, 0f), 0.1f, ScaleTween.Type.Linear, 0f);
 		this.WaitForOponnent.SetActive(false);
@@ -506,29 +506,29 @@ public class StartCombatMenu : MonoBehaviour
 
 	private void MonsterSelected(MenuListItem menuItem)
 	{
-		MonsterStartCombatSummary component = menuItem.GetComponent<MonsterStartCombatSummary>();
+		MonsterStartCombatSummary monsterSummary = menuItem.GetComponent<MonsterStartCombatSummary>();
 		if (this.IsBackupSelect)
 		{
 			if (CombatController.Instance.CurrentEncounter.IsOnlineBattle)
 			{
-				MultiplayerController.Instance.SendSelectedBackupMonster(component.Monster);
+				MultiplayerController.Instance.SendSelectedBackupMonster(monsterSummary.Monster);
 			}
-			CombatController.Instance.MonsterEntersFromBackup(CombatController.Instance.GetFirstDeadMonster(CombatController.Instance.PlayerMonsters), component.Monster, true, false);
+			CombatController.Instance.MonsterEntersFromBackup(CombatController.Instance.GetFirstDeadMonster(CombatController.Instance.PlayerMonsters), monsterSummary.Monster, true, false);
 			this.CloseBackupSelect();
 		}
 		else if (this.IsSwitchSelect)
 		{
 			if (CombatController.Instance.CurrentEncounter.IsOnlineBattle)
 			{
-				MultiplayerController.Instance.SendSelectedSwitchMonster(CombatController.Instance.CurrentMonster, component.Monster);
+				MultiplayerController.Instance.SendSelectedSwitchMonster(CombatController.Instance.CurrentMonster, monsterSummary.Monster);
 			}
 			this.CloseBackupSelect();
-			CombatController.Instance.SwitchMonster(component.Monster);
+			CombatController.Instance.SwitchMonster(monsterSummary.Monster);
 		}
-		else if (component.SelectedMonsterIndex >= 0)
+		else if (monsterSummary.SelectedMonsterIndex >= 0)
 		{
-			int selectedMonsterIndex = component.SelectedMonsterIndex;
-			this.UnselectMonster(component);
+			int selectedMonsterIndex = monsterSummary.SelectedMonsterIndex;
+			this.UnselectMonster(monsterSummary);
 			if (selectedMonsterIndex == 0)
 			{
 				foreach (MonsterStartCombatSummary monsterStartCombatSummary in this.Monsters)
@@ -542,8 +542,8 @@ public class StartCombatMenu : MonoBehaviour
 		}
 		else
 		{
-			this.SelectMonster(component);
-			this.PlaySelectMonsterAnimation(component);
+			this.SelectMonster(monsterSummary);
+			this.PlaySelectMonsterAnimation(monsterSummary);
 			if (this.selectedMonsterCount == 3 || this.selectedMonsterCount == PlayerController.Instance.Monsters.Active.Count)
 			{
 				this.MonsterMenu.Close(true, false);
