@@ -84,14 +84,14 @@ public static class Utils
 	public static string StandardizeString(string input)
 	{
 		input = input.Replace('\r', '\n');
-		int num = 0;
-		while (num < input.Length && input[input.Length - num - 1] == '\n')
+		int trailingNewlines = 0;
+		while (trailingNewlines < input.Length && input[input.Length - trailingNewlines - 1] == '\n')
 		{
-			num++;
+			trailingNewlines++;
 		}
-		if (num > 0)
+		if (trailingNewlines > 0)
 		{
-			input = input.Substring(0, input.Length - num);
+			input = input.Substring(0, input.Length - trailingNewlines);
 		}
 		return input;
 	}
@@ -150,16 +150,16 @@ public static class Utils
 
 	public static void SetPortraitRect(tk2dClippedSprite sprite, Vector2 portraitOffset, float direction)
 	{
-		float num = 8f;
-		float num2 = 30f;
+		float clipHeight = 8f;
+		float clipWidth = 30f;
 		Bounds untrimmedBounds = sprite.GetUntrimmedBounds();
 		Rect rect = default(Rect);
-		rect.y = ((int)(untrimmedBounds.size.y - num) / 2 + portraitOffset.y) / untrimmedBounds.size.y;
-		rect.height = num / untrimmedBounds.size.y;
-		if (untrimmedBounds.size.x > num2)
+		rect.y = ((int)(untrimmedBounds.size.y - clipHeight) / 2 + portraitOffset.y) / untrimmedBounds.size.y;
+		rect.height = clipHeight / untrimmedBounds.size.y;
+		if (untrimmedBounds.size.x > clipWidth)
 		{
-			rect.x = ((int)(untrimmedBounds.size.x - num2) / 2 + portraitOffset.x) / untrimmedBounds.size.x;
-			rect.width = num2 / untrimmedBounds.size.x;
+			rect.x = ((int)(untrimmedBounds.size.x - clipWidth) / 2 + portraitOffset.x) / untrimmedBounds.size.x;
+			rect.width = clipWidth / untrimmedBounds.size.x;
 		}
 		else
 		{
@@ -312,10 +312,10 @@ public static class Utils
 		Vector3 extents = untrimmedBounds.extents;
 		extents.x += (float)monster.TargetArrowOffest.x;
 		extents.y += (float)monster.TargetArrowOffest.y;
-		Vector2 vector = GameDefines.OrientationToVector(ori);
-		vector.x *= (float)monster.Direction;
-		Vector3 a = new Vector3((float)Mathf.RoundToInt(monster.Sprite.GetUntrimmedBounds().size.x * monster.CenterOffset.x), (float)Mathf.RoundToInt(monster.Sprite.GetUntrimmedBounds().size.y * monster.CenterOffset.y), 0f);
-		return monster.transform.position + a + new Vector3(extents.x * vector.x, extents.y * vector.y, 0f);
+		Vector2 orientationVector = GameDefines.OrientationToVector(ori);
+		orientationVector.x *= (float)monster.Direction;
+		Vector3 centerOffset = new Vector3((float)Mathf.RoundToInt(monster.Sprite.GetUntrimmedBounds().size.x * monster.CenterOffset.x), (float)Mathf.RoundToInt(monster.Sprite.GetUntrimmedBounds().size.y * monster.CenterOffset.y), 0f);
+		return monster.transform.position + centerOffset + new Vector3(extents.x * orientationVector.x, extents.y * orientationVector.y, 0f);
 	}
 
 	public static string Format(string baseString, params float[] placeholders)
@@ -339,20 +339,20 @@ public static class Utils
 
 	public static void AdjustInventoryText(MenuListItem menuItem, InventoryItem item)
 	{
-		TextFontAdjuster component = menuItem.Text.GetComponent<TextFontAdjuster>();
-		if (component != null)
+		TextFontAdjuster fontAdjuster = menuItem.Text.GetComponent<TextFontAdjuster>();
+		if (fontAdjuster != null)
 		{
 			if (item.Quantity < 10)
 			{
-				component.CurrentMaxWidth = component.OriginalMaxWidth;
+				fontAdjuster.CurrentMaxWidth = fontAdjuster.OriginalMaxWidth;
 			}
 			else if (item.Quantity < 100)
 			{
-				component.CurrentMaxWidth = component.OriginalMaxWidth - 6;
+				fontAdjuster.CurrentMaxWidth = fontAdjuster.OriginalMaxWidth - 6;
 			}
 			else
 			{
-				component.CurrentMaxWidth = component.OriginalMaxWidth - 10;
+				fontAdjuster.CurrentMaxWidth = fontAdjuster.OriginalMaxWidth - 10;
 			}
 		}
 	}
@@ -372,7 +372,7 @@ public static class Utils
 
 	public static MenuListItem GetHoveredMenuItem(MenuList menuList)
 	{
-		Vector2 vector = Utils.CalculateRelativeMousePos();
+		Vector2 mousePos = Utils.CalculateRelativeMousePos();
 		for (int i = 0; i < menuList.ActiveListCount; i++)
 		{
 			for (int j = 0; j < menuList.Lists[i].Count; j++)
@@ -380,10 +380,10 @@ public static class Utils
 				MenuListItem menuListItem = menuList.Lists[i][j];
 				if (menuListItem.IsSelectable)
 				{
-					Vector2 vector2 = menuListItem.IsExpanded ? Utils.GetSpriteBounds(menuListItem.GetBoundingSprite()) : menuListItem.ShrinkedItemSize;
-					Vector2 vector3 = menuListItem.GetTargetPosition() - CameraController.Instance.transform.position + new Vector3(240f, 135f, 0f);
-					Rect rect = new Rect(new Vector2(vector3.x, vector3.y) - vector2 / 2f, vector2);
-					if (rect.Contains(vector))
+					Vector2 itemSize = menuListItem.IsExpanded ? Utils.GetSpriteBounds(menuListItem.GetBoundingSprite()) : menuListItem.ShrinkedItemSize;
+					Vector2 itemPosition = menuListItem.GetTargetPosition() - CameraController.Instance.transform.position + new Vector3(240f, 135f, 0f);
+					Rect rect = new Rect(new Vector2(itemPosition.x, itemPosition.y) - itemSize / 2f, itemSize);
+					if (rect.Contains(mousePos))
 					{
 						return menuListItem;
 					}
@@ -395,32 +395,32 @@ public static class Utils
 
 	public static Vector2 CalculateRelativeMousePos()
 	{
-		Vector2 vector = Input.mousePosition;
+		Vector2 mouseScreenPos = Input.mousePosition;
 		Vector2 screenSpaceRelativeOrigin = CameraController.Instance.GetScreenSpaceRelativeOrigin();
-		float num = (float)Screen.width - screenSpaceRelativeOrigin.x * 2f;
-		float num2 = (float)Screen.height - screenSpaceRelativeOrigin.y * 2f;
-		float x = (vector.x - screenSpaceRelativeOrigin.x) * (480f / num);
-		float y = (vector.y - screenSpaceRelativeOrigin.y) * (270f / num2);
+		float usableScreenWidth = (float)Screen.width - screenSpaceRelativeOrigin.x * 2f;
+		float usableScreenHeight = (float)Screen.height - screenSpaceRelativeOrigin.y * 2f;
+		float x = (mouseScreenPos.x - screenSpaceRelativeOrigin.x) * (480f / usableScreenWidth);
+		float y = (mouseScreenPos.y - screenSpaceRelativeOrigin.y) * (270f / usableScreenHeight);
 		return new Vector2(x, y);
 	}
 
 	public static bool IsMouseInside(Vector3 position, Vector2 size)
 	{
-		Vector2 vector = Utils.CalculateRelativeMousePos();
-		Vector2 vector2 = position - CameraController.Instance.transform.position + new Vector3(240f, 135f, 0f);
-		Rect rect = new Rect(new Vector2(vector2.x, vector2.y) - size / 2f, size);
-		return rect.Contains(vector);
+		Vector2 mousePos = Utils.CalculateRelativeMousePos();
+		Vector2 relativePosition = position - CameraController.Instance.transform.position + new Vector3(240f, 135f, 0f);
+		Rect rect = new Rect(new Vector2(relativePosition.x, relativePosition.y) - size / 2f, size);
+		return rect.Contains(mousePos);
 	}
 
 	public static Vector2 GetTextMeshBounds(tk2dTextMesh textMesh)
 	{
-		Localizer component = textMesh.GetComponent<Localizer>();
-		if (component != null)
+		Localizer localizer = textMesh.GetComponent<Localizer>();
+		if (localizer != null)
 		{
-			component.UpdateLocalization();
-			if (component.AsianFont != null && component.AsianFont.gameObject.activeSelf)
+			localizer.UpdateLocalization();
+			if (localizer.AsianFont != null && localizer.AsianFont.gameObject.activeSelf)
 			{
-				return component.AsianFont.GetComponent<Renderer>().bounds.size;
+				return localizer.AsianFont.GetComponent<Renderer>().bounds.size;
 			}
 		}
 		return textMesh.GetEstimatedMeshBoundsForString(textMesh.text).size;
@@ -454,7 +454,7 @@ public static class Utils
 
 	public static float CalculateEstimatedWidthInAsianFont(string text)
 	{
-		float num = 0f;
+		float estimatedWidth = 0f;
 		TextMesh asianFont = Prefabs.Instance.AsianFont;
 		Font font = asianFont.font;
 		CharacterInfo characterInfo;
@@ -463,9 +463,9 @@ public static class Utils
 		for (int i = 0; i != text.Length; i++)
 		{
 			font.GetCharacterInfo(text[i], out characterInfo, fontSize, fontStyle);
-			num += (float)characterInfo.advance;
+			estimatedWidth += (float)characterInfo.advance;
 		}
-		return num * 0.1f;
+		return estimatedWidth * 0.1f;
 	}
 
 	public static bool IsSupportedAsianCharacter(char character)
@@ -494,16 +494,16 @@ public static class Utils
 
 	public static float GetJumpOffsetPercent(ref float timer, float jumpFrequency)
 	{
-		float num = timer / jumpFrequency;
-		if (num > 1f)
+		float jumpProgress = timer / jumpFrequency;
+		if (jumpProgress > 1f)
 		{
-			num -= 1f;
+			jumpProgress -= 1f;
 			timer -= jumpFrequency;
 		}
-		if (num < 0.8f)
+		if (jumpProgress < 0.8f)
 		{
-			num /= 0.8f;
-			return 1f - Mathf.Pow(num * 2f - 1f, 2f);
+			jumpProgress /= 0.8f;
+			return 1f - Mathf.Pow(jumpProgress * 2f - 1f, 2f);
 		}
 		return 0f;
 	}
@@ -558,41 +558,41 @@ public static class Utils
 
 	public static int GetEloRatingChange(int rating, int opponentRating, bool won)
 	{
-		float num = 40f;
-		float num2 = Mathf.Pow(10f, (float)rating / 400f);
-		float num3 = Mathf.Pow(10f, (float)opponentRating / 400f);
-		float num4 = (!won) ? 0f : 1f;
-		int num5 = (!won) ? -35 : 5;
-		int num6 = (!won) ? -5 : 35;
-		int num7 = Mathf.RoundToInt(num * (num4 - num2 / (num2 + num3)));
-		return Mathf.Max(Mathf.Clamp(num7, num5, num6), -rating);
+		float kFactor = 40f;
+		float ratingPower = Mathf.Pow(10f, (float)rating / 400f);
+		float opponentRatingPower = Mathf.Pow(10f, (float)opponentRating / 400f);
+		float score = (!won) ? 0f : 1f;
+		int minChange = (!won) ? -35 : 5;
+		int maxChange = (!won) ? -5 : 35;
+		int ratingChange = Mathf.RoundToInt(kFactor * (score - ratingPower / (ratingPower + opponentRatingPower)));
+		return Mathf.Max(Mathf.Clamp(ratingChange, minChange, maxChange), -rating);
 	}
 
 	public static int GetUpdatedRatingSub1200(int rating, bool won)
 	{
 		ELeaderboardDivision leaderboardDivision = Utils.GetLeaderboardDivision(rating);
-		float num = Utils.GetRatingStarsCount(rating);
+		float starCount = Utils.GetRatingStarsCount(rating);
 		if (won)
 		{
-			num += 1f;
+			starCount += 1f;
 		}
 		else if (leaderboardDivision != ELeaderboardDivision.Bronze)
 		{
-			num = Mathf.Max(0.5f, num - 0.5f);
+			starCount = Mathf.Max(0.5f, starCount - 0.5f);
 		}
 		int result;
-		if (num > 5f && leaderboardDivision == ELeaderboardDivision.Diamond)
+		if (starCount > 5f && leaderboardDivision == ELeaderboardDivision.Diamond)
 		{
 			result = 1200;
 		}
 		else
 		{
-			if (num > 5f)
+			if (starCount > 5f)
 			{
 				leaderboardDivision++;
-				num -= 5f;
+				starCount -= 5f;
 			}
-			result = Utils.GetRating(leaderboardDivision, num);
+			result = Utils.GetRating(leaderboardDivision, starCount);
 		}
 		return result;
 	}
@@ -712,16 +712,16 @@ public static class Utils
 	public static Monster DetermineRandomMonster(List<Monster> monsters, Utils.RandomMonsterCondition condition)
 	{
 		Monster result = null;
-		float num = -1f;
+		float highestRoll = -1f;
 		foreach (Monster current in monsters)
 		{
 			if (condition(current))
 			{
-				float num2 = UnityEngine.Random.Range(0f, 1f);
-				if (num2 > num)
+				float roll = UnityEngine.Random.Range(0f, 1f);
+				if (roll > highestRoll)
 				{
 					result = current;
-					num = num2;
+					highestRoll = roll;
 				}
 			}
 		}
@@ -731,16 +731,16 @@ public static class Utils
 	public static Monster DetermineRandomMonster(Monster sourceMonster, List<Monster> monsters, Utils.RandomMonsterCondition2 condition)
 	{
 		Monster result = null;
-		float num = -1f;
+		float highestRoll = -1f;
 		foreach (Monster current in monsters)
 		{
 			if (condition(sourceMonster, current))
 			{
-				float num2 = UnityEngine.Random.Range(0f, 1f);
-				if (num2 > num)
+				float roll = UnityEngine.Random.Range(0f, 1f);
+				if (roll > highestRoll)
 				{
 					result = current;
-					num = num2;
+					highestRoll = roll;
 				}
 			}
 		}
