@@ -60,24 +60,24 @@ public class Localizer : MonoBehaviour
 		UpdateLocalization();
 		if (LocalizeAsian && text.color != cachedTextColour && asianFont != null && asianFont.gameObject.activeSelf)
 		{
-			bool flag = text.color.a != cachedTextColour.a;
+			bool alphaChanged = text.color.a != cachedTextColour.a;
 			asianFont.color = new Color(text.color.r * 2f, text.color.g * 2f, text.color.b * 2f, text.color.a);
 			cachedTextColour = text.color;
-			if (flag)
+			if (alphaChanged)
 			{
-				int num = asianFont.text.IndexOf("<c", 0);
-				if (num != -1)
+				int colorTagIndex = asianFont.text.IndexOf("<c", 0);
+				if (colorTagIndex != -1)
 				{
-					string text = GameDefines.AlphaColorToHex(this.text.color);
-					string text2 = asianFont.text;
+					string alphaHex = GameDefines.AlphaColorToHex(this.text.color);
+					string recoloredText = asianFont.text;
 					do
 					{
-						text2 = text2.Remove(num + 14, 2);
-						text2 = text2.Insert(num + 14, text);
-						num = text2.IndexOf("<c", num + 17);
+						recoloredText = recoloredText.Remove(colorTagIndex + 14, 2);
+						recoloredText = recoloredText.Insert(colorTagIndex + 14, alphaHex);
+						colorTagIndex = recoloredText.IndexOf("<c", colorTagIndex + 17);
 					}
-					while (num != -1);
-					asianFont.text = text2;
+					while (colorTagIndex != -1);
+					asianFont.text = recoloredText;
 				}
 				asianFontBG1.color = new Color(text.color.r * 2f * asianFontBG1.color.r, text.color.g * 2f * asianFontBG1.color.g, text.color.b * 2f * asianFontBG1.color.b, text.color.a);
 				asianFontBG2.color = new Color(text.color.r * 2f * asianFontBG1.color.r, text.color.g * 2f * asianFontBG1.color.g, text.color.b * 2f * asianFontBG1.color.b, text.color.a);
@@ -142,19 +142,19 @@ public class Localizer : MonoBehaviour
 		Init();
 		if (asianFont == null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Prefabs.Instance.AsianFont.gameObject);
-			gameObject.transform.SetParent(base.transform, false);
-			asianFont = gameObject.GetComponent<TextMesh>();
+			GameObject asianFontObject = UnityEngine.Object.Instantiate<GameObject>(Prefabs.Instance.AsianFont.gameObject);
+			asianFontObject.transform.SetParent(base.transform, false);
+			asianFont = asianFontObject.GetComponent<TextMesh>();
 			asianFont.transform.localPosition = AsianOffset + new Vector3(0.15f, 0.1f, 0f);
 			asianFont.lineSpacing = AsianLineSpacing;
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(Prefabs.Instance.AsianFont.gameObject);
-			gameObject2.transform.SetParent(base.transform, false);
-			asianFontBG1 = gameObject2.GetComponent<TextMesh>();
+			GameObject asianFontBG1Object = UnityEngine.Object.Instantiate<GameObject>(Prefabs.Instance.AsianFont.gameObject);
+			asianFontBG1Object.transform.SetParent(base.transform, false);
+			asianFontBG1 = asianFontBG1Object.GetComponent<TextMesh>();
 			asianFontBG1.transform.localPosition = AsianOffset + new Vector3(1.15f, 0.1f, 0.001f);
 			asianFontBG1.lineSpacing = AsianLineSpacing;
-			GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(Prefabs.Instance.AsianFont.gameObject);
-			gameObject3.transform.SetParent(base.transform, false);
-			asianFontBG2 = gameObject3.GetComponent<TextMesh>();
+			GameObject asianFontBG2Object = UnityEngine.Object.Instantiate<GameObject>(Prefabs.Instance.AsianFont.gameObject);
+			asianFontBG2Object.transform.SetParent(base.transform, false);
+			asianFontBG2 = asianFontBG2Object.GetComponent<TextMesh>();
 			asianFontBG2.transform.localPosition = AsianOffset + new Vector3(0.15f, -0.9f, 0.001f);
 			asianFontBG2.lineSpacing = AsianLineSpacing;
 		}
@@ -163,62 +163,62 @@ public class Localizer : MonoBehaviour
 		asianFont.gameObject.SetActive(true);
 		asianFontBG1.gameObject.SetActive(true);
 		asianFontBG2.gameObject.SetActive(true);
-		string text;
+		string displayText;
 		if (AutoLocalize)
 		{
-			text = Utils.LocalizeString(originalString, true);
+			displayText = Utils.LocalizeString(originalString, true);
 		}
 		else
 		{
-			text = this.text.text;
+			displayText = this.text.text;
 		}
 		if (this.text.formatting && this.text.wordWrapWidth > 0 && !DisableWordWrap)
 		{
-			string text2 = string.Empty;
+			string wrappedText = string.Empty;
 			asianFont.text = string.Empty;
-			bool flag = false;
-			Renderer component = asianFont.GetComponent<Renderer>();
-			for (int i = 0; i < text.Length; i++)
+			bool insideTag = false;
+			Renderer asianFontRenderer = asianFont.GetComponent<Renderer>();
+			for (int i = 0; i < displayText.Length; i++)
 			{
-				if (text[i] == '<')
+				if (displayText[i] == '<')
 				{
-					flag = true;
+					insideTag = true;
 				}
-				if (!flag)
+				if (!insideTag)
 				{
-					asianFont.text += text[i].ToString();
-					if (component.bounds.size.x > (float)this.text.wordWrapWidth && i + 1 != text.Length && text[i + 1] != '<')
+					asianFont.text += displayText[i].ToString();
+					if (asianFontRenderer.bounds.size.x > (float)this.text.wordWrapWidth && i + 1 != displayText.Length && displayText[i + 1] != '<')
 					{
-						if (Utils.IsAsianPunctuationSign(text[i]))
+						if (Utils.IsAsianPunctuationSign(displayText[i]))
 						{
 							asianFont.text = asianFont.text.Insert(asianFont.text.Length - 2, "\n");
-							text2 = text2.Insert(text2.Length - 1, "\n");
+							wrappedText = wrappedText.Insert(wrappedText.Length - 1, "\n");
 						}
 						else
 						{
 							asianFont.text = asianFont.text.Insert(asianFont.text.Length - 1, "\n");
-							text2 += "\n";
+							wrappedText += "\n";
 						}
 					}
 				}
-				if (text[i] == '>')
+				if (displayText[i] == '>')
 				{
-					flag = false;
+					insideTag = false;
 				}
-				text2 += text[i].ToString();
+				wrappedText += displayText[i].ToString();
 			}
-			text = text2;
+			displayText = wrappedText;
 		}
-		asianFont.text = text;
-		string text3 = asianFont.text.Replace("</color>", string.Empty);
-		int num = text3.IndexOf("<color");
-		while (num >= 0)
+		asianFont.text = displayText;
+		string uncoloredText = asianFont.text.Replace("</color>", string.Empty);
+		int colorTagIndex = uncoloredText.IndexOf("<color");
+		while (colorTagIndex >= 0)
 		{
-			text3 = text3.Remove(num, 17);
-			num = text3.IndexOf("<color");
+			uncoloredText = uncoloredText.Remove(colorTagIndex, 17);
+			colorTagIndex = uncoloredText.IndexOf("<color");
 		}
-		asianFontBG1.text = text3;
-		asianFontBG2.text = text3;
+		asianFontBG1.text = uncoloredText;
+		asianFontBG2.text = uncoloredText;
 		asianFont.anchor = this.text.anchor;
 		asianFontBG1.anchor = this.text.anchor;
 		asianFontBG2.anchor = this.text.anchor;
