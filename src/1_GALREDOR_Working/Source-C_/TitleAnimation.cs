@@ -17,9 +17,9 @@ public class TitleAnimation : MonoBehaviour
 
             float f = (i == 0) ? 1f : 0.5f;
             Color target = new Color(0.85f, 0.85f, 0.85f, f * 0.5f);
-            Color target2 = (i == 0) ? new Color(0.56f, 0.56f, 0.56f, f) : new Color(0.75f, 0.75f, 0.75f, f);
+            Color queuedTarget = (i == 0) ? new Color(0.56f, 0.56f, 0.56f, f) : new Color(0.75f, 0.75f, 0.75f, f);
             ColorTween.StartTween(TitleInstances[i].gameObject, GameDefines.WhiteZeroA, target, 1f, ColorTween.Type.Linear, 0f, false);
-            ColorTween.QueueTween(TitleInstances[i].gameObject, target, target2, 1f, ColorTween.Type.Linear, 0f, false);
+            ColorTween.QueueTween(TitleInstances[i].gameObject, target, queuedTarget, 1f, ColorTween.Type.Linear, 0f, false);
             ColorTween.QueueTween(TitleInstances[i].gameObject, new Color(0.56f, 0.56f, 0.56f, 1f), new Color(0.46f, 0.46f, 0.46f, 1f), 2f, ColorTween.Type.PulseEndless, 0f, false);
         }
     }
