@@ -4,30 +4,30 @@ public struct MonsterStats
 {
 	public float GetShieldMultiplicator(Monster monster, bool wildMonsterShieldMultiplicator)
 	{
-		float num = this.receiveShieldMultiplicator;
+		float multiplicator = this.receiveShieldMultiplicator;
 		if (!monster.IsKeeperMonster && wildMonsterShieldMultiplicator)
 		{
-			num *= 0.5f + (float)Mathf.Clamp(monster.Level, 0, 40) * 0.04f;
+			multiplicator *= 0.5f + (float)Mathf.Clamp(monster.Level, 0, 40) * 0.04f;
 			if (monster.IsChampion)
 			{
-				num *= 1.5f;
+				multiplicator *= 1.5f;
 			}
 		}
-		return num;
+		return multiplicator;
 	}
 
 	public float GetHealMultiplicator(Monster monster)
 	{
-		float num = this.healMultiplicator;
+		float multiplicator = this.healMultiplicator;
 		if (!monster.IsKeeperMonster)
 		{
-			num *= 0.25f + (float)Mathf.Clamp(monster.Level, 0, 40) * 0.035f;
+			multiplicator *= 0.25f + (float)Mathf.Clamp(monster.Level, 0, 40) * 0.035f;
 			if (monster.IsChampion)
 			{
-				num *= 1.5f;
+				multiplicator *= 1.5f;
 			}
 		}
-		return num;
+		return multiplicator;
 	}
 
 	public float GetStat(EStat stat)
