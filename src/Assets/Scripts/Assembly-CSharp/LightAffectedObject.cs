@@ -14,10 +14,10 @@ public class LightAffectedObject : MonoBehaviour
 	{
 		if (!(GameController.Instance == null))
 		{
-			tk2dBaseSprite component = GetComponent<tk2dBaseSprite>();
-			if (component != null)
+			tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
+			if (sprite != null)
 			{
-				originalColor = component.color;
+				originalColor = sprite.color;
 			}
 			GameController.Instance.LightAffectedObjects.Add(this);
 			if (ApplyToChildren)
@@ -32,11 +32,11 @@ public class LightAffectedObject : MonoBehaviour
 
 	public void UpdateColor(Color color)
 	{
-		tk2dBaseSprite component = GetComponent<tk2dBaseSprite>();
+		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
 		AffectedColor = new Color(Mathf.Max(AffectedColor.r, color.r), Mathf.Max(AffectedColor.g, color.g), Mathf.Max(AffectedColor.b, color.b));
-		if (component != null)
+		if (sprite != null)
 		{
-			component.color = new Color(AffectedColor.r * originalColor.r, AffectedColor.g * originalColor.g, AffectedColor.b * originalColor.b, component.color.a);
+			sprite.color = new Color(AffectedColor.r * originalColor.r, AffectedColor.g * originalColor.g, AffectedColor.b * originalColor.b, sprite.color.a);
 		}
 	}
 
