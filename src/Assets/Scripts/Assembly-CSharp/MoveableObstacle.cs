@@ -22,14 +22,14 @@ public class MoveableObstacle : Interactable
 		if (!isMoving)
 		{
 			float direction = attack.AnimElementInstance.Direction;
-			float num = MoveDistance;
+			float distance = MoveDistance;
 			Vector3 vector = base.transform.position + new Vector3(BlockWidth * 0.5f * direction, -8f, 0f);
-			RaycastHit2D raycastHit2D = Physics2D.Raycast(vector + Vector3.right * (0f - direction), Vector2.right * direction, num, PlayerController.Instance.Physics.CollisionMask);
+			RaycastHit2D raycastHit2D = Physics2D.Raycast(vector + Vector3.right * (0f - direction), Vector2.right * direction, distance, PlayerController.Instance.Physics.CollisionMask);
 			if ((bool)raycastHit2D.collider)
 			{
-				num = Vector2.Distance(vector, raycastHit2D.point);
+				distance = Vector2.Distance(vector, raycastHit2D.point);
 			}
-			PositionTween.StartTween(base.gameObject, base.transform.localPosition, base.transform.localPosition + Vector3.right * num * direction, 0.5f, PositionTween.Type.Decelerated);
+			PositionTween.StartTween(base.gameObject, base.transform.localPosition, base.transform.localPosition + Vector3.right * distance * direction, 0.5f, PositionTween.Type.Decelerated);
 			Timer.StartTimer(base.gameObject, 0.5f, FinishMovement);
 			isMoving = true;
 		}
