@@ -108,14 +108,14 @@ public class ScaleTween : MonoBehaviour
 			break;
 		case ScaleTween.Type.PulseOnce:
 		{
-			float num = this.dTimeAcc / this.currentTween.duration;
-			if (num < 0.5f)
+			float progress = this.dTimeAcc / this.currentTween.duration;
+			if (progress < 0.5f)
 			{
-				base.transform.localScale = Vector3.Lerp(this.currentTween.startScale, this.currentTween.endScale, num * 2f);
+				base.transform.localScale = Vector3.Lerp(this.currentTween.startScale, this.currentTween.endScale, progress * 2f);
 			}
 			else
 			{
-				base.transform.localScale = Vector3.Lerp(this.currentTween.endScale, this.currentTween.startScale, (num - 0.5f) * 2f);
+				base.transform.localScale = Vector3.Lerp(this.currentTween.endScale, this.currentTween.startScale, (progress - 0.5f) * 2f);
 			}
 			if (this.dTimeAcc >= this.currentTween.duration)
 			{
@@ -126,14 +126,14 @@ public class ScaleTween : MonoBehaviour
 		}
 		case ScaleTween.Type.PulseEndless:
 		{
-			float num2 = 0.5f - 0.5f * Mathf.Cos(this.dTimeAcc / this.currentTween.duration * 3.1415927f * 2f);
-			base.transform.localScale = Vector3.Lerp(this.currentTween.startScale, this.currentTween.endScale, num2);
+			float pulseFactor = 0.5f - 0.5f * Mathf.Cos(this.dTimeAcc / this.currentTween.duration * 3.1415927f * 2f);
+			base.transform.localScale = Vector3.Lerp(this.currentTween.startScale, this.currentTween.endScale, pulseFactor);
 			return;
 		}
 		case ScaleTween.Type.Accelerated:
 		{
-			float num3 = Mathf.Pow(this.dTimeAcc / this.currentTween.duration, 2f);
-			base.transform.localScale = Vector3.Lerp(this.currentTween.startScale, this.currentTween.endScale, num3);
+			float acceleratedProgress = Mathf.Pow(this.dTimeAcc / this.currentTween.duration, 2f);
+			base.transform.localScale = Vector3.Lerp(this.currentTween.startScale, this.currentTween.endScale, acceleratedProgress);
 			if (this.dTimeAcc >= this.currentTween.duration)
 			{
 				this.EndTween(false);
@@ -143,8 +143,8 @@ public class ScaleTween : MonoBehaviour
 		}
 		case ScaleTween.Type.Decelerated:
 		{
-			float num4 = 1f - Mathf.Pow(1f - this.dTimeAcc / this.currentTween.duration, 3f);
-			base.transform.localScale = Vector3.Lerp(this.currentTween.startScale, this.currentTween.endScale, num4);
+			float deceleratedProgress = 1f - Mathf.Pow(1f - this.dTimeAcc / this.currentTween.duration, 3f);
+			base.transform.localScale = Vector3.Lerp(this.currentTween.startScale, this.currentTween.endScale, deceleratedProgress);
 			if (this.dTimeAcc >= this.currentTween.duration)
 			{
 				this.EndTween(false);
