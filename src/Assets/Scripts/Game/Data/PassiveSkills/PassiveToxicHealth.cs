@@ -10,17 +10,17 @@ public class PassiveToxicHealth : PassiveSkill
         {
             return;
         }
-        float num = 0f;
+        float totalPoison = 0f;
         foreach (Monster oppositeMonster in CombatController.Instance.GetOppositeMonsters(monster))
         {
             if (!oppositeMonster.IsDead())
             {
-                num += (float)oppositeMonster.BuffManager.GetDebuffStrength(BuffManager.DebuffType.Poison);
+                totalPoison += (float)oppositeMonster.BuffManager.GetDebuffStrength(BuffManager.DebuffType.Poison);
             }
         }
-        if (num > 0f)
+        if (totalPoison > 0f)
         {
-            monster.AddUpkeepTrigger(new ToxicHealthUpkeepTrigger(Mathf.RoundToInt((float)monster.MaxHealth * HealValue * num * monster.CurrentStats.healMultiplicator)), 0.5f);
+            monster.AddUpkeepTrigger(new ToxicHealthUpkeepTrigger(Mathf.RoundToInt((float)monster.MaxHealth * HealValue * totalPoison * monster.CurrentStats.healMultiplicator)), 0.5f);
         }
     }
 }
