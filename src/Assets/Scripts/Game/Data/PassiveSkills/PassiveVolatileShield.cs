@@ -24,16 +24,16 @@ public class PassiveVolatileShield : PassiveSkill
         }
         else
         {
-            foreach (Monster monster2 in ((MonsterList)action.Action.Target).Monsters)
+            foreach (Monster candidate in ((MonsterList)action.Action.Target).Monsters)
             {
-                if (monster == null || monster2.CurrentHealth > monster.CurrentHealth)
+                if (monster == null || candidate.CurrentHealth > monster.CurrentHealth)
                 {
-                    monster = monster2;
+                    monster = candidate;
                 }
             }
         }
-        float num = (float)action.Action.Caster.Shield * ShieldConsume * Multiplier;
-        action.AddDamageToQueue(monster, num, action.GetLastDamageQueueItemForMonster(monster).time + 0.75f, null, EProcType.None);
+        float damage = (float)action.Action.Caster.Shield * ShieldConsume * Multiplier;
+        action.AddDamageToQueue(monster, damage, action.GetLastDamageQueueItemForMonster(monster).time + 0.75f, null, EProcType.None);
         if (!IsPreview(action.Action))
         {
             action.Action.Duration += 0.75f;
