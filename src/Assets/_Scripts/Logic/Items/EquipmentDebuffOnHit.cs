@@ -8,15 +8,15 @@ public class EquipmentDebuffOnHit : Equipment
 		{
 			return;
 		}
-		bool flag = target.BuffManager.CanApplyDebuff(this.Debuff1, action.Action.Caster);
-		bool flag2 = target.BuffManager.CanApplyDebuff(this.Debuff2, action.Action.Caster);
-		if ((flag || flag2) && UnityEngine.Random.Range(0f, 1f) < this.Chance * target.CurrentStats.DebuffProbability)
+		bool canApplyDebuff1 = target.BuffManager.CanApplyDebuff(this.Debuff1, action.Action.Caster);
+		bool canApplyDebuff2 = target.BuffManager.CanApplyDebuff(this.Debuff2, action.Action.Caster);
+		if ((canApplyDebuff1 || canApplyDebuff2) && UnityEngine.Random.Range(0f, 1f) < this.Chance * target.CurrentStats.DebuffProbability)
 		{
-			if (flag && flag2)
+			if (canApplyDebuff1 && canApplyDebuff2)
 			{
 				target.BuffManager.AddDebuff(action.Action.Caster, (UnityEngine.Random.Range(0f, 1f) < 0.5f) ? this.Debuff1 : this.Debuff2, action.Action, false);
 			}
-			else if (flag)
+			else if (canApplyDebuff1)
 			{
 				target.BuffManager.AddDebuff(action.Action.Caster, this.Debuff1, action.Action, false);
 			}
@@ -35,9 +35,9 @@ public class EquipmentDebuffOnHit : Equipment
 			text += "\n";
 		}
 		string value = GameDefines.FormatTextAsInfo((this.Chance * 100f).ToString(Utils.GetCultureInfo()) + "%", false);
-        string value2 = GameDefines.FormatTextAsInfo(BuffManager.GetDebuffName(this.Debuff1), false) + GameDefines.GetSpaceChar() + "(" + Utils.LOCA("Debuff", ELoca.UI) + ")";
-        string value3 = GameDefines.FormatTextAsInfo(BuffManager.GetDebuffName(this.Debuff2), false) + GameDefines.GetSpaceChar() + "(" + Utils.LOCA("Debuff", ELoca.UI) + ")";
-		text += string.Format(Utils.LOCA("Every hit has a {0} chance to apply {1} or {2}.", ELoca.UI), value, value2, value3);
+        string debuff1Text = GameDefines.FormatTextAsInfo(BuffManager.GetDebuffName(this.Debuff1), false) + GameDefines.GetSpaceChar() + "(" + Utils.LOCA("Debuff", ELoca.UI) + ")";
+        string debuff2Text = GameDefines.FormatTextAsInfo(BuffManager.GetDebuffName(this.Debuff2), false) + GameDefines.GetSpaceChar() + "(" + Utils.LOCA("Debuff", ELoca.UI) + ")";
+		text += string.Format(Utils.LOCA("Every hit has a {0} chance to apply {1} or {2}.", ELoca.UI), value, debuff1Text, debuff2Text);
 		return text;
 	}
 
