@@ -374,33 +374,33 @@ public class PassiveSkill : BaseSkill
 	{
 		BindingFlags bindingAttr = BindingFlags.Static | BindingFlags.Public | BindingFlags.Instance;
 		FieldInfo[] fields = base.GetType().GetFields(bindingAttr);
-		int num = 0;
+		int fieldIndex = 0;
 		string text = Utils.LocalizeString(this.Description, true);
 		foreach (FieldInfo fieldInfo in fields)
 		{
 			if (fieldInfo.FieldType == typeof(float) || fieldInfo.FieldType == typeof(int))
 			{
-				string oldValue = "{" + num + "}";
+				string oldValue = "{" + fieldIndex + "}";
 				if (text.Contains(oldValue))
 				{
-					float num2 = (fieldInfo.FieldType == typeof(float)) ? ((float)fieldInfo.GetValue(this)) : ((float)((int)fieldInfo.GetValue(this)));
+					float fieldValue = (fieldInfo.FieldType == typeof(float)) ? ((float)fieldInfo.GetValue(this)) : ((float)((int)fieldInfo.GetValue(this)));
 					if (this.DisplayAbsoluteValueInDescription())
 					{
-						num2 = Math.Abs(num2);
+						fieldValue = Math.Abs(fieldValue);
 					}
-					text = text.Replace(oldValue, "{" + num2 + "}");
+					text = text.Replace(oldValue, "{" + fieldValue + "}");
 				}
-				string oldValue2 = "{" + num + "%}";
-				if (text.Contains(oldValue2) && fieldInfo.FieldType == typeof(float))
+				string oldPercentValue = "{" + fieldIndex + "%}";
+				if (text.Contains(oldPercentValue) && fieldInfo.FieldType == typeof(float))
 				{
-					float num3 = (float)fieldInfo.GetValue(this) * 100f;
+					float percentValue = (float)fieldInfo.GetValue(this) * 100f;
 					if (this.DisplayAbsoluteValueInDescription())
 					{
-						num3 = Math.Abs(num3);
+						percentValue = Math.Abs(percentValue);
 					}
-					text = text.Replace(oldValue2, "{" + num3.ToString(Utils.GetCultureInfo()) + "%}");
+					text = text.Replace(oldPercentValue, "{" + percentValue.ToString(Utils.GetCultureInfo()) + "%}");
 				}
-				num++;
+				fieldIndex++;
 			}
 		}
 		text = GameDefines.ReplaceTextHighlights(text, false);
