@@ -10,7 +10,7 @@ public class PassiveSingleStrike : PassiveSkill
 		{
 			return;
 		}
-		int num = 0;
+		int nonAttackingAllies = 0;
 		using (List<Monster>.Enumerator enumerator = CombatController.Instance.GetAlliedMonsters(monster).GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -20,17 +20,17 @@ public class PassiveSingleStrike : PassiveSkill
 				{
 					if (current.IsDead())
 					{
-						num++;
+						nonAttackingAllies++;
 					}
 					else if (current.FinishedTurn && (current.CurrentActionClass == null || current.CurrentActionClass.GetComponent<ActionDamage>() == null))
 					{
-						num++;
+						nonAttackingAllies++;
 					}
 				}
 			}
 		}
-		int num2 = (CombatController.Instance.CurrentEncounter.IsKeeperBattle && CombatController.Instance.TurnCount == 0 && CombatController.Instance.IsStartingPlayer() == monster.BelongsToPlayer) ? 1 : 2;
-		if (num == num2)
+		int requiredNonAttackingAllies = (CombatController.Instance.CurrentEncounter.IsKeeperBattle && CombatController.Instance.TurnCount == 0 && CombatController.Instance.IsStartingPlayer() == monster.BelongsToPlayer) ? 1 : 2;
+		if (nonAttackingAllies == requiredNonAttackingAllies)
 		{
 			MonsterStats currentStats = monster.CurrentStats;
 			currentStats.damageMultiplicator *= 1f + this.DamageIncrease;
