@@ -8,7 +8,7 @@ public class PassiveSplatter : PassiveSkill
 		if (specialBuff != null)
 		{
 			BleedBuff bleedBuff = (BleedBuff)specialBuff;
-			List<Monster> list = new List<Monster>();
+			List<Monster> livingAllies = new List<Monster>();
 			List<Monster> alliedMonsters = CombatController.Instance.GetAlliedMonsters(enemy);
 			using (List<Monster>.Enumerator enumerator = alliedMonsters.GetEnumerator())
 			{
@@ -17,22 +17,22 @@ public class PassiveSplatter : PassiveSkill
 					Monster current = enumerator.Current;
 					if (current != enemy && !current.IsDead())
 					{
-						list.Add(current);
+						livingAllies.Add(current);
 					}
 				}
 			}
-			if (list.Count > 0)
+			if (livingAllies.Count > 0)
 			{
-				int num = 0;
+				int targetIndex = 0;
 				for (int i = bleedBuff.DamageList.Count - 1; i >= 0; i--)
 				{
 					if (i % 2 != 1)
 					{
-						BleedBuff bleedBuff2 = (BleedBuff)list[num].BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Bleed, 1, true);
-						bleedBuff2.AddDamage(bleedBuff.DamageList[i]);
-						if (list.Count > 1)
+						BleedBuff targetBleedBuff = (BleedBuff)livingAllies[targetIndex].BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Bleed, 1, true);
+						targetBleedBuff.AddDamage(bleedBuff.DamageList[i]);
+						if (livingAllies.Count > 1)
 						{
-							num = ((num != 0) ? 0 : 1);
+							targetIndex = ((targetIndex != 0) ? 0 : 1);
 						}
 						bleedBuff.DamageList.RemoveAt(i);
 					}
