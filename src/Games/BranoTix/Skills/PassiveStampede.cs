@@ -13,7 +13,7 @@ public class PassiveStampede : PassiveSkill
 		{
 			return;
 		}
-		int num = 0;
+		int finishedAllyCount = 0;
 		List<Monster> alliedMonsters = CombatController.Instance.GetAlliedMonsters(action.Action.Caster);
 		using (List<Monster>.Enumerator enumerator = alliedMonsters.GetEnumerator())
 		{
@@ -26,12 +26,12 @@ public class PassiveStampede : PassiveSkill
 					{
 						if (current.FinishedTurn)
 						{
-							num++;
+							finishedAllyCount++;
 						}
 					}
 				}
 			}
 		}
-		damage = damage * (1f + (float)num * this.DamageBonus);
+		damage = damage * (1f + (float)finishedAllyCount * this.DamageBonus);
 	}
 }
