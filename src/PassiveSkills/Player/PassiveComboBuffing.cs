@@ -6,26 +6,26 @@ public class PassiveComboBuffing : PassiveSkill {
 
 	public override void OnAllyActionBuffStarted(Monster monster, ActionBuff action) {
 		if (this.IsAura || action.Action.Caster == monster) {
-			Monster monster2 = null;
+			Monster buffTarget = null;
 			if (action.Action.TargetType == ETargetType.Self || action.Action.TargetType == ETargetType.AllEnemies) {
-				monster2 = action.Action.Caster;
+				buffTarget = action.Action.Caster;
 			} else if (action.Action.Target is Monster) {
-				monster2 = (Monster)action.Action.Target;
+				buffTarget = (Monster)action.Action.Target;
 			} else {
 				MonsterList monsterList = (MonsterList)action.Action.Target;
-				float num = -1f;
-				foreach (Monster monster3 in monsterList.Monsters) {
-					if (!monster3.IsDead() && this.CanApplyNewBuffs(monster3, action)) {
-						float num2 = UnityEngine.Random.Range(0f, 1f);
-						if (num2 > num) {
-							monster2 = monster3;
-							num = num2;
+				float highestRoll = -1f;
+				foreach (Monster candidate in monsterList.Monsters) {
+					if (!candidate.IsDead() && this.CanApplyNewBuffs(candidate, action)) {
+						float roll = UnityEngine.Random.Range(0f, 1f);
+						if (roll > highestRoll) {
+							buffTarget = candidate;
+							highestRoll = roll;
 						}
 					}
 				}
 			}
-			if (monster2 != null) {
-				action.AddToQueue(new BuffSourceChain(action.Action, action.Action.Caster), monster2, action.GetLastBuffQueueItem().time + 0.4f, BuffManager.BuffType.Random);
+			if (buffTarget != null) {
+				action.AddToQueue(new BuffSourceChain(action.Action, action.Action.Caster), buffTarget, action.GetLastBuffQueueItem().time + 0.4f, BuffManager.BuffType.Random);
 				action.Action.Duration += 0.4f;
 			}
 		}
@@ -41,14 +41,14 @@ public class PassiveComboBuffing : PassiveSkill {
 	}
 
 	protected bool CanApplyBuff(BuffManager.BuffType buffType, Monster monster, ActionBuff actionBuff) {
-		int num = monster.BuffManager.GetBuffStacks(buffType);
+		int buffStacks = monster.BuffManager.GetBuffStacks(buffType);
 		for (int i = 0; i < actionBuff.Action.ActionQueue.Count; i++) {
 			ActionBuff.BuffQueueItem buffQueueItem = actionBuff.Action.ActionQueue[i] as ActionBuff.BuffQueueItem;
 			if (buffQueueItem != null && buffQueueItem.target == monster && buffQueueItem.buffType == buffType) {
-				num++;
+				buffStacks++;
 			}
 		}
-		return num < monster.BuffManager.GetBuffMaxStackCount(buffType, actionBuff.Action.Caster);
+		return buffStacks < monster.BuffManager.GetBuffMaxStackCount(buffType, actionBuff.Action.Caster);
 	}
 
 }
