@@ -8,19 +8,19 @@ public class PassiveComboShielding : PassiveSkill {
 	public override void OnActionShieldStarted(ActionShield action) {
 		Monster target = null;
 		List<Monster> alliedMonsters = CombatController.Instance.GetAlliedMonsters(action.Action.Caster);
-		float num = 100F;
+		float lowestShieldRatio = 100F;
 		foreach (Monster monster in alliedMonsters) {
 			if (!monster.IsDead()) {
-				float num2 = monster.Shield;
+				float totalShield = monster.Shield;
 				foreach (ActionQueueItem actionQueueItem in action.Action.ActionQueue) {
 					ActionShield.ShieldQueueItem shieldQueueItem = actionQueueItem as ActionShield.ShieldQueueItem;
 					if (shieldQueueItem != null && shieldQueueItem.target == monster) {
-						num2 += shieldQueueItem.shieldAmount;
+						totalShield += shieldQueueItem.shieldAmount;
 					}
 				}
-				float num3 = num2 / monster.MaxHealth;
-				if (num3 < num) {
-					num = num3;
+				float shieldRatio = totalShield / monster.MaxHealth;
+				if (shieldRatio < lowestShieldRatio) {
+					lowestShieldRatio = shieldRatio;
 					target = monster;
 				}
 			}
