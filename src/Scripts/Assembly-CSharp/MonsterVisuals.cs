@@ -42,7 +42,7 @@ public class MonsterVisuals : MonoBehaviour
 	{
 		if (monster.ShowParticlesInMenus || !isUI)
 		{
-			List<ParticleSystem> list = monster.NormalParticles;
+			List<ParticleSystem> particleTemplates = monster.NormalParticles;
 			EShift shift = GetShift(monster);
 			if (particleEffects.Count != 0)
 			{
@@ -55,21 +55,21 @@ public class MonsterVisuals : MonoBehaviour
 			}
 			if (shift == EShift.Light && monster.LightParticles != null && monster.LightParticles.Count > 0)
 			{
-				list = monster.LightParticles;
+				particleTemplates = monster.LightParticles;
 			}
 			else if (shift == EShift.Dark && monster.DarkParticles != null && monster.DarkParticles.Count > 0)
 			{
-				list = monster.DarkParticles;
+				particleTemplates = monster.DarkParticles;
 			}
-			if (list != null)
+			if (particleTemplates != null)
 			{
-				foreach (ParticleSystem particleSystem2 in list)
+				foreach (ParticleSystem particleTemplate in particleTemplates)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(particleSystem2.gameObject);
+					GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(particleTemplate.gameObject);
 					gameObject.SetActive(true);
-					gameObject.name = particleSystem2.name;
+					gameObject.name = particleTemplate.name;
 					gameObject.transform.SetParent(base.transform, false);
-					Vector3 localPosition = particleSystem2.transform.localPosition;
+					Vector3 localPosition = particleTemplate.transform.localPosition;
 					gameObject.transform.localPosition = localPosition;
 					particleEffects.Add(gameObject.GetComponent<ParticleSystem>());
 				}
@@ -120,10 +120,10 @@ public class MonsterVisuals : MonoBehaviour
 		if (monster != null)
 		{
 			UpdateShift(monster);
-			MonsterParticleOffset component = monster.GetComponent<MonsterParticleOffset>();
-			if (component != null)
+			MonsterParticleOffset particleOffset = monster.GetComponent<MonsterParticleOffset>();
+			if (particleOffset != null)
 			{
-				component.UpdateParticleOffset(animator, particleEffects);
+				particleOffset.UpdateParticleOffset(animator, particleEffects);
 			}
 			foreach (ParticleSystem particleSystem in particleEffects)
 			{
@@ -131,18 +131,18 @@ public class MonsterVisuals : MonoBehaviour
 				particleSystem.transform.localScale = Vector3.zero;
 				particleSystem.transform.localScale = localScale;
 			}
-			bool flag = false;
+			bool anyStillAlive = false;
 			if (runOutParticles.Count > 0)
 			{
-				foreach (ParticleSystem particleSystem2 in runOutParticles)
+				foreach (ParticleSystem fadingParticle in runOutParticles)
 				{
-					if (particleSystem2.IsAlive(true))
+					if (fadingParticle.IsAlive(true))
 					{
-						flag = true;
+						anyStillAlive = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!anyStillAlive)
 				{
 					ClearRunningOutParticles();
 				}
