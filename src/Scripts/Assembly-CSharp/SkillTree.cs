@@ -144,13 +144,13 @@ public class SkillTree : MonoBehaviour
             if (skillAction == null)
                 continue;
 
-            foreach (SkillTreeEntry action2 in beforePreviousTier)
+            foreach (SkillTreeEntry childEntry in beforePreviousTier)
             {
-                var skillAction2 = action2.Skill as BaseAction;
-                if (skillAction2 == null)
+                var childAction = childEntry.Skill as BaseAction;
+                if (childAction == null)
                     continue;
 
-                if (skillAction == skillAction2.ParentAction && entry.Learned)
+                if (skillAction == childAction.ParentAction && entry.Learned)
                     return true;
             }
         }
