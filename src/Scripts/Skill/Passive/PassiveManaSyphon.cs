@@ -6,10 +6,10 @@ public class PassiveManaSyphon : PassiveSkill
 
     public override void OnTriggerPoisonDamage(Monster monster, Monster enemy, int damage, float intensity)
     {
-		foreach (Monster monster1 in CombatController.Instance.GetAlliedMonsters(monster))
+		foreach (Monster ally in CombatController.Instance.GetAlliedMonsters(monster))
 		{
-			if (!monster1.IsDead())
-				monster1.ModifyMana(Mathf.CeilToInt((float)this.Mana * intensity), true);
+			if (!ally.IsDead())
+				ally.ModifyMana(Mathf.CeilToInt((float)this.Mana * intensity), true);
 		}
     }
 }
