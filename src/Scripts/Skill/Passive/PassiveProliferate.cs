@@ -13,10 +13,10 @@ public class PassiveProliferate : PassiveSkill
 	{
 		if ((Object)action != (Object)null)
 		{
-            ActionDamage component = action.GetComponent<ActionDamage>();
-			if (component != null)
+            ActionDamage actionDamage = action.GetComponent<ActionDamage>();
+			if (actionDamage != null)
 			{
-				component.AddDamageToQueue(target, this.Damage * component.GetAttackStatValue() * intensity, action.ActionQueue[action.ActionQueue.Count - 1].time + 0.4f);
+				actionDamage.AddDamageToQueue(target, this.Damage * actionDamage.GetAttackStatValue() * intensity, action.ActionQueue[action.ActionQueue.Count - 1].time + 0.4f);
 				if (!IsPreview(action))
 				{
 					action.Duration += 0.4f;
