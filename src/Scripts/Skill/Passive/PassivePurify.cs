@@ -29,8 +29,8 @@ public class PassivePurify : PassiveSkill
 
 	protected void RemoveStack(BaseAction action, Monster target)
 	{
-		int num = action.TargetType == ETargetType.AllAllies ? this.MassStacksRemove : StacksRemove;
-		for (int index = 0; index < num; ++index)
+		int stacksToRemove = action.TargetType == ETargetType.AllAllies ? this.MassStacksRemove : StacksRemove;
+		for (int index = 0; index < stacksToRemove; ++index)
 			target.BuffManager.RemoveNegativeSpecialBuff();
 	}
 }
