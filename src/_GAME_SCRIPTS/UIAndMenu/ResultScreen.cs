@@ -186,44 +186,44 @@ public class ResultScreen : MonoBehaviour
     this.dTimeAccumulated = 0.0f;
     this.starsAdded = 0;
     this.state.SetState(ResultScreen.States.StartDelay, 0.0f);
-    Vector2 vector2 = new Vector2(1f, 0.0f);
-    ((Component) this.UpperBG).transform.localScale = (Vector3) vector2;
-    ((Component) this.MiddleBG).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextDifficulty).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextDifficultyValue).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextTurnsCaption).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextTurns).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextTurnsValue).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextHealth).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextHealthPercent).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextHealthValue).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextBuffs).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextBuffsValue).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextOverkill).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextOverkillValue).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextOverkillPercent).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextTotal).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextTotalValue).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextRareLoot).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextRareLootValue).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextGoldBonus).transform.localScale = (Vector3) vector2;
-    ((Component) this.TextGoldBonusValue).transform.localScale = (Vector3) vector2;
-    string str = string.Empty;
+    Vector2 collapsedScale = new Vector2(1f, 0.0f);
+    ((Component) this.UpperBG).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.MiddleBG).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextDifficulty).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextDifficultyValue).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextTurnsCaption).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextTurns).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextTurnsValue).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextHealth).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextHealthPercent).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextHealthValue).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextBuffs).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextBuffsValue).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextOverkill).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextOverkillValue).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextOverkillPercent).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextTotal).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextTotalValue).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextRareLoot).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextRareLootValue).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextGoldBonus).transform.localScale = (Vector3) collapsedScale;
+    ((Component) this.TextGoldBonusValue).transform.localScale = (Vector3) collapsedScale;
+    string turnFraction = string.Empty;
     if (combatResult.MonsterActed == 1)
     {
-      str = GameController.Instance.Combat.PlayerMonsters.Count != 2 ? ".33" : ".5";
+      turnFraction = GameController.Instance.Combat.PlayerMonsters.Count != 2 ? ".33" : ".5";
     }
     else
     {
       if (combatResult.MonsterActed == 2)
-        str = ".66";
+        turnFraction = ".66";
     }
     this.TextDifficultyValue.text = "0";
     this.TextTurnsValue.text = "0";
     this.TextBuffsValue.text = "0";
     this.TextOverkillValue.text = "0";
     this.TextOverkillPercent.text = Mathf.RoundToInt(combatResult.ExecutionPercent * 100f) + "%";
-    this.TextTurns.text = GameDefines.FormatTextAsInfo(combatResult.TurnsPlayed.ToString() + str, false) + GameDefines.GetSpaceChar() + Utils.LOCA("turns", ELoca.UI);
+    this.TextTurns.text = GameDefines.FormatTextAsInfo(combatResult.TurnsPlayed.ToString() + turnFraction, false) + GameDefines.GetSpaceChar() + Utils.LOCA("turns", ELoca.UI);
     this.TextHealthValue.text = "0";
     this.TextHealthPercent.text = Mathf.RoundToInt(combatResult.MonsterHealthinessPercent * 100f) + "%";
     this.TextTotalValue.text = "0";
