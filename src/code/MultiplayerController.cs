@@ -421,9 +421,9 @@ public class MultiplayerController : MonoBehaviour
         {
             for (int index = 0; index < monster.Equipment.Count -1; index++)
             {
-                for (int index2 = index + 1; index2 < monster.Equipment.Count; index2 ++)
+                for (int otherIndex = index + 1; otherIndex < monster.Equipment.Count; otherIndex ++)
                 {
-                    if (monster.Equipment[index].GetComponent<Equipment>().IsSameEquipmentType(monster.Equipment[index2].GetComponent<Equipment>()))
+                    if (monster.Equipment[index].GetComponent<Equipment>().IsSameEquipmentType(monster.Equipment[otherIndex].GetComponent<Equipment>()))
                     {
                         return false;
                     }
