@@ -39,20 +39,20 @@ public class NPC : MonoBehaviour
 		}
 		if (GameController.Instance != null && FollowingMonster != null)
 		{
-			GameObject gameObject = Object.Instantiate(FollowingMonster);
-			FamiliarNPC component = gameObject.GetComponent<FamiliarNPC>();
-			if (component != null)
+			GameObject followerObject = Object.Instantiate(FollowingMonster);
+			FamiliarNPC familiar = followerObject.GetComponent<FamiliarNPC>();
+			if (familiar != null)
 			{
-				component.UpdateFamiliarVisuals();
+				familiar.UpdateFamiliarVisuals();
 			}
-			FollowerInstance = gameObject.GetComponent<NPCFollower>();
+			FollowerInstance = followerObject.GetComponent<NPCFollower>();
 			FollowerInstance.FollowingTarget = base.gameObject;
 			FollowerInstance.SetVisible(true);
 		}
-		tk2dSpriteAnimator component2 = GetComponent<tk2dSpriteAnimator>();
-		if (component2 != null)
+		tk2dSpriteAnimator spriteAnimator = GetComponent<tk2dSpriteAnimator>();
+		if (spriteAnimator != null)
 		{
-			component2.AnimationCompleted += OnAnimationCompleted;
+			spriteAnimator.AnimationCompleted += OnAnimationCompleted;
 		}
 	}
 
@@ -81,10 +81,10 @@ public class NPC : MonoBehaviour
 
 	public void PlayAnimation(string animName)
 	{
-		tk2dSpriteAnimator component = GetComponent<tk2dSpriteAnimator>();
-		if (component != null && component.GetClipByName(animName) != null)
+		tk2dSpriteAnimator spriteAnimator = GetComponent<tk2dSpriteAnimator>();
+		if (spriteAnimator != null && spriteAnimator.GetClipByName(animName) != null)
 		{
-			component.Play(animName);
+			spriteAnimator.Play(animName);
 		}
 	}
 
