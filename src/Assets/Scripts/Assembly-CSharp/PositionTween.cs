@@ -121,51 +121,51 @@ public class PositionTween : MonoBehaviour
 		{
 		case PositionTween.Type.Linear:
 		{
-			float num = this.dTimeAcc / this.currentTween.duration;
-			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, num);
-			base.transform.localPosition += Vector3.up * this.JumpOffset * (1f - Mathf.Pow(num * 2f - 1f, 2f));
+			float progress = this.dTimeAcc / this.currentTween.duration;
+			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, progress);
+			base.transform.localPosition += Vector3.up * this.JumpOffset * (1f - Mathf.Pow(progress * 2f - 1f, 2f));
 			this.CheckEnd();
 			return;
 		}
 		case PositionTween.Type.PulseOnce:
 		{
-			float num2 = this.dTimeAcc / this.currentTween.duration;
-			if (num2 < 0.5f)
+			float pulseProgress = this.dTimeAcc / this.currentTween.duration;
+			if (pulseProgress < 0.5f)
 			{
-				base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, num2 * 2f);
+				base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, pulseProgress * 2f);
 			}
 			else
 			{
-				base.transform.localPosition = Vector3.Lerp(this.currentTween.endPosition, this.currentTween.startPosition, (num2 - 0.5f) * 2f);
+				base.transform.localPosition = Vector3.Lerp(this.currentTween.endPosition, this.currentTween.startPosition, (pulseProgress - 0.5f) * 2f);
 			}
 			this.CheckEnd();
 			return;
 		}
 		case PositionTween.Type.PulseEndless:
 		{
-			float num3 = 0.5f - 0.5f * Mathf.Cos(this.dTimeAcc / this.currentTween.duration * 3.1415927f * 2f);
-			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, num3);
+			float pulseBlend = 0.5f - 0.5f * Mathf.Cos(this.dTimeAcc / this.currentTween.duration * 3.1415927f * 2f);
+			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, pulseBlend);
 			return;
 		}
 		case PositionTween.Type.Jump:
 		{
-			float num4 = 1f - Mathf.Pow(this.dTimeAcc / this.currentTween.duration * 2f - 1f, 2f);
-			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, num4);
+			float jumpArc = 1f - Mathf.Pow(this.dTimeAcc / this.currentTween.duration * 2f - 1f, 2f);
+			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, jumpArc);
 			this.CheckEnd();
 			return;
 		}
 		case PositionTween.Type.Accelerated:
 		{
-			float num5 = Mathf.Pow(this.dTimeAcc / this.currentTween.duration, 2f);
-			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, num5);
+			float acceleratedProgress = Mathf.Pow(this.dTimeAcc / this.currentTween.duration, 2f);
+			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, acceleratedProgress);
 			base.transform.localPosition += Vector3.up * this.JumpOffset * (1f - Mathf.Pow(this.dTimeAcc / this.currentTween.duration * 2f - 1f, 2f));
 			this.CheckEnd();
 			return;
 		}
 		case PositionTween.Type.Decelerated:
 		{
-			float num6 = 1f - Mathf.Pow(1f - this.dTimeAcc / this.currentTween.duration, 2f);
-			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, num6);
+			float deceleratedProgress = 1f - Mathf.Pow(1f - this.dTimeAcc / this.currentTween.duration, 2f);
+			base.transform.localPosition = Vector3.Lerp(this.currentTween.startPosition, this.currentTween.endPosition, deceleratedProgress);
 			base.transform.localPosition += Vector3.up * this.JumpOffset * (1f - Mathf.Pow(this.dTimeAcc / this.currentTween.duration * 2f - 1f, 2f));
 			this.CheckEnd();
 			return;
