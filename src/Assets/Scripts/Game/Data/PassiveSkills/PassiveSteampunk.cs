@@ -29,23 +29,23 @@ public class PassiveSteampunk : PassiveSkill
         {
             return;
         }
-        Monster monster2 = null;
-        float num = -1f;
+        Monster debuffTarget = null;
+        float highestRoll = -1f;
         foreach (Monster oppositeMonster in CombatController.Instance.GetOppositeMonsters(monster))
         {
             if (!oppositeMonster.IsDead() && oppositeMonster.BuffManager.CanApplyDebuff(Debuff, monster))
             {
-                float num2 = Random.Range(0f, 1f);
-                if (num2 > num)
+                float roll = Random.Range(0f, 1f);
+                if (roll > highestRoll)
                 {
-                    num = num2;
-                    monster2 = oppositeMonster;
+                    highestRoll = roll;
+                    debuffTarget = oppositeMonster;
                 }
             }
         }
-        if (monster2 != null)
+        if (debuffTarget != null)
         {
-            monster2.BuffManager.AddDebuff(monster, Debuff, null, false);
+            debuffTarget.BuffManager.AddDebuff(monster, Debuff, null, false);
         }
     }
 }
