@@ -36,33 +36,33 @@ public class Credits : MonoBehaviour
 			this.Content[0].color = GameDefines.GrayZeroA;
 			this.Content[1].color = GameDefines.GrayZeroA;
 			this.Title.color = GameDefines.GrayZeroA;
-			string[] array = this.CreditsText.text.Split(new char[]
+			string[] lines = this.CreditsText.text.Split(new char[]
 			{
 				'\n'
 			});
 			Credits.Page page = default(Credits.Page);
-			bool flag = true;
-			foreach (string text in array)
+			bool isFirstPage = true;
+			foreach (string line in lines)
 			{
-				if (!(text == string.Empty))
+				if (!(line == string.Empty))
 				{
-					if (text[0] == '*')
+					if (line[0] == '*')
 					{
-						if (!flag)
+						if (!isFirstPage)
 						{
 							this.AddPage(page);
 						}
 						else
 						{
-							flag = false;
+							isFirstPage = false;
 						}
 						page = default(Credits.Page);
 						page.Content = new List<string>();
-						page.Title = text.Substring(1);
+						page.Title = line.Substring(1);
 					}
 					else
 					{
-						page.Content.Add(this.ProcessEntry(text));
+						page.Content.Add(this.ProcessEntry(line));
 					}
 				}
 			}
@@ -76,29 +76,29 @@ public class Credits : MonoBehaviour
 
 		protected void AddPage(Credits.Page page)
 		{
-			int num = Mathf.CeilToInt((float)page.Content.Count / (float)this.MaxLinesPerPage);
-			int num2 = Mathf.CeilToInt((float)page.Content.Count / (float)num);
-			num2 += num2 % 2;
+			int pageCount = Mathf.CeilToInt((float)page.Content.Count / (float)this.MaxLinesPerPage);
+			int linesPerPage = Mathf.CeilToInt((float)page.Content.Count / (float)pageCount);
+			linesPerPage += linesPerPage % 2;
 			int index = this.pages.Count;
-			for (int i = 1; i < num; i++)
+			for (int i = 1; i < pageCount; i++)
 			{
-				Credits.Page item;
-				item.Content = new List<string>();
-				item.Title = page.Title;
-				for (int j = 0; j < num2; j++)
+				Credits.Page splitPage;
+				splitPage.Content = new List<string>();
+				splitPage.Title = page.Title;
+				for (int j = 0; j < linesPerPage; j++)
 				{
-					int num3 = i * num2 + j;
-					if (num3 >= page.Content.Count)
+					int lineIndex = i * linesPerPage + j;
+					if (lineIndex >= page.Content.Count)
 					{
 						break;
 					}
-					item.Content.Add(page.Content[num3]);
+					splitPage.Content.Add(page.Content[lineIndex]);
 				}
-				this.pages.Add(item);
+				this.pages.Add(splitPage);
 			}
-			if (num > 1)
+			if (pageCount > 1)
 			{
-				page.Content.RemoveRange(num2, page.Content.Count - num2);
+				page.Content.RemoveRange(linesPerPage, page.Content.Count - linesPerPage);
 			}
 			this.pages.Insert(index, page);
 		}
@@ -119,34 +119,34 @@ public class Credits : MonoBehaviour
 			this.Title.text = this.pages[this.currentPage].Title.Replace("||", "\n");
 			ColorTween.StartTween(this.Title.gameObject, new Color(0.5f, 0.4f, 0f, 0f), new Color(0.5f, 0.4f, 0f, 1f), 0.5f, ColorTween.Type.Linear, 0f, false, 0, false);
 			ColorTween.StartTween(this.Content[0].gameObject, GameDefines.GrayZeroA, GameDefines.Gray, 0.5f, ColorTween.Type.Linear, 0f, false, 0, false);
-			int num = (this.pages[this.currentPage].Content.Count <= this.MaxLinesPerPage / 2) ? this.pages[this.currentPage].Content.Count : Mathf.CeilToInt((float)this.pages[this.currentPage].Content.Count / 2f);
-			string text = string.Empty;
-			for (int i = 0; i < num; i++)
+			int linesPerColumn = (this.pages[this.currentPage].Content.Count <= this.MaxLinesPerPage / 2) ? this.pages[this.currentPage].Content.Count : Mathf.CeilToInt((float)this.pages[this.currentPage].Content.Count / 2f);
+			string columnText = string.Empty;
+			for (int i = 0; i < linesPerColumn; i++)
 			{
-				if (text != string.Empty)
+				if (columnText != string.Empty)
 				{
-					text += "\n";
+					columnText += "\n";
 				}
-				text += this.pages[this.currentPage].Content[i];
+				columnText += this.pages[this.currentPage].Content[i];
 			}
-			this.Content[0].text = text;
+			this.Content[0].text = columnText;
 			this.Title.transform.localPosition = Utils.VectorChangeY(this.Title.transform.localPosition, (this.Content[0].GetEstimatedMeshBoundsForString(this.Content[0].text).size.y + this.Title.GetEstimatedMeshBoundsForString(this.Title.text).size.y) / 2f - 5f);
 			if (this.pages[this.currentPage].Content.Count > this.MaxLinesPerPage / 2)
 			{
 				this.Content[0].transform.localPosition = Utils.VectorChangeX(this.Content[0].transform.localPosition, -this.Content[1].transform.localPosition.x);
 				ColorTween.StartTween(this.Content[1].gameObject, GameDefines.GrayZeroA, GameDefines.Gray, 0.5f, ColorTween.Type.Linear, 0f, false, 0, false);
-				text = string.Empty;
-				for (int j = 0; j < num; j++)
+				columnText = string.Empty;
+				for (int j = 0; j < linesPerColumn; j++)
 				{
-					if (j + num < this.pages[this.currentPage].Content.Count)
+					if (j + linesPerColumn < this.pages[this.currentPage].Content.Count)
 					{
-						if (text != string.Empty)
+						if (columnText != string.Empty)
 						{
-							text += "\n";
+							columnText += "\n";
 						}
-						text += this.pages[this.currentPage].Content[j + num];
+						columnText += this.pages[this.currentPage].Content[j + linesPerColumn];
 					}
-					this.Content[1].text = text;
+					this.Content[1].text = columnText;
 				}
 			}
 			else
