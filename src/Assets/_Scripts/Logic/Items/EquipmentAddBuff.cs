@@ -22,16 +22,16 @@ public class EquipmentAddBuff : Equipment
 		if (action.TargetType == ETargetType.AllAllies)
 		{
 			Monster result = null;
-			float num = -1f;
+			float highestRoll = -1f;
 			foreach (Monster monster in ((MonsterList)action.Target).Monsters)
 			{
 				if (!monster.IsDead() && monster.BuffManager.CanApplyAnyBuff(action.Caster))
 				{
-					float num2 = UnityEngine.Random.Range(0f, 1f);
-					if (num2 > num)
+					float roll = UnityEngine.Random.Range(0f, 1f);
+					if (roll > highestRoll)
 					{
 						result = monster;
-						num = num2;
+						highestRoll = roll;
 					}
 				}
 			}
@@ -71,11 +71,11 @@ public class EquipmentAddBuff : Equipment
 		Monster buffTarget = this.GetBuffTarget(action.Action);
 		if (buffTarget != null)
 		{
-			EquipmentAddBuff.EquipmentBuffQueueItem item = new EquipmentAddBuff.EquipmentBuffQueueItem
+			EquipmentAddBuff.EquipmentBuffQueueItem queueItem = new EquipmentAddBuff.EquipmentBuffQueueItem
 			{
 				target = buffTarget
 			};
-			action.Action.AddToActionQueue(item, action.Action.ActionQueue[action.Action.ActionQueue.Count - 1].time + 0.3f);
+			action.Action.AddToActionQueue(queueItem, action.Action.ActionQueue[action.Action.ActionQueue.Count - 1].time + 0.3f);
 			if (!action.IsPreview())
 			{
 				action.Action.Duration += 0.3f;
@@ -100,11 +100,11 @@ public class EquipmentAddBuff : Equipment
 		Monster buffTarget = this.GetBuffTarget(action.Action);
 		if (buffTarget != null)
 		{
-			EquipmentAddBuff.EquipmentBuffQueueItem item = new EquipmentAddBuff.EquipmentBuffQueueItem
+			EquipmentAddBuff.EquipmentBuffQueueItem queueItem = new EquipmentAddBuff.EquipmentBuffQueueItem
 			{
 				target = buffTarget
 			};
-			action.Action.AddToActionQueue(item, action.Action.ActionQueue[action.Action.ActionQueue.Count - 1].time + 0.3f);
+			action.Action.AddToActionQueue(queueItem, action.Action.ActionQueue[action.Action.ActionQueue.Count - 1].time + 0.3f);
 			if (!action.IsPreview())
 			{
 				action.Action.Duration += 0.3f;
@@ -114,41 +114,41 @@ public class EquipmentAddBuff : Equipment
 
 	protected bool CanApplyBuff(BuffManager.BuffType buffType, Monster monster, ActionBuff actionBuff)
 	{
-		int num = monster.BuffManager.GetBuffStacks(buffType);
+		int stackCount = monster.BuffManager.GetBuffStacks(buffType);
 		for (int i = 0; i < actionBuff.Action.ActionQueue.Count; i++)
 		{
 			ActionBuff.BuffQueueItem buffQueueItem = actionBuff.Action.ActionQueue[i] as ActionBuff.BuffQueueItem;
 			if (buffQueueItem != null && buffQueueItem.target == monster && buffQueueItem.buffType == buffType)
 			{
-				num++;
+				stackCount++;
 			}
 		}
-		return num < monster.BuffManager.GetBuffMaxStackCount(buffType, actionBuff.Action.Caster);
+		return stackCount < monster.BuffManager.GetBuffMaxStackCount(buffType, actionBuff.Action.Caster);
 	}
 
 	public override string GetTooltip(int variation)
 	{
-		string text = base.GetTooltip(variation);
-		if (text != string.Empty)
+		string tooltip = base.GetTooltip(variation);
+		if (tooltip != string.Empty)
 		{
-			text += " - ";
+			tooltip += " - ";
 		}
 		if (this.AddType == EquipmentAddBuff.AddBuffType.OnCombatStart)
 		{
 			if (this.BuffCount > 1)
 			{
-				text += string.Format(Utils.LOCA("Receive {0} random buffs at the start of the combat. (The monster can still receive another instance of that buff normally)", ELoca.UI), GameDefines.FormatTextAsInfo(this.BuffCount.ToString(), false));
+				tooltip += string.Format(Utils.LOCA("Receive {0} random buffs at the start of the combat. (The monster can still receive another instance of that buff normally)", ELoca.UI), GameDefines.FormatTextAsInfo(this.BuffCount.ToString(), false));
 			}
 			else
 			{
-				text += Utils.LOCA("Receive a random buff at the start of the combat. (The monster can still receive another instance of that buff normally)", ELoca.UI);
+				tooltip += Utils.LOCA("Receive a random buff at the start of the combat. (The monster can still receive another instance of that buff normally)", ELoca.UI);
 			}
 		}
 		else if (this.AddType == EquipmentAddBuff.AddBuffType.OnNonAttackAction)
 		{
-			text += Utils.LOCA("Non-damaging actions apply one random Buff.", ELoca.UI);
+			tooltip += Utils.LOCA("Non-damaging actions apply one random Buff.", ELoca.UI);
 		}
-		return text;
+		return tooltip;
 	}
 
 	public int BuffCount = 1;
