@@ -14,26 +14,26 @@ public class EquipmentBuffStacks : Equipment
 
 	public override string GetTooltip(int variation)
 	{
-		string text = base.GetTooltip(variation);
-		if (text != string.Empty)
+		string tooltip = base.GetTooltip(variation);
+		if (tooltip != string.Empty)
 		{
-			text += " - ";
+			tooltip += " - ";
 		}
-		string text2 = string.Empty;
+		string buffNames = string.Empty;
 		using (List<BuffManager.BuffType>.Enumerator enumerator = this.BuffStacks.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
 				BuffManager.BuffType buffType = enumerator.Current;
-				if (text2 != string.Empty)
+				if (buffNames != string.Empty)
 				{
-					text2 = text2 + GameDefines.GetSpaceChar() + "+" + GameDefines.GetSpaceChar();
+					buffNames = buffNames + GameDefines.GetSpaceChar() + "+" + GameDefines.GetSpaceChar();
 				}
-				text2 += GameDefines.FormatTextAsInfo(BuffManager.GetBuffName(buffType), false);
+				buffNames += GameDefines.FormatTextAsInfo(BuffManager.GetBuffName(buffType), false);
 			}
 		}
-		text += string.Format(Utils.LOCA("Allows this monster to receive an additional stack of {0} (Additional stacks are only half as strong)", ELoca.UI), text2);
-		return text;
+		tooltip += string.Format(Utils.LOCA("Allows this monster to receive an additional stack of {0} (Additional stacks are only half as strong)", ELoca.UI), buffNames);
+		return tooltip;
 	}
 
 	public int StackIncrease = 1;
