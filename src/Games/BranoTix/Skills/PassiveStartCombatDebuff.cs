@@ -20,30 +20,30 @@ public class PassiveStartCombatDebuff : PassiveSkill
 	public override void OnCombatStart(Monster monster, bool isBackup)
 	{
 		List<Monster> oppositeMonsters = GameController.Instance.Combat.GetOppositeMonsters(monster);
-		Monster monster2 = oppositeMonsters[UnityEngine.Random.Range(0, oppositeMonsters.Count)];
-		float num = -1f;
+		Monster debuffTarget = oppositeMonsters[UnityEngine.Random.Range(0, oppositeMonsters.Count)];
+		float highestRoll = -1f;
 		foreach (Monster current in oppositeMonsters)
 		{
-			int num2 = 0;
-			foreach (AbstractUpkeepTrigger current2 in CombatController.Instance.UpkeepManager.UpkeepTriggers)
+			int pendingStacks = 0;
+			foreach (AbstractUpkeepTrigger upkeepTrigger in CombatController.Instance.UpkeepManager.UpkeepTriggers)
 			{
-				StartDebuffUpkeepTrigger startDebuffUpkeepTrigger = current2 as StartDebuffUpkeepTrigger;
+				StartDebuffUpkeepTrigger startDebuffUpkeepTrigger = upkeepTrigger as StartDebuffUpkeepTrigger;
 				if (startDebuffUpkeepTrigger != null && startDebuffUpkeepTrigger.Monster == current && startDebuffUpkeepTrigger.Debuff == this.Debuff)
 				{
-					num2++;
+					pendingStacks++;
 				}
 			}
-			if (num2 < current.BuffManager.GetDebuffMaxStackCount(this.Debuff, monster))
+			if (pendingStacks < current.BuffManager.GetDebuffMaxStackCount(this.Debuff, monster))
 			{
-				float num3 = UnityEngine.Random.Range(0f, 1f);
-				if (num3 > num)
+				float roll = UnityEngine.Random.Range(0f, 1f);
+				if (roll > highestRoll)
 				{
-					monster2 = current;
-					num = num3;
+					debuffTarget = current;
+					highestRoll = roll;
 				}
 			}
 		}
-		monster2.AddUpkeepTrigger(new StartDebuffUpkeepTrigger(this.Debuff, monster), 0.5f);
+		debuffTarget.AddUpkeepTrigger(new StartDebuffUpkeepTrigger(this.Debuff, monster), 0.5f);
 	}
 }
 
