@@ -23,17 +23,17 @@ public class PassiveComboMaster : PassiveSkill {
 		if (action.Action.Target is Monster) {
 			target = (Monster)action.Action.Target;
 		} else {
-			foreach (Monster monster2 in ((MonsterList)action.Action.Target).Monsters) {
-				if ((target == null) || (monster2.CurrentHealth > target.CurrentHealth)) {
-					target = monster2;
+			foreach (Monster candidate in ((MonsterList)action.Action.Target).Monsters) {
+				if ((target == null) || (candidate.CurrentHealth > target.CurrentHealth)) {
+					target = candidate;
 				}
 			}
 		}
-		float num = this.DamageValue * action.GetAttackStatValue();
+		float bonusDamage = this.DamageValue * action.GetAttackStatValue();
 		if (this.StatScaling > 0f) {
-			num += this.StatScaling * action.Action.Caster.CurrentStats.GetStat(this.ScaleStat);
+			bonusDamage += this.StatScaling * action.Action.Caster.CurrentStats.GetStat(this.ScaleStat);
 		}
-		action.AddDamageToQueue(target, num, action.GetLastDamageQueueItemForMonster(target).time + 0.4f, null, EProcType.None);
+		action.AddDamageToQueue(target, bonusDamage, action.GetLastDamageQueueItemForMonster(target).time + 0.4f, null, EProcType.None);
 		if (!base.IsPreview(action.Action)) {
 			action.Action.Duration += 0.4f;
 		}
