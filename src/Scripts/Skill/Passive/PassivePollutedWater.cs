@@ -8,15 +8,15 @@ public class PassivePollutedWater : PassiveSkill
 
     public override float GetEnemyElementalModifier(Monster monster, Monster enemy, EElement element, EElement type)
     {
-        int num = 0;
+        int matchingAllyCount = 0;
         if (element == EElement.Debuff || type == EElement.Debuff)
         {
-            foreach (Monster monster1 in CombatController.Instance.GetAlliedMonsters(monster))
+            foreach (Monster ally in CombatController.Instance.GetAlliedMonsters(monster))
             {
-                if (!monster1.IsDead() && monster1.IsType(TypeRestriction))
-                    ++num;
+                if (!ally.IsDead() && ally.IsType(TypeRestriction))
+                    ++matchingAllyCount;
             }
-            return (float)num * this.Increase;
+            return (float)matchingAllyCount * this.Increase;
         }
         return 0.0f;
     }
