@@ -7,11 +7,11 @@ public class PassivePrecision : PassiveSkill
 
     public override float GetCritChanceBonus(Monster target, ActionDamage action)
 	{
-		ActionDamage.DamageQueueItem actionQueueItem1 = action.Action.ActionQueue[action.Action.ActionQueueCounter] as ActionDamage.DamageQueueItem;
+		ActionDamage.DamageQueueItem currentQueueItem = action.Action.ActionQueue[action.Action.ActionQueueCounter] as ActionDamage.DamageQueueItem;
 		for (int index = 0; index < action.Action.ActionQueueCounter; ++index)
 		{
-			ActionDamage.DamageQueueItem actionQueueItem2 = action.Action.ActionQueue[index] as ActionDamage.DamageQueueItem;
-			if (actionQueueItem1 != null && actionQueueItem2 != null && (Object)actionQueueItem2.target == (Object)actionQueueItem1.target)
+			ActionDamage.DamageQueueItem earlierQueueItem = action.Action.ActionQueue[index] as ActionDamage.DamageQueueItem;
+			if (currentQueueItem != null && earlierQueueItem != null && (Object)earlierQueueItem.target == (Object)currentQueueItem.target)
 				return 0.0f;
 		}
 		return this.critChance;
@@ -19,11 +19,11 @@ public class PassivePrecision : PassiveSkill
 
 	public override float GetCritChanceBonus(ActionHeal action)
 	{
-		ActionHeal.HealQueueItem actionQueueItem1 = action.Action.ActionQueue[action.Action.ActionQueueCounter] as ActionHeal.HealQueueItem;
+		ActionHeal.HealQueueItem currentQueueItem = action.Action.ActionQueue[action.Action.ActionQueueCounter] as ActionHeal.HealQueueItem;
 		for (int index = 0; index < action.Action.ActionQueueCounter; ++index)
 		{
-			ActionHeal.HealQueueItem actionQueueItem2 = action.Action.ActionQueue[index] as ActionHeal.HealQueueItem;
-			if (actionQueueItem2 != null && actionQueueItem1 != null && (Object)actionQueueItem2.target == (Object)actionQueueItem1.target)
+			ActionHeal.HealQueueItem earlierQueueItem = action.Action.ActionQueue[index] as ActionHeal.HealQueueItem;
+			if (earlierQueueItem != null && currentQueueItem != null && (Object)earlierQueueItem.target == (Object)currentQueueItem.target)
 				return 0.0f;
 		}
 		return this.critChance;
@@ -33,11 +33,11 @@ public class PassivePrecision : PassiveSkill
 	{
 		if (this.cannotMiss)
 		{
-			ActionDamage.DamageQueueItem actionQueueItem1 = action.Action.ActionQueue[action.Action.ActionQueueCounter] as ActionDamage.DamageQueueItem;
+			ActionDamage.DamageQueueItem currentQueueItem = action.Action.ActionQueue[action.Action.ActionQueueCounter] as ActionDamage.DamageQueueItem;
 			for (int index = 0; index < action.Action.ActionQueueCounter; ++index)
 			{
-				ActionDamage.DamageQueueItem actionQueueItem2 = action.Action.ActionQueue[index] as ActionDamage.DamageQueueItem;
-				if (actionQueueItem1 != null && actionQueueItem2 != null && (Object)actionQueueItem2.target == (Object)actionQueueItem1.target)
+				ActionDamage.DamageQueueItem earlierQueueItem = action.Action.ActionQueue[index] as ActionDamage.DamageQueueItem;
+				if (currentQueueItem != null && earlierQueueItem != null && (Object)earlierQueueItem.target == (Object)currentQueueItem.target)
 					return false;
 			}
 			return true;
