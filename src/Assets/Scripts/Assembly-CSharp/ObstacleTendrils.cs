@@ -25,8 +25,8 @@ public class ObstacleTendrils : Obstacle
 		{
 			if (AttackTriggeringCutEffect.Contains(attack.gameObject))
 			{
-				GameObject gameObject = Object.Instantiate(CutParticleEffect);
-				gameObject.transform.position = base.transform.position + Vector3.up * Mathf.RoundToInt(initialHeight / 2f) + Vector3.back;
+				GameObject cutEffect = Object.Instantiate(CutParticleEffect);
+				cutEffect.transform.position = base.transform.position + Vector3.up * Mathf.RoundToInt(initialHeight / 2f) + Vector3.back;
 				ColorTween.StartTween(base.gameObject, GameDefines.Gray, GameDefines.BlackZeroA, 0.1f);
 				Timer.StartTimer(base.gameObject, 0.1f, Disappear);
 			}
@@ -46,8 +46,8 @@ public class ObstacleTendrils : Obstacle
 
 	private void StartBurn()
 	{
-		GameObject gameObject = Object.Instantiate(BurnParticleEffect);
-		gameObject.transform.position = base.transform.position + Vector3.up * Mathf.RoundToInt(initialHeight / 2f) + Vector3.back;
+		GameObject burnEffect = Object.Instantiate(BurnParticleEffect);
+		burnEffect.transform.position = base.transform.position + Vector3.up * Mathf.RoundToInt(initialHeight / 2f) + Vector3.back;
 		ColorTween.StartTween(base.gameObject, GameDefines.Gray, GameDefines.Black, 1f);
 		Timer.StartTimer(base.gameObject, 1f, StartParticleEffect);
 	}
@@ -70,10 +70,10 @@ public class ObstacleTendrils : Obstacle
 		if (particleEffectInstance != null)
 		{
 			dTimeAcc += Time.deltaTime;
-			float num = Mathf.Clamp01(dTimeAcc / CrumbleDuration);
-			Sprite.dimensions = new Vector2(Sprite.dimensions.x, Mathf.RoundToInt(initialHeight * (1f - num)));
+			float crumbleProgress = Mathf.Clamp01(dTimeAcc / CrumbleDuration);
+			Sprite.dimensions = new Vector2(Sprite.dimensions.x, Mathf.RoundToInt(initialHeight * (1f - crumbleProgress)));
 			UpdateParticlePosition();
-			if (num >= 1f)
+			if (crumbleProgress >= 1f)
 			{
 				Disappear();
 			}
@@ -82,7 +82,7 @@ public class ObstacleTendrils : Obstacle
 
 	private void UpdateParticlePosition()
 	{
-		float num = Mathf.Clamp01(dTimeAcc / CrumbleDuration);
-		particleEffectInstance.transform.position = base.transform.position + Vector3.up * Mathf.RoundToInt(initialHeight * (1f - num)) + Vector3.back;
+		float crumbleProgress = Mathf.Clamp01(dTimeAcc / CrumbleDuration);
+		particleEffectInstance.transform.position = base.transform.position + Vector3.up * Mathf.RoundToInt(initialHeight * (1f - crumbleProgress)) + Vector3.back;
 	}
 }
