@@ -205,16 +205,16 @@ public class NameMenu : MonoBehaviour
 	{
 		foreach (MenuListItem current in this.CharacterKeys)
 		{
-			string text = current.Text.text;
-			if (!(text == ".") && !(text == "-") && (!(text == "_")) && !(text == "^"))
+			string keyLabel = current.Text.text;
+			if (!(keyLabel == ".") && !(keyLabel == "-") && (!(keyLabel == "_")) && !(keyLabel == "^"))
 			{
 				if (this.IsShiftPressed || this.currentName.Length == 0)
 				{
-					current.Text.text = text.ToUpper();
+					current.Text.text = keyLabel.ToUpper();
 				}
 				else
 				{
-					current.Text.text = text.ToLower();
+					current.Text.text = keyLabel.ToLower();
 				}
 			}
 		}
@@ -228,18 +228,18 @@ public class NameMenu : MonoBehaviour
 		{
 			bDisplayedTextDirty = false;
 
-			Vector3 vector = this.originalNamePos;
-			float num = 0f;
+			Vector3 namePosition = this.originalNamePos;
+			float nameWidth = 0f;
 			if (Utils.ContainsAsianText(currentName))
 			{
-				num = Utils.CalculateEstimatedWidthInAsianFont(currentName);
+				nameWidth = Utils.CalculateEstimatedWidthInAsianFont(currentName);
 			}
 			else
 			{
-				num = this.Name.GetEstimatedMeshBoundsForString(this.currentName).size.x;
+				nameWidth = this.Name.GetEstimatedMeshBoundsForString(this.currentName).size.x;
 			}
-			vector.x = -Mathf.Round(num / 2f);
-			this.Name.transform.localPosition = vector;
+			namePosition.x = -Mathf.Round(nameWidth / 2f);
+			this.Name.transform.localPosition = namePosition;
 		}
 
 		if (InputController.Instance.GetKeyDown(EInputType.ToggleDirectKeyboardInput))
@@ -250,10 +250,10 @@ public class NameMenu : MonoBehaviour
 
 	private void UpdateText()
 	{
-		string text = this.currentName + ((((int)(Time.timeSinceLevelLoad * 3f) % 2 == 0 && currentName.Length < MaxCharacters) ? "_" : ""));
-		if (this.Name.text != text)
+		string displayedName = this.currentName + ((((int)(Time.timeSinceLevelLoad * 3f) % 2 == 0 && currentName.Length < MaxCharacters) ? "_" : ""));
+		if (this.Name.text != displayedName)
 		{
-			this.Name.text = text;
+			this.Name.text = displayedName;
 		}
 	}
 
