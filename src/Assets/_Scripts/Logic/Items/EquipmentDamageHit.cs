@@ -19,8 +19,8 @@ public class EquipmentDamageHit : Equipment
 				}
 			}
 		}
-		float num = this.Damage * action.GetAttackStatValue() * intensity;
-		action.AddDamageToQueue(this.target, num, action.GetLastDamageQueueItemForMonster(this.target).time + 0.4f, null, EProcType.None);
+		float bonusDamage = this.Damage * action.GetAttackStatValue() * intensity;
+		action.AddDamageToQueue(this.target, bonusDamage, action.GetLastDamageQueueItemForMonster(this.target).time + 0.4f, null, EProcType.None);
 		if (action.gameObject.scene.name != null)
 		{
 			action.Action.Duration += 0.4f;
@@ -35,13 +35,13 @@ public class EquipmentDamageHit : Equipment
 
 	public override string GetTooltip(int variation)
 	{
-		string text = base.GetTooltip(variation);
-		if (text != string.Empty)
+		string tooltip = base.GetTooltip(variation);
+		if (tooltip != string.Empty)
 		{
-			text += "\n";
+			tooltip += "\n";
 		}
-		text += string.Format(Utils.LOCA("Each attack triggers an additional {0} damage hit.", ELoca.UI), GameDefines.FormatTextAsInfo(this.Damage * 100f + "%", false));
-		return text;
+		tooltip += string.Format(Utils.LOCA("Each attack triggers an additional {0} damage hit.", ELoca.UI), GameDefines.FormatTextAsInfo(this.Damage * 100f + "%", false));
+		return tooltip;
 	}
 
 	public float Damage = 0.2f;
