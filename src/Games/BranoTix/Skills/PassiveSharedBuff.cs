@@ -12,8 +12,8 @@ public class PassiveSharedBuff : PassiveSkill
 		{
 			return;
 		}
-		Monster monster = null;
-		float num = -1f;
+		Monster sharedBuffTarget = null;
+		float highestRoll = -1f;
 		List<Monster> alliedMonsters = CombatController.Instance.GetAlliedMonsters(target);
 		using (List<Monster>.Enumerator enumerator = alliedMonsters.GetEnumerator())
 		{
@@ -22,18 +22,18 @@ public class PassiveSharedBuff : PassiveSkill
 				Monster current = enumerator.Current;
 				if (!(current == target) && !current.IsDead() && current.BuffManager.CanApplyBuff(this.BuffType, target))
 				{
-					float num2 = UnityEngine.Random.Range(0f, 1f);
-					if (num2 > num)
+					float roll = UnityEngine.Random.Range(0f, 1f);
+					if (roll > highestRoll)
 					{
-						num = num2;
-						monster = current;
+						highestRoll = roll;
+						sharedBuffTarget = current;
 					}
 				}
 			}
 		}
-		if (monster != null)
+		if (sharedBuffTarget != null)
 		{
-			this.AddBuff(source.Add(this, target), monster, this.BuffType);
+			this.AddBuff(source.Add(this, target), sharedBuffTarget, this.BuffType);
 		}
 	}
 }
