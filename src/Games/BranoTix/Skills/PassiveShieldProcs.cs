@@ -16,12 +16,12 @@ public class PassiveShieldProcs : PassiveSkill
 	{
 		if (!base.IsPreview(action.Action))
 		{
-			float num = 0f;
+			float shieldAmount = 0f;
 			if (this.ProcType == PassiveShieldProcs.ShieldProcType.Mana)
 			{
-				num = (float)action.Action.Caster.MaxMana * this.Shield;
+				shieldAmount = (float)action.Action.Caster.MaxMana * this.Shield;
 			}
-			action.Action.Caster.AddShield(action.Action.Caster, Mathf.RoundToInt(num), true);
+			action.Action.Caster.AddShield(action.Action.Caster, Mathf.RoundToInt(shieldAmount), true);
 		}
 	}
 }
