@@ -8,15 +8,15 @@ public class PassiveCenterOfMass : PassiveSkill {
 
 	public override void PostActionDamageStarted(ActionDamage action) {
 		if (action.Action.TargetType == ETargetType.AllEnemies) {
-			Monster monster = null;
-			foreach (Monster monster2 in ((MonsterList)action.Action.Target).Monsters) {
-				if (monster == null || monster2.CurrentHealth > monster.CurrentHealth) {
-					monster = monster2;
+			Monster healthiestTarget = null;
+			foreach (Monster candidate in ((MonsterList)action.Action.Target).Monsters) {
+				if (healthiestTarget == null || candidate.CurrentHealth > healthiestTarget.CurrentHealth) {
+					healthiestTarget = candidate;
 				}
 			}
 			for (int i = 0; i < action.Action.ActionQueue.Count; i++) {
 				ActionDamage.DamageQueueItem damageQueueItem = action.Action.ActionQueue[i] as ActionDamage.DamageQueueItem;
-				if (damageQueueItem != null && damageQueueItem.target == monster) {
+				if (damageQueueItem != null && damageQueueItem.target == healthiestTarget) {
 					damageQueueItem.baseDamage = (damageQueueItem.baseDamage * (1F + Bonus));
 				}
 			}
@@ -25,15 +25,15 @@ public class PassiveCenterOfMass : PassiveSkill {
 
 	public override void PostActionHealStarted(ActionHeal action) {
 		if (action.Action.TargetType == ETargetType.AllAllies) {
-			Monster monster = null;
+			Monster mostInjuredTarget = null;
 			foreach (Monster current in ((MonsterList)action.Action.Target).Monsters) {
-				if (monster == null || (current.MaxHealth - current.CurrentHealth) > (monster.MaxHealth - monster.CurrentHealth)) {
-					monster = current;
+				if (mostInjuredTarget == null || (current.MaxHealth - current.CurrentHealth) > (mostInjuredTarget.MaxHealth - mostInjuredTarget.CurrentHealth)) {
+					mostInjuredTarget = current;
 				}
 			}
 			for (int i = 0; i < action.Action.ActionQueue.Count; i++) {
 				ActionHeal.HealQueueItem healQueueItem = action.Action.ActionQueue[i] as ActionHeal.HealQueueItem;
-				if (healQueueItem != null && healQueueItem.target == monster) {
+				if (healQueueItem != null && healQueueItem.target == mostInjuredTarget) {
 					healQueueItem.healAmount = (healQueueItem.healAmount * (1F + Bonus));
 				}
 			}
