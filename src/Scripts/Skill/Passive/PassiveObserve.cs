@@ -9,10 +9,10 @@ public class PassiveObserve : PassiveSkill
         if (action.gameObject.GetComponent<ActionDamage>())
 			return;
 		int shieldAmount = Mathf.RoundToInt((float)monster.CurrentStats.defense * this.DefenseScaling * monster.CurrentStats.GetShieldMultiplicator(monster, true));
-		foreach (Monster monster1 in CombatController.Instance.GetAlliedMonsters(monster))
+		foreach (Monster ally in CombatController.Instance.GetAlliedMonsters(monster))
 		{
-			if (!monster1.IsDead())
-				monster1.AddShield(monster, shieldAmount);
+			if (!ally.IsDead())
+				ally.AddShield(monster, shieldAmount);
 		}
     }
 }
