@@ -19,7 +19,7 @@ public class PassivePreparation : PassiveSkill
 {
     public override void OnCombatStart(Monster monster, bool isBackup)
 	{
-		foreach (Monster monster1 in GameController.Instance.Combat.GetAlliedMonsters(monster))
-			monster1.AddUpkeepTrigger(new PreparationUpkeepTrigger(monster, this), 0.5f);
+		foreach (Monster ally in GameController.Instance.Combat.GetAlliedMonsters(monster))
+			ally.AddUpkeepTrigger(new PreparationUpkeepTrigger(monster, this), 0.5f);
 	}
 }
