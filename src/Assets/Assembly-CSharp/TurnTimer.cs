@@ -115,16 +115,16 @@ public class TurnTimer : MonoBehaviour
 						gameObject = GameController.Instance.Combat.DefaultActions[0];
 					}
 					Monster monster = null;
-					float num = -1f;
-					foreach (Monster monster2 in CombatController.Instance.Enemies)
+					float highestRoll = -1f;
+					foreach (Monster enemy in CombatController.Instance.Enemies)
 					{
-						if (!monster2.IsDead())
+						if (!enemy.IsDead())
 						{
-							float num2 = UnityEngine.Random.Range(0f, 1f);
-							if (num2 > num)
+							float roll = UnityEngine.Random.Range(0f, 1f);
+							if (roll > highestRoll)
 							{
-								num = num2;
-								monster = monster2;
+								highestRoll = roll;
+								monster = enemy;
 							}
 						}
 					}
