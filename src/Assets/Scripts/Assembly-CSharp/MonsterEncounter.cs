@@ -160,8 +160,8 @@ public class MonsterEncounter : Interactable
 		{
 			if (IsVariableLevelEncounter)
 			{
-				int num = ((PlayerController.Instance.Minimap.CurrentEntry.EncounterLevel != 0) ? PlayerController.Instance.Minimap.CurrentEntry.EncounterLevel : PlayerController.Instance.CurrentSpawnLevel);
-				return Mathf.Max(PredefinedMonsters.level, num);
+				int spawnLevel = ((PlayerController.Instance.Minimap.CurrentEntry.EncounterLevel != 0) ? PlayerController.Instance.Minimap.CurrentEntry.EncounterLevel : PlayerController.Instance.CurrentSpawnLevel);
+				return Mathf.Max(PredefinedMonsters.level, spawnLevel);
 			}
 			return PredefinedMonsters.level;
 		}
@@ -225,10 +225,10 @@ public class MonsterEncounter : Interactable
 
 	private void SetupEnemies(Vector3 enemyPos, bool animate = false)
 	{
-		ReassignEncounter component = GetComponent<ReassignEncounter>();
-		if (component != null)
+		ReassignEncounter reassignEncounter = GetComponent<ReassignEncounter>();
+		if (reassignEncounter != null)
 		{
-			component.Reassign();
+			reassignEncounter.Reassign();
 		}
 		DeterminedEnemies = CombatController.Instance.SetupEnemies(this, enemyPos, IsChampion);
 		LoseGoldAmount = 0;
@@ -236,10 +236,10 @@ public class MonsterEncounter : Interactable
 		{
 			LoseGoldAmount += determinedEnemy.GetGoldReward() * 3;
 		}
-		foreach (Monster determinedEnemy2 in DeterminedEnemies)
+		foreach (Monster enemy in DeterminedEnemies)
 		{
-			determinedEnemy2.Encounter = this;
-			determinedEnemy2.InitEnemy();
+			enemy.Encounter = this;
+			enemy.InitEnemy();
 		}
 	}
 
@@ -273,10 +273,10 @@ public class MonsterEncounter : Interactable
 
 	public void TriggerEndCombatScript(bool wonCombat)
 	{
-		ScriptOwner component = GetComponent<ScriptOwner>();
-		if (component != null)
+		ScriptOwner scriptOwner = GetComponent<ScriptOwner>();
+		if (scriptOwner != null)
 		{
-			component.FinishCombat(wonCombat);
+			scriptOwner.FinishCombat(wonCombat);
 		}
 		if (OnEncounterCompleted != null)
 		{
@@ -290,8 +290,8 @@ public class MonsterEncounter : Interactable
 		if (!(GameController.Instance == null) && base.gameObject.activeSelf)
 		{
 			Monster monster = null;
-			GameObject[] monster2 = PredefinedMonsters.Monster;
-			foreach (GameObject gameObject in monster2)
+			GameObject[] monsterPrefabs = PredefinedMonsters.Monster;
+			foreach (GameObject gameObject in monsterPrefabs)
 			{
 				if ((bool)gameObject.GetComponent<Monster>().GetComponent<SkillManager>().GetChampionPassive())
 				{
@@ -336,12 +336,12 @@ public class MonsterEncounter : Interactable
 			{
 				return (int)Mathf.Sign(PlayerController.Instance.Physics.Velocity.x);
 			}
-			int num = (int)Mathf.Sign(contactedMonster.transform.position.x - PlayerController.Instance.transform.position.x);
-			if (num == 0)
+			int direction = (int)Mathf.Sign(contactedMonster.transform.position.x - PlayerController.Instance.transform.position.x);
+			if (direction == 0)
 			{
 				return 1;
 			}
-			return num;
+			return direction;
 		}
 		return (int)Mathf.Sign(base.transform.position.x - PlayerController.Instance.transform.position.x);
 	}
