@@ -24,19 +24,19 @@ public class MonsterEncounterDefine : MonoBehaviour
 
 	public MonsterEncounter.EncounterConfig GetRandomConfig()
 	{
-		float num = 0f;
+		float totalWeight = 0f;
 		foreach (MonsterEncounter.EncounterConfig encounterDefinition in EncounterDefinitions)
 		{
-			num += encounterDefinition.weight;
+			totalWeight += encounterDefinition.weight;
 		}
-		float num2 = Random.Range(0f, num);
-		float num3 = 0f;
-		foreach (MonsterEncounter.EncounterConfig encounterDefinition2 in EncounterDefinitions)
+		float randomWeight = Random.Range(0f, totalWeight);
+		float cumulativeWeight = 0f;
+		foreach (MonsterEncounter.EncounterConfig candidateDefinition in EncounterDefinitions)
 		{
-			num3 += encounterDefinition2.weight;
-			if (num2 < num3)
+			cumulativeWeight += candidateDefinition.weight;
+			if (randomWeight < cumulativeWeight)
 			{
-				return encounterDefinition2;
+				return candidateDefinition;
 			}
 		}
 		return EncounterDefinitions[0];
