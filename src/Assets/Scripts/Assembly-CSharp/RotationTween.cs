@@ -107,8 +107,8 @@ public class RotationTween : MonoBehaviour
 			break;
 		case RotationTween.Type.Accelerated:
 		{
-			float num = Mathf.Pow(this.dTimeAcc / this.currentTween.duration, 2f);
-			base.transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(this.currentTween.startRotation, this.currentTween.endRotation, num));
+			float easedProgress = Mathf.Pow(this.dTimeAcc / this.currentTween.duration, 2f);
+			base.transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(this.currentTween.startRotation, this.currentTween.endRotation, easedProgress));
 			if (this.dTimeAcc >= this.currentTween.duration)
 			{
 				this.EndTween(false);
@@ -118,8 +118,8 @@ public class RotationTween : MonoBehaviour
 		}
 		case RotationTween.Type.Decelerated:
 		{
-			float num2 = 1f - Mathf.Pow(1f - this.dTimeAcc / this.currentTween.duration, 3f);
-			base.transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(this.currentTween.startRotation, this.currentTween.endRotation, num2));
+			float easedProgress = 1f - Mathf.Pow(1f - this.dTimeAcc / this.currentTween.duration, 3f);
+			base.transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(this.currentTween.startRotation, this.currentTween.endRotation, easedProgress));
 			if (this.dTimeAcc >= this.currentTween.duration)
 			{
 				this.EndTween(false);
