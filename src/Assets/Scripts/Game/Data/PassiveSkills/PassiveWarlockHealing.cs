@@ -7,16 +7,16 @@ public class PassiveWarlockHealing : PassiveSkill
     public override void OnHealTarget(Monster caster, Monster target, float healAmount, bool isCritical)
     {
         Monster monster = null;
-        float num = -1f;
+        float highestRoll = -1f;
         foreach (Monster oppositeMonster in CombatController.Instance.GetOppositeMonsters(caster))
         {
             if (!oppositeMonster.IsDead() && (oppositeMonster.BuffManager.CanApplyDebuff(BuffManager.DebuffType.ArmorBreak, caster) || oppositeMonster.BuffManager.CanApplyDebuff(BuffManager.DebuffType.Weakness, caster) || oppositeMonster.BuffManager.CanApplyDebuff(BuffManager.DebuffType.Poison, caster)))
             {
-                float num2 = Random.Range(0f, 1f);
-                if (num2 > num)
+                float roll = Random.Range(0f, 1f);
+                if (roll > highestRoll)
                 {
                     monster = oppositeMonster;
-                    num = num2;
+                    highestRoll = roll;
                 }
             }
         }
@@ -25,23 +25,23 @@ public class PassiveWarlockHealing : PassiveSkill
             return;
         }
         BuffManager.DebuffType debuffType = BuffManager.DebuffType.ArmorBreak;
-        float num3 = ((!monster.BuffManager.CanApplyDebuff(BuffManager.DebuffType.ArmorBreak, caster)) ? (-1f) : Random.Range(0f, 1f));
+        float highestDebuffRoll = ((!monster.BuffManager.CanApplyDebuff(BuffManager.DebuffType.ArmorBreak, caster)) ? (-1f) : Random.Range(0f, 1f));
         if (monster.BuffManager.CanApplyDebuff(BuffManager.DebuffType.Weakness, caster))
         {
-            float num4 = Random.Range(0f, 1f);
-            if (num4 > num3)
+            float weaknessRoll = Random.Range(0f, 1f);
+            if (weaknessRoll > highestDebuffRoll)
             {
                 debuffType = BuffManager.DebuffType.Weakness;
-                num3 = num4;
+                highestDebuffRoll = weaknessRoll;
             }
         }
         if (monster.BuffManager.CanApplyDebuff(BuffManager.DebuffType.Poison, caster))
         {
-            float num5 = Random.Range(0f, 1f);
-            if (num5 > num3)
+            float poisonRoll = Random.Range(0f, 1f);
+            if (poisonRoll > highestDebuffRoll)
             {
                 debuffType = BuffManager.DebuffType.Poison;
-                num3 = num5;
+                highestDebuffRoll = poisonRoll;
             }
         }
         monster.BuffManager.AddDebuff(caster, debuffType, null, false);
