@@ -271,19 +271,19 @@ public class OnlineArenaMenu : MonoBehaviour
 				return false;
 			}
 		}
-		foreach (GameObject current2 in GameController.Instance.EquipmentAvailableOnlyOnce)
+		foreach (GameObject uniqueEquipment in GameController.Instance.EquipmentAvailableOnlyOnce)
 		{
-			int num = 0;
-			foreach (Monster current3 in PlayerController.Instance.Monsters.Active)
+			int equippedCount = 0;
+			foreach (Monster monster in PlayerController.Instance.Monsters.Active)
 			{
-				Equipment[] equipment = current3.Equipment.Equipment;
+				Equipment[] equipment = monster.Equipment.Equipment;
 				for (int i = 0; i < equipment.Length; i++)
 				{
-					Equipment equipment2 = equipment[i];
-					if (equipment2 != null && equipment2.IsSameEquipmentType(current2.GetComponent<Equipment>()))
+					Equipment equippedItem = equipment[i];
+					if (equippedItem != null && equippedItem.IsSameEquipmentType(uniqueEquipment.GetComponent<Equipment>()))
 					{
-						num++;
-						if (num > 1)
+						equippedCount++;
+						if (equippedCount > 1)
 						{
 							return false;
 						}
@@ -291,13 +291,13 @@ public class OnlineArenaMenu : MonoBehaviour
 				}
 			}
 		}
-		foreach (Monster current4 in PlayerController.Instance.Monsters.Active)
+		foreach (Monster monster in PlayerController.Instance.Monsters.Active)
 		{
-			for (int j = 0; j < current4.Equipment.Equipment.Length - 1; j++)
+			for (int j = 0; j < monster.Equipment.Equipment.Length - 1; j++)
 			{
-				for (int k = j + 1; k < current4.Equipment.Equipment.Length; k++)
+				for (int k = j + 1; k < monster.Equipment.Equipment.Length; k++)
 				{
-					if (current4.Equipment.Equipment[j] != null && current4.Equipment.Equipment[k] != null && current4.Equipment.Equipment[j].IsSameEquipmentType(current4.Equipment.Equipment[k]))
+					if (monster.Equipment.Equipment[j] != null && monster.Equipment.Equipment[k] != null && monster.Equipment.Equipment[j].IsSameEquipmentType(monster.Equipment.Equipment[k]))
 					{
 						return false;
 					}
