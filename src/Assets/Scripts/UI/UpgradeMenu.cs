@@ -57,9 +57,9 @@ public class UpgradeMenu : MonoBehaviour
 			{
 				this.DisplayMonsterEquipment(monster);
 			}
-			foreach (Monster monster2 in PlayerController.Instance.Monsters.Inactive)
+			foreach (Monster inactiveMonster in PlayerController.Instance.Monsters.Inactive)
 			{
-				this.DisplayMonsterEquipment(monster2);
+				this.DisplayMonsterEquipment(inactiveMonster);
 			}
 			foreach (InventoryItem inventoryItem in PlayerController.Instance.Inventory.Equipment)
 			{
@@ -124,13 +124,13 @@ public class UpgradeMenu : MonoBehaviour
 
 		private void OnShowItem(IMenuListDisplayable displayable, MenuListItem menuItem)
 		{
-			int num = this.PagedItemList.IndexOfMenuItem(menuItem);
-			if (num >= 0)
+			int ownerIndex = this.PagedItemList.IndexOfMenuItem(menuItem);
+			if (ownerIndex >= 0)
 			{
-				num += this.PagedItemList.CurrentPage * this.ItemList.MaxItemsPerList * this.PagedItemList.MaxColumns;
-				if (num < this.owner.Count)
+				ownerIndex += this.PagedItemList.CurrentPage * this.ItemList.MaxItemsPerList * this.PagedItemList.MaxColumns;
+				if (ownerIndex < this.owner.Count)
 				{
-					menuItem.GetComponent<UpgradeMenuItem>().SetOwner(this.owner[num]);
+					menuItem.GetComponent<UpgradeMenuItem>().SetOwner(this.owner[ownerIndex]);
 					menuItem.InfoText.gameObject.SetActive(false);
 					this.UpdateMenuItemAvailability((Equipment)displayable, menuItem);
 				}
@@ -205,8 +205,8 @@ public class UpgradeMenu : MonoBehaviour
 					this.UpgradeTooltip.Open(equipment.UpgradesTo.GetComponent<Equipment>(), 0);
 					this.ArrowContainer.SetActive(true);
 					this.MaterialList.gameObject.SetActive(true);
-					bool flag = this.ItemTooltip.Description.text.IndexOf("\n") > 0 || this.ItemTooltip.Description.GetEstimatedMeshBoundsForString(this.ItemTooltip.Description.text).size.y > 20f;
-					if (this.ItemTooltip.DescriptionWeapon.text != string.Empty | flag)
+					bool isDescriptionMultiline = this.ItemTooltip.Description.text.IndexOf("\n") > 0 || this.ItemTooltip.Description.GetEstimatedMeshBoundsForString(this.ItemTooltip.Description.text).size.y > 20f;
+					if (this.ItemTooltip.DescriptionWeapon.text != string.Empty | isDescriptionMultiline)
 					{
 						this.ArrowContainer.transform.localPosition = Utils.VectorChangeY(this.ArrowContainer.transform.localPosition, 24f);
 					}
@@ -221,14 +221,14 @@ public class UpgradeMenu : MonoBehaviour
 			{
 				MenuListItem menuListItem = this.MaterialList.AddDisplayable(itemQuantity.Item.GetComponent<BaseItem>(), -1, -1);
 				menuListItem.InfoText.gameObject.SetActive(true);
-				int itemQuantity2 = PlayerController.Instance.Inventory.GetItemQuantity(itemQuantity.Item.GetComponent<BaseItem>(), 0);
-				if (itemQuantity2 >= itemQuantity.Quantity)
+				int ownedQuantity = PlayerController.Instance.Inventory.GetItemQuantity(itemQuantity.Item.GetComponent<BaseItem>(), 0);
+				if (ownedQuantity >= itemQuantity.Quantity)
 				{
-					menuListItem.InfoText.text = itemQuantity2 + "/" + itemQuantity.Quantity;
+					menuListItem.InfoText.text = ownedQuantity + "/" + itemQuantity.Quantity;
 				}
 				else
 				{
-					menuListItem.InfoText.text = GameDefines.FormatTextAsRed(itemQuantity2.ToString()) + "/" + itemQuantity.Quantity;
+					menuListItem.InfoText.text = GameDefines.FormatTextAsRed(ownedQuantity.ToString()) + "/" + itemQuantity.Quantity;
 				}
 			}
 			Utils.AdjustSizeToMenu(this.MaterialList, this.MaterialBackground, this.MaterialHeader);
