@@ -65,10 +65,10 @@ public class SkillMenu : MonoBehaviour
         {
             for (int i = 0; i < 5; i++)
             {
-                var component = GetByTier(i);
-                var pos = component.transform.localPosition;
+                var tierView = GetByTier(i);
+                var pos = tierView.transform.localPosition;
                 pos.x = newPos;
-                component.transform.localPosition = pos;
+                tierView.transform.localPosition = pos;
             }
         }
     }
@@ -533,9 +533,9 @@ public class SkillMenu : MonoBehaviour
             pos.y -= 3;
         bg.transform.localPosition = pos;
 
-        var component = bg.GetComponent<SkillTreeView>();
+        var skillTreeView = bg.GetComponent<SkillTreeView>();
 
-        return component;
+        return skillTreeView;
     }
 
     void SelectSkill(ISelectionViewSelectable skill, bool animate)
