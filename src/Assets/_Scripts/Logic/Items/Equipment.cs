@@ -122,16 +122,16 @@ public class Equipment : BaseItem
 		{
 			return true;
 		}
-		for (GameObject gameObject = this.UpgradesTo; gameObject != null; gameObject = gameObject.GetComponent<Equipment>().UpgradesTo)
+		for (GameObject upgrade = this.UpgradesTo; upgrade != null; upgrade = upgrade.GetComponent<Equipment>().UpgradesTo)
 		{
-			if (gameObject.GetComponent<Equipment>().ID == other.ID)
+			if (upgrade.GetComponent<Equipment>().ID == other.ID)
 			{
 				return true;
 			}
 		}
-		for (GameObject gameObject2 = other.UpgradesTo; gameObject2 != null; gameObject2 = gameObject2.GetComponent<Equipment>().UpgradesTo)
+		for (GameObject otherUpgrade = other.UpgradesTo; otherUpgrade != null; otherUpgrade = otherUpgrade.GetComponent<Equipment>().UpgradesTo)
 		{
-			if (gameObject2.GetComponent<Equipment>().ID == this.ID)
+			if (otherUpgrade.GetComponent<Equipment>().ID == this.ID)
 			{
 				return true;
 			}
