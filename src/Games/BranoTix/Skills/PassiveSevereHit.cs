@@ -29,8 +29,8 @@ public class PassiveSevereHit : PassiveSkill
 
 	public override void OnActionDamagePostHit(ActionDamage action, Monster target, float damage, bool isCritical)
 	{
-		float num = damage / (float)target.MaxHealth;
-		if (num > this.DamageTreshold || (CombatController.Instance.CurrentEncounter.IsChampion && target.IsChampion && num > this.ChampionTreshold))
+		float damageRatio = damage / (float)target.MaxHealth;
+		if (damageRatio > this.DamageTreshold || (CombatController.Instance.CurrentEncounter.IsChampion && target.IsChampion && damageRatio > this.ChampionTreshold))
 		{
 			target.BuffManager.AddDebuff(action.Action.Caster, this.Debuff, action.Action, false);
 			target.BuffManager.AddSpecialBuff(this.SpecialBuff, 1, true);
