@@ -42,7 +42,7 @@ public class PassiveSpreadDebuff : PassiveSkill
 			return;
 		}
 		Monster monster = null;
-		float num = -1f;
+		float highestRoll = -1f;
 		if (this.OnSameEnemy)
 		{
 			monster = target;
@@ -57,11 +57,11 @@ public class PassiveSpreadDebuff : PassiveSkill
 					Monster current = enumerator.Current;
 					if (!(current == target) && !current.IsDead() && current.BuffManager.CanApplyDebuff(debuffType, applier))
 					{
-						float num2 = UnityEngine.Random.Range(0f, 1f);
-						if (num2 > num)
+						float roll = UnityEngine.Random.Range(0f, 1f);
+						if (roll > highestRoll)
 						{
 							monster = current;
-							num = num2;
+							highestRoll = roll;
 						}
 					}
 				}
