@@ -36,19 +36,19 @@ public class PassiveStartCombatShield : PassiveSkill
 				return;
 			}
 		}
-		int shieldAmount2 = this.GetShieldAmount(monster, monster);
-		monster.AddUpkeepTrigger(new ShieldUpkeepTrigger(monster, shieldAmount2), 0.5f);
+		int selfShieldAmount = this.GetShieldAmount(monster, monster);
+		monster.AddUpkeepTrigger(new ShieldUpkeepTrigger(monster, selfShieldAmount), 0.5f);
 	}
 
 	private int GetShieldAmount(Monster source, Monster target)
 	{
 		Monster monster = this.BasedOnCastersStat ? source : target;
-		int num = Mathf.RoundToInt((float)monster.GetStat(this.Stat) * this.Percent);
+		int shieldAmount = Mathf.RoundToInt((float)monster.GetStat(this.Stat) * this.Percent);
 		if (this.DualStat)
 		{
-			num += Mathf.RoundToInt((float)monster.GetStat(this.SecondaryStat) * this.Percent);
+			shieldAmount += Mathf.RoundToInt((float)monster.GetStat(this.SecondaryStat) * this.Percent);
 		}
-		return num;
+		return shieldAmount;
 	}
 
 	public override void OnAllyCombatStart(Monster source, Monster monster, bool isBackup)
