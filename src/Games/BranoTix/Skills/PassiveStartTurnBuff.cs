@@ -19,8 +19,8 @@ public class PassiveStartTurnBuff : PassiveSkill
 
 	public override void OnMonsterUpkeep(Monster monster)
 	{
-		Monster monster2 = null;
-		float num = -1f;
+		Monster buffTarget = null;
+		float highestRoll = -1f;
 		List<Monster> alliedMonsters = GameController.Instance.Combat.GetAlliedMonsters(monster);
 		using (List<Monster>.Enumerator enumerator = alliedMonsters.GetEnumerator())
 		{
@@ -29,18 +29,18 @@ public class PassiveStartTurnBuff : PassiveSkill
 				Monster current = enumerator.Current;
 				if (!current.IsDead() && current.BuffManager.CanApplyBuff(this.BuffType, monster))
 				{
-					float num2 = UnityEngine.Random.Range(0f, 1f);
-					if (num2 > num)
+					float roll = UnityEngine.Random.Range(0f, 1f);
+					if (roll > highestRoll)
 					{
-						monster2 = current;
-						num = num2;
+						buffTarget = current;
+						highestRoll = roll;
 					}
 				}
 			}
 		}
-		if (monster2 != null)
+		if (buffTarget != null)
 		{
-			monster2.AddUpkeepTrigger(new BuffUpkeepTrigger(monster, monster2, this), 0.5f);
+			buffTarget.AddUpkeepTrigger(new BuffUpkeepTrigger(monster, buffTarget, this), 0.5f);
 		}
 	}
 }
