@@ -7,9 +7,9 @@ public class PassiveBurningFaith : PassiveSkill {
 
 	public override void OnTriggerBurnDamage(Monster monster, Monster enemy, int damage, float intensity) {
 		if (!monster.IsDead()) {
-			foreach (Monster monster2 in CombatController.Instance.GetAlliedMonsters(monster)) {
-				if (!monster2.IsDead()) {
-					monster2.AddShield(monster, Mathf.RoundToInt(monster2.MaxHealth * this.Shield * intensity));
+			foreach (Monster ally in CombatController.Instance.GetAlliedMonsters(monster)) {
+				if (!ally.IsDead()) {
+					ally.AddShield(monster, Mathf.RoundToInt(ally.MaxHealth * this.Shield * intensity));
 				}
 			}
 		}
