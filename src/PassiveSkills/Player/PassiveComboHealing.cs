@@ -8,19 +8,19 @@ public class PassiveComboHealing : PassiveSkill {
 
 	public override void OnActionHealStarted(ActionHeal action) {
 		Monster target = null;
-		float num = 1.1F;
+		float lowestHealthRatio = 1.1F;
 		foreach (Monster monster in CombatController.Instance.GetAlliedMonsters(action.Action.Caster)) {
 			if (!monster.IsDead() || (action.GetComponent<ActionRevive>() != null && (action.Action.Target as Monster) == monster)) {
-				int num2 = 0;
+				int queuedHeal = 0;
 				for (int i = 0; i < action.Action.ActionQueue.Count; i++) {
 					ActionHeal.HealQueueItem healQueueItem = action.Action.ActionQueue[i] as ActionHeal.HealQueueItem;
 					if (healQueueItem != null && healQueueItem.target == monster) {
-						num2 += Mathf.RoundToInt(healQueueItem.healAmount * action.Action.Caster.CurrentStats.healMultiplicator * monster.CurrentStats.receiveHealMultiplicator);
+						queuedHeal += Mathf.RoundToInt(healQueueItem.healAmount * action.Action.Caster.CurrentStats.healMultiplicator * monster.CurrentStats.receiveHealMultiplicator);
 					}
 				}
-				float num3 = Mathf.Clamp01((float)(monster.CurrentHealth + num2) / (float)monster.MaxHealth);
-				if (num3 < num) {
-					num = num3;
+				float healthRatio = Mathf.Clamp01((float)(monster.CurrentHealth + queuedHeal) / (float)monster.MaxHealth);
+				if (healthRatio < lowestHealthRatio) {
+					lowestHealthRatio = healthRatio;
 					target = monster;
 				}
 			}
