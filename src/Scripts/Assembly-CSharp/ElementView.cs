@@ -55,31 +55,31 @@ public class ElementView : MonoBehaviour
 				}
 			}
 		}
-		bool[] array = new bool[7];
-		int num = 0;
+		bool[] attackTypeUsed = new bool[7];
+		int attackElementCount = 0;
 		foreach (BaseAction baseAction in monster.SkillManager.Actions)
 		{
-			ActionDamage component = baseAction.GetComponent<ActionDamage>();
-			if (component != null)
+			ActionDamage damageAction = baseAction.GetComponent<ActionDamage>();
+			if (damageAction != null)
 			{
-				ref bool ptr = ref array[5];
-				ptr = (ptr || component.Type == EDamageType.Physical);
-				ref bool ptr2 = ref array[6];
-				ptr2 = (ptr2 || component.Type == EDamageType.Magical);
-				if (component.GetElement(monster) != EElement.None && !array[(int)component.GetElement(monster)])
+				ref bool usesPhysical = ref attackTypeUsed[5];
+				usesPhysical = (usesPhysical || damageAction.Type == EDamageType.Physical);
+				ref bool usesMagical = ref attackTypeUsed[6];
+				usesMagical = (usesMagical || damageAction.Type == EDamageType.Magical);
+				if (damageAction.GetElement(monster) != EElement.None && !attackTypeUsed[(int)damageAction.GetElement(monster)])
 				{
-					num++;
-					array[(int)component.GetElement(monster)] = true;
+					attackElementCount++;
+					attackTypeUsed[(int)damageAction.GetElement(monster)] = true;
 				}
 			}
 		}
-		PhysicalIcon.gameObject.SetActive(array[5]);
-		MagicalIcon.gameObject.SetActive(array[6]);
-		MagicalIcon.transform.localPosition = (array[5] ? new Vector3((float)(-8 * direction), 0f, 0f) : new Vector3(0f, 0f, 0f));
+		PhysicalIcon.gameObject.SetActive(attackTypeUsed[5]);
+		MagicalIcon.gameObject.SetActive(attackTypeUsed[6]);
+		MagicalIcon.transform.localPosition = (attackTypeUsed[5] ? new Vector3((float)(-8 * direction), 0f, 0f) : new Vector3(0f, 0f, 0f));
 		PhysicalIcon.transform.localPosition = Utils.VectorChangeX(PhysicalIcon.transform.localPosition, Mathf.Abs(PhysicalIcon.transform.localPosition.x) * (float)direction);
 		for (int i = 1; i < 5; i++)
 		{
-			if (array[i])
+			if (attackTypeUsed[i])
 			{
 				SetIcon(Attacks, attackCounter, (EElement)i);
 				attackCounter++;
