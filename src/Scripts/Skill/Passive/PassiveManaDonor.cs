@@ -15,15 +15,15 @@ public class PassiveManaDonor : PassiveSkill
     {
         if (monster != ally & triggerManaDonor)
         {
-            int num1 = Mathf.RoundToInt((float)this.ManaReduction * (float)originalCastCost);
-            if (monster.CurrentMana < num1)
+            int donatedMana = Mathf.RoundToInt((float)this.ManaReduction * (float)originalCastCost);
+            if (monster.CurrentMana < donatedMana)
                 return;
 
-            monster.ModifyMana(-num1, true);
+            monster.ModifyMana(-donatedMana, true);
             foreach (Monster alliedMonster in CombatController.Instance.GetAlliedMonsters(monster))
             {
                 if (!alliedMonster.IsDead())
-                    alliedMonster.SkillManager.OnAllyManaSpent(num1, originalCastCost, monster, false);                    
+                    alliedMonster.SkillManager.OnAllyManaSpent(donatedMana, originalCastCost, monster, false);                    
             }
         }
     }
