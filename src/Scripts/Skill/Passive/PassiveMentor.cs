@@ -47,13 +47,13 @@ public class PassiveMentor : PassiveSkill
 
     protected bool CanApplyBuff(BuffManager.BuffType buffType, Monster monster, ActionBuff actionBuff)
     {
-        int num = monster.BuffManager.GetBuffStacks(buffType);
+        int stackCount = monster.BuffManager.GetBuffStacks(buffType);
         for (int index = 0; index < actionBuff.Action.ActionQueue.Count; ++index)
         {
             ActionBuff.BuffQueueItem buffQueueItem = actionBuff.Action.ActionQueue[index] as ActionBuff.BuffQueueItem;
             if ((Object)buffQueueItem.target == (Object)monster && buffQueueItem.buffType == buffType)
-                ++num;
+                ++stackCount;
         }
-        return num < monster.BuffManager.GetBuffMaxStackCount(buffType, actionBuff.Action.Caster);
+        return stackCount < monster.BuffManager.GetBuffMaxStackCount(buffType, actionBuff.Action.Caster);
     }
 }
