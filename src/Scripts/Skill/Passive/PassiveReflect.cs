@@ -9,11 +9,11 @@ public class PassiveReflect : PassiveSkill
     {
 		if (action.IsPreview())
 			return;
-		var num = CombatController.Instance.CurrentEncounter.IsKeeperBattle
+		var reflectFactor = CombatController.Instance.CurrentEncounter.IsKeeperBattle
 			? ReflectKeeperBattles
 			: ReflectAmount;
 
-		attacker.Hit(Mathf.RoundToInt(num * damage), false, action.GetElement(attacker), action.TypeElement, 0.2f, true,
+		attacker.Hit(Mathf.RoundToInt(reflectFactor * damage), false, action.GetElement(attacker), action.TypeElement, 0.2f, true,
 			true);
     }
 }
