@@ -19,10 +19,10 @@ public class PassiveReflectBleed : PassiveSkill
             return;
         if (!target.IsType(this.TypeRestriction) || Random.Range(0.0f, 1f) >= ReflectChance)
 			return;
-		float num = damage;
+		float bleedDamage = damage;
 		if (CombatController.Instance.CurrentEncounter.IsKeeperBattle)
-			num *= 0.5f;
+			bleedDamage *= 0.5f;
         
-        ((BleedBuff)attacker.BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Bleed, 1)).AddDamage(Mathf.RoundToInt(num));
+        ((BleedBuff)attacker.BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Bleed, 1)).AddDamage(Mathf.RoundToInt(bleedDamage));
     }
 }
