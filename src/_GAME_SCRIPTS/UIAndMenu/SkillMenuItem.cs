@@ -6,13 +6,13 @@ public class SkillMenuItem : MenuListItem
   public void SetSkill(PassiveSkill skill)
   {
     this.Skill = skill;
-    if ((Object) skill != (Object) null)
+    if (skill != null)
     {
       this.icon.SetSprite(skill.GetIcon());
       this.text.text = skill.GetName();
     }
-    ((Component) this.text).gameObject.SetActive((Object) skill != (Object) null);
-    ((Component) this.icon).gameObject.SetActive((Object) skill != (Object) null);
+    this.text.gameObject.SetActive(skill != null);
+    this.icon.gameObject.SetActive(skill != null);
   }
 
   public override Vector3 GetTargetPosition()

@@ -18,7 +18,7 @@ public class PassiveMentor : PassiveSkill
     {
 		if (IsPreview(action.Action))
 			return;
-		if ((Object)action.GetComponent<ActionBuff>() != (Object)null)
+		if (action.GetComponent<ActionBuff>() != null)
 			return;
 		if (action.Action.TargetType == ETargetType.SingleAlly)
 		{
@@ -31,7 +31,7 @@ public class PassiveMentor : PassiveSkill
     {
 		if (IsPreview(action.Action))
 			return;
-		if ((Object)action.GetComponent<ActionBuff>() != (Object)null || (Object)action.GetComponent<ActionHeal>() != (Object)null)
+		if (action.GetComponent<ActionBuff>() != null || action.GetComponent<ActionHeal>() != null)
 			return;
 		if (action.Action.TargetType == ETargetType.SingleAlly)
 		{
@@ -51,7 +51,7 @@ public class PassiveMentor : PassiveSkill
         for (int index = 0; index < actionBuff.Action.ActionQueue.Count; ++index)
         {
             ActionBuff.BuffQueueItem buffQueueItem = actionBuff.Action.ActionQueue[index] as ActionBuff.BuffQueueItem;
-            if ((Object)buffQueueItem.target == (Object)monster && buffQueueItem.buffType == buffType)
+            if (buffQueueItem.target == monster && buffQueueItem.buffType == buffType)
                 ++stackCount;
         }
         return stackCount < monster.BuffManager.GetBuffMaxStackCount(buffType, actionBuff.Action.Caster);

@@ -22,7 +22,7 @@ public class PassivePhoenixAffinity : PassiveSkill
 			monster.AddUpkeepTrigger(this.PhoenixAffinityTrigger, 1f);
 		else
 		{
-			if ((Object)CombatController.Instance.CurrentMonster.CurrentAction != (Object)null)
+			if (CombatController.Instance.CurrentMonster.CurrentAction != null)
 				CombatController.Instance.CurrentMonster.CurrentAction.Duration += 1.1f;
 			
 			Timer.StartTimer(monster.gameObject, 1f, this.PhoenixAffinityTrigger, monster);

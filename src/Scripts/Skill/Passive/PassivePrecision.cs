@@ -11,7 +11,7 @@ public class PassivePrecision : PassiveSkill
 		for (int index = 0; index < action.Action.ActionQueueCounter; ++index)
 		{
 			ActionDamage.DamageQueueItem earlierQueueItem = action.Action.ActionQueue[index] as ActionDamage.DamageQueueItem;
-			if (currentQueueItem != null && earlierQueueItem != null && (Object)earlierQueueItem.target == (Object)currentQueueItem.target)
+			if (currentQueueItem != null && earlierQueueItem != null && earlierQueueItem.target == currentQueueItem.target)
 				return 0.0f;
 		}
 		return this.critChance;
@@ -23,7 +23,7 @@ public class PassivePrecision : PassiveSkill
 		for (int index = 0; index < action.Action.ActionQueueCounter; ++index)
 		{
 			ActionHeal.HealQueueItem earlierQueueItem = action.Action.ActionQueue[index] as ActionHeal.HealQueueItem;
-			if (earlierQueueItem != null && currentQueueItem != null && (Object)earlierQueueItem.target == (Object)currentQueueItem.target)
+			if (earlierQueueItem != null && currentQueueItem != null && earlierQueueItem.target == currentQueueItem.target)
 				return 0.0f;
 		}
 		return this.critChance;
@@ -37,7 +37,7 @@ public class PassivePrecision : PassiveSkill
 			for (int index = 0; index < action.Action.ActionQueueCounter; ++index)
 			{
 				ActionDamage.DamageQueueItem earlierQueueItem = action.Action.ActionQueue[index] as ActionDamage.DamageQueueItem;
-				if (currentQueueItem != null && earlierQueueItem != null && (Object)earlierQueueItem.target == (Object)currentQueueItem.target)
+				if (currentQueueItem != null && earlierQueueItem != null && earlierQueueItem.target == currentQueueItem.target)
 					return false;
 			}
 			return true;

@@ -11,7 +11,7 @@ public class PassiveProliferate : PassiveSkill
 
 	public override void OnApplyDebuffToEnemy(Monster applier, BaseAction action, Monster target, BuffManager.DebuffType debuffType, float intensity)
 	{
-		if ((Object)action != (Object)null)
+		if (action != null)
 		{
             ActionDamage actionDamage = action.GetComponent<ActionDamage>();
 			if (actionDamage != null)

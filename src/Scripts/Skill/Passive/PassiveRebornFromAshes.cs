@@ -12,8 +12,8 @@ public class PassiveRebornFromAshes : PassiveSkill
 
     public override void OnAllyRevive(Monster monster, Monster revivedMonster, ActionRevive reviveAction)
     {
-        if (!((Object) monster == (Object) revivedMonster) && !((Object) reviveAction != (Object) null &&
-            (Object) reviveAction.Action.Caster == (Object) monster))
+        if (!(monster == revivedMonster) && !(reviveAction != null &&
+            reviveAction.Action.Caster == monster))
             return;
         revivedMonster.Heal(monster, UnityEngine.Mathf.RoundToInt((float)this.HealValue * (float)revivedMonster.MaxHealth));
         revivedMonster.BuffManager.AddSpecialBuff(BuffManager.ESpecialBuff.Charge, this.ChargeCount);
