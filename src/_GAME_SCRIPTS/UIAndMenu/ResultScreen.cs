@@ -57,7 +57,7 @@ public class ResultScreen : MonoBehaviour
 
   private void Awake()
   {
-    this.mainBG = ((Component) this).GetComponent<tk2dBaseSprite>();
+    this.mainBG = this.GetComponent<tk2dBaseSprite>();
     this.state = new StateMachine<ResultScreen.States>();
     this.state.GetState(ResultScreen.States.StartDelay).StateDefaultDuration = 0.8f;
     this.state.GetState(ResultScreen.States.StartDelay).FollowUpState = ResultScreen.States.IncrementDifficulty;
@@ -94,7 +94,7 @@ public class ResultScreen : MonoBehaviour
   {
     UIController.Instance.ShadeLayer.Hide(this.gameObject);
     this.state.SetState(ResultScreen.States.Closing, 0.0f);
-    ScaleTween.StartTween(((Component) this.mainBG).gameObject, new Vector2(1f, 1f), new Vector2(1f, 0.0f), 0.1f, ScaleTween.Type.Linear, 0.0f);
+    ScaleTween.StartTween(this.mainBG.gameObject, new Vector2(1f, 1f), new Vector2(1f, 0.0f), 0.1f, ScaleTween.Type.Linear, 0.0f);
   }
 
   private void Update()
@@ -121,51 +121,51 @@ public class ResultScreen : MonoBehaviour
         if (this.state.IsState(ResultScreen.States.Closing))
           return;
         this.state.SetState(ResultScreen.States.Idle, 0.0f);
-        ((Component) this.UpperBG).transform.localScale = Vector3.one;
-        ((Component) this.MiddleBG).transform.localScale = Vector3.one;
-        ((Component) this.TextDifficulty).transform.localScale = Vector3.one;
-        ((Component) this.TextDifficultyValue).transform.localScale = Vector3.one;
-        ((Component) this.TextTurnsCaption).transform.localScale = Vector3.one;
-        ((Component) this.TextTurns).transform.localScale = Vector3.one;
-        ((Component) this.TextTurnsValue).transform.localScale = Vector3.one;
-        ((Component) this.TextHealth).transform.localScale = Vector3.one;
-        ((Component) this.TextHealthPercent).transform.localScale = Vector3.one;
-        ((Component) this.TextHealthValue).transform.localScale = Vector3.one;
-        ((Component) this.TextBuffs).transform.localScale = Vector3.one;
-        ((Component) this.TextBuffsValue).transform.localScale = Vector3.one;
-        ((Component) this.TextOverkill).transform.localScale = Vector3.one;
-        ((Component) this.TextOverkillValue).transform.localScale = Vector3.one;
-        ((Component) this.TextOverkillPercent).transform.localScale = Vector3.one;
-        ((Component) this.TextTotal).transform.localScale = Vector3.one;
-        ((Component) this.TextTotalValue).transform.localScale = Vector3.one;
-        ((Component) this.TextRareLoot).transform.localScale = Vector3.one;
-        ((Component) this.TextRareLootValue).transform.localScale = Vector3.one;
-        ((Component) this.TextGoldBonus).transform.localScale = Vector3.one;
-        ((Component) this.TextGoldBonusValue).transform.localScale = Vector3.one;
-        ScaleTween.EndTween(((Component) this.mainBG).gameObject, false);
-        ScaleTween.EndTween(((Component) this.UpperBG).gameObject, false);
-        ScaleTween.EndTween(((Component) this.MiddleBG).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextDifficulty).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextDifficultyValue).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextTurns).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextTurnsCaption).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextTurnsValue).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextHealth).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextHealthPercent).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextHealthValue).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextBuffs).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextBuffsValue).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextOverkill).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextOverkillValue).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextOverkillPercent).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextTotal).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextTotalValue).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextRareLoot).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextRareLootValue).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextGoldBonus).gameObject, false);
-        ScaleTween.EndTween(((Component) this.TextGoldBonusValue).gameObject, false);
+        this.UpperBG.transform.localScale = Vector3.one;
+        this.MiddleBG.transform.localScale = Vector3.one;
+        this.TextDifficulty.transform.localScale = Vector3.one;
+        this.TextDifficultyValue.transform.localScale = Vector3.one;
+        this.TextTurnsCaption.transform.localScale = Vector3.one;
+        this.TextTurns.transform.localScale = Vector3.one;
+        this.TextTurnsValue.transform.localScale = Vector3.one;
+        this.TextHealth.transform.localScale = Vector3.one;
+        this.TextHealthPercent.transform.localScale = Vector3.one;
+        this.TextHealthValue.transform.localScale = Vector3.one;
+        this.TextBuffs.transform.localScale = Vector3.one;
+        this.TextBuffsValue.transform.localScale = Vector3.one;
+        this.TextOverkill.transform.localScale = Vector3.one;
+        this.TextOverkillValue.transform.localScale = Vector3.one;
+        this.TextOverkillPercent.transform.localScale = Vector3.one;
+        this.TextTotal.transform.localScale = Vector3.one;
+        this.TextTotalValue.transform.localScale = Vector3.one;
+        this.TextRareLoot.transform.localScale = Vector3.one;
+        this.TextRareLootValue.transform.localScale = Vector3.one;
+        this.TextGoldBonus.transform.localScale = Vector3.one;
+        this.TextGoldBonusValue.transform.localScale = Vector3.one;
+        ScaleTween.EndTween(this.mainBG.gameObject, false);
+        ScaleTween.EndTween(this.UpperBG.gameObject, false);
+        ScaleTween.EndTween(this.MiddleBG.gameObject, false);
+        ScaleTween.EndTween(this.TextDifficulty.gameObject, false);
+        ScaleTween.EndTween(this.TextDifficultyValue.gameObject, false);
+        ScaleTween.EndTween(this.TextTurns.gameObject, false);
+        ScaleTween.EndTween(this.TextTurnsCaption.gameObject, false);
+        ScaleTween.EndTween(this.TextTurnsValue.gameObject, false);
+        ScaleTween.EndTween(this.TextHealth.gameObject, false);
+        ScaleTween.EndTween(this.TextHealthPercent.gameObject, false);
+        ScaleTween.EndTween(this.TextHealthValue.gameObject, false);
+        ScaleTween.EndTween(this.TextBuffs.gameObject, false);
+        ScaleTween.EndTween(this.TextBuffsValue.gameObject, false);
+        ScaleTween.EndTween(this.TextOverkill.gameObject, false);
+        ScaleTween.EndTween(this.TextOverkillValue.gameObject, false);
+        ScaleTween.EndTween(this.TextOverkillPercent.gameObject, false);
+        ScaleTween.EndTween(this.TextTotal.gameObject, false);
+        ScaleTween.EndTween(this.TextTotalValue.gameObject, false);
+        ScaleTween.EndTween(this.TextRareLoot.gameObject, false);
+        ScaleTween.EndTween(this.TextRareLootValue.gameObject, false);
+        ScaleTween.EndTween(this.TextGoldBonus.gameObject, false);
+        ScaleTween.EndTween(this.TextGoldBonusValue.gameObject, false);
         for (int index = 0; index < GameController.Instance.Combat.CombatResult.StarsGained; ++index)
-          ScaleTween.EndTween(((Component) this.Stars[index]).gameObject, false);
+          ScaleTween.EndTween(this.Stars[index].gameObject, false);
         this.TextDifficultyValue.text = GameController.Instance.Combat.CombatResult.EnemyDifficulty.ToString();
         this.TextTurnsValue.text = GameController.Instance.Combat.CombatResult.TurnPoints.ToString();
         this.TextHealthValue.text = GameController.Instance.Combat.CombatResult.MonsterHealthiness.ToString();
@@ -187,27 +187,27 @@ public class ResultScreen : MonoBehaviour
     this.starsAdded = 0;
     this.state.SetState(ResultScreen.States.StartDelay, 0.0f);
     Vector2 collapsedScale = new Vector2(1f, 0.0f);
-    ((Component) this.UpperBG).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.MiddleBG).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextDifficulty).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextDifficultyValue).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextTurnsCaption).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextTurns).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextTurnsValue).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextHealth).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextHealthPercent).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextHealthValue).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextBuffs).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextBuffsValue).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextOverkill).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextOverkillValue).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextOverkillPercent).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextTotal).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextTotalValue).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextRareLoot).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextRareLootValue).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextGoldBonus).transform.localScale = (Vector3) collapsedScale;
-    ((Component) this.TextGoldBonusValue).transform.localScale = (Vector3) collapsedScale;
+    this.UpperBG.transform.localScale = (Vector3) collapsedScale;
+    this.MiddleBG.transform.localScale = (Vector3) collapsedScale;
+    this.TextDifficulty.transform.localScale = (Vector3) collapsedScale;
+    this.TextDifficultyValue.transform.localScale = (Vector3) collapsedScale;
+    this.TextTurnsCaption.transform.localScale = (Vector3) collapsedScale;
+    this.TextTurns.transform.localScale = (Vector3) collapsedScale;
+    this.TextTurnsValue.transform.localScale = (Vector3) collapsedScale;
+    this.TextHealth.transform.localScale = (Vector3) collapsedScale;
+    this.TextHealthPercent.transform.localScale = (Vector3) collapsedScale;
+    this.TextHealthValue.transform.localScale = (Vector3) collapsedScale;
+    this.TextBuffs.transform.localScale = (Vector3) collapsedScale;
+    this.TextBuffsValue.transform.localScale = (Vector3) collapsedScale;
+    this.TextOverkill.transform.localScale = (Vector3) collapsedScale;
+    this.TextOverkillValue.transform.localScale = (Vector3) collapsedScale;
+    this.TextOverkillPercent.transform.localScale = (Vector3) collapsedScale;
+    this.TextTotal.transform.localScale = (Vector3) collapsedScale;
+    this.TextTotalValue.transform.localScale = (Vector3) collapsedScale;
+    this.TextRareLoot.transform.localScale = (Vector3) collapsedScale;
+    this.TextRareLootValue.transform.localScale = (Vector3) collapsedScale;
+    this.TextGoldBonus.transform.localScale = (Vector3) collapsedScale;
+    this.TextGoldBonusValue.transform.localScale = (Vector3) collapsedScale;
     string turnFraction = string.Empty;
     if (combatResult.MonsterActed == 1)
     {
@@ -227,8 +227,8 @@ public class ResultScreen : MonoBehaviour
     this.TextHealthValue.text = "0";
     this.TextHealthPercent.text = Mathf.RoundToInt(combatResult.MonsterHealthinessPercent * 100f) + "%";
     this.TextTotalValue.text = "0";
-    ((Component) this.TextGoldBonus).gameObject.SetActive(CombatController.Instance.CurrentEncounter.EncounterType != EEncounterType.InfinityArena);
-    ((Component) this.TextGoldBonusValue).gameObject.SetActive(CombatController.Instance.CurrentEncounter.EncounterType != EEncounterType.InfinityArena);
+    this.TextGoldBonus.gameObject.SetActive(CombatController.Instance.CurrentEncounter.EncounterType != EEncounterType.InfinityArena);
+    this.TextGoldBonusValue.gameObject.SetActive(CombatController.Instance.CurrentEncounter.EncounterType != EEncounterType.InfinityArena);
     if (CombatController.Instance.CurrentEncounter.EncounterType == EEncounterType.InfinityArena)
     {
       this.TextRareLoot.text = Utils.LOCA("Enemy level increase:", ELoca.UI);
@@ -253,28 +253,28 @@ public class ResultScreen : MonoBehaviour
     }
     for (int index = 0; index < this.Stars.Length; ++index)
       this.Stars[index].color = index != 5 ? new Color(0.25f, 0.25f, 0.25f) : new Color(0.25f, 0.25f, 0.25f, 0.0f);
-    ScaleTween.StartTween(((Component) this.mainBG).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.0f);
-    ScaleTween.StartTween(((Component) this.UpperBG).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.1f);
-    ScaleTween.StartTween(((Component) this.MiddleBG).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.2f);
-    ScaleTween.StartTween(((Component) this.TextDifficulty).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.3f);
-    ScaleTween.StartTween(((Component) this.TextDifficultyValue).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.3f);
-    ScaleTween.StartTween(((Component) this.TextTurns).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.4f);
-    ScaleTween.StartTween(((Component) this.TextTurnsCaption).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.4f);
-    ScaleTween.StartTween(((Component) this.TextTurnsValue).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.4f);
-    ScaleTween.StartTween(((Component) this.TextHealth).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.5f);
-    ScaleTween.StartTween(((Component) this.TextHealthPercent).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.5f);
-    ScaleTween.StartTween(((Component) this.TextHealthValue).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.5f);
-    ScaleTween.StartTween(((Component) this.TextBuffs).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.6f);
-    ScaleTween.StartTween(((Component) this.TextBuffsValue).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.6f);
-    ScaleTween.StartTween(((Component) this.TextOverkill).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.7f);
-    ScaleTween.StartTween(((Component) this.TextOverkillValue).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.7f);
-    ScaleTween.StartTween(((Component) this.TextOverkillPercent).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.7f);
-    ScaleTween.StartTween(((Component) this.TextTotal).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.8f);
-    ScaleTween.StartTween(((Component) this.TextTotalValue).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.8f);
-    ScaleTween.StartTween(((Component) this.TextRareLoot).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, (float) (2.79999995231628 + (double) combatResult.StarsGained * 0.200000002980232));
-    ScaleTween.StartTween(((Component) this.TextRareLootValue).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, (float) (2.79999995231628 + (double) combatResult.StarsGained * 0.200000002980232));
-    ScaleTween.StartTween(((Component) this.TextGoldBonus).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, (float) (3.0 + (double) combatResult.StarsGained * 0.200000002980232));
-    ScaleTween.StartTween(((Component) this.TextGoldBonusValue).gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, (float) (3.0 + (double) combatResult.StarsGained * 0.200000002980232));
+    ScaleTween.StartTween(this.mainBG.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.0f);
+    ScaleTween.StartTween(this.UpperBG.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.1f);
+    ScaleTween.StartTween(this.MiddleBG.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.2f);
+    ScaleTween.StartTween(this.TextDifficulty.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.3f);
+    ScaleTween.StartTween(this.TextDifficultyValue.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.3f);
+    ScaleTween.StartTween(this.TextTurns.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.4f);
+    ScaleTween.StartTween(this.TextTurnsCaption.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.4f);
+    ScaleTween.StartTween(this.TextTurnsValue.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.4f);
+    ScaleTween.StartTween(this.TextHealth.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.5f);
+    ScaleTween.StartTween(this.TextHealthPercent.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.5f);
+    ScaleTween.StartTween(this.TextHealthValue.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.5f);
+    ScaleTween.StartTween(this.TextBuffs.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.6f);
+    ScaleTween.StartTween(this.TextBuffsValue.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.6f);
+    ScaleTween.StartTween(this.TextOverkill.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.7f);
+    ScaleTween.StartTween(this.TextOverkillValue.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.7f);
+    ScaleTween.StartTween(this.TextOverkillPercent.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.7f);
+    ScaleTween.StartTween(this.TextTotal.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.8f);
+    ScaleTween.StartTween(this.TextTotalValue.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, 0.8f);
+    ScaleTween.StartTween(this.TextRareLoot.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, (float) (2.79999995231628 + (double) combatResult.StarsGained * 0.200000002980232));
+    ScaleTween.StartTween(this.TextRareLootValue.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, (float) (2.79999995231628 + (double) combatResult.StarsGained * 0.200000002980232));
+    ScaleTween.StartTween(this.TextGoldBonus.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, (float) (3.0 + (double) combatResult.StarsGained * 0.200000002980232));
+    ScaleTween.StartTween(this.TextGoldBonusValue.gameObject, new Vector2(1f, 0.0f), Vector2.one, 0.1f, ScaleTween.Type.Linear, (float) (3.0 + (double) combatResult.StarsGained * 0.200000002980232));
   }
 
   private void IncrementDifficulty()
@@ -323,7 +323,7 @@ public class ResultScreen : MonoBehaviour
     if (this.starsAdded >= GameController.Instance.Combat.CombatResult.StarsGained || (double) this.state.GetTimePassed() <= (double) this.starsAdded * 0.200000002980232 + 0.100000001490116)
       return;
     SFXController.Instance.PlaySFX(this.SFXAddStar, 0.7f, 1f);
-    ScaleTween.StartTween(((Component) this.Stars[this.starsAdded]).gameObject, Vector2.one, Vector2.one * 2f, 0.3f, ScaleTween.Type.PulseOnce, 0.0f);
+    ScaleTween.StartTween(this.Stars[this.starsAdded].gameObject, Vector2.one, Vector2.one * 2f, 0.3f, ScaleTween.Type.PulseOnce, 0.0f);
     ++this.starsAdded;
   }
 

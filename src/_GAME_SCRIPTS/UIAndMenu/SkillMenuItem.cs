@@ -18,7 +18,7 @@ public class SkillMenuItem : MenuListItem
   public override Vector3 GetTargetPosition()
   {
     Vector3 position = this.transform.position;
-    position.x = ((Component) this.transform.parent).transform.position.x;
+    position.x = this.transform.parent.transform.position.x;
     return position;
   }
 }

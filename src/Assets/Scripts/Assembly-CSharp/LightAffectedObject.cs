@@ -24,7 +24,7 @@ public class LightAffectedObject : MonoBehaviour
 			{
 				foreach (Transform item in base.transform)
 				{
-					((Component)item).gameObject.AddComponent<LightAffectedObject>();
+					item.gameObject.AddComponent<LightAffectedObject>();
 				}
 			}
 		}

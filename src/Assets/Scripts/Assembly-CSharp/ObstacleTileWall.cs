@@ -12,8 +12,8 @@ public class ObstacleTileWall : Obstacle
 	{
 		foreach (Transform item in base.transform)
 		{
-			Color color = ((Component)item).GetComponent<tk2dBaseSprite>().color;
-			ColorTween.StartTween(((Component)item).gameObject, color, new Color(color.r, color.g, color.b, 0f), 0.5f, ColorTween.Type.Linear, 0.25f);
+			Color color = item.GetComponent<tk2dBaseSprite>().color;
+			ColorTween.StartTween(item.gameObject, color, new Color(color.r, color.g, color.b, 0f), 0.5f, ColorTween.Type.Linear, 0.25f);
 		}
 		base.DestroyObstacle(attack);
 		SFXController.Instance.PlaySFX(SFXDestroy, 1f, 1f);

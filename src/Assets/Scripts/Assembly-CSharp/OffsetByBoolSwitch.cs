@@ -61,7 +61,7 @@ public class OffsetByBoolSwitch : MonoBehaviour
 				boolCounter++;
 				continue;
 			}
-			((Component)PlayerController.Instance).gameObject.SetActive(false);
+			PlayerController.Instance.gameObject.SetActive(false);
 			CameraController.Instance.FocusPosition(CameraPosition + position);
 			GameStateManager.Instance.StartCinematic(this);
 			Timer.StartTimer(base.gameObject, AnimationDelay, StartAnimation);
@@ -109,7 +109,7 @@ public class OffsetByBoolSwitch : MonoBehaviour
 		{
 			text = TeleportBackToTags[boolCounter];
 		}
-		GameController.Instance.StartSceneChange(TeleportBackToScenes[boolCounter], ((Component)PlayerController.Instance).transform.position, GameController.SceneChangeType.ScriptedSceneChange, 0.3f, text);
+		GameController.Instance.StartSceneChange(TeleportBackToScenes[boolCounter], PlayerController.Instance.transform.position, GameController.SceneChangeType.ScriptedSceneChange, 0.3f, text);
 		UIController.Instance.ShowSavingSign();
 	}
 }
