@@ -770,6 +770,7 @@ public class SaveGameManager : MonoBehaviour
         surrogateSelector.AddSurrogate(typeof(BaseItem), new StreamingContext(StreamingContextStates.All), mapDataSS);
         surrogateSelector.AddSurrogate(typeof(Referenceable), new StreamingContext(StreamingContextStates.All), mapDataSS);
         formatter.SurrogateSelector = surrogateSelector;
+        formatter.Binder = new SaveGameSerializationBinder();
 
         return formatter;
     }
