@@ -1148,9 +1148,12 @@ public class CombatController : MonoBehaviour
 	public void WinCombat()
 	{
 		WonCombat = true;
-		if (IsPlayerTurn)
+		if (CurrentEncounter.IsOnlineBattle)
 		{
 			MultiplayerController.Instance.SendEndBattle();
+		}
+		if (IsPlayerTurn)
+		{
 			CombatResult.OnEndPlayerTurn();
 		}
 		State.SetState(CombatStates.VictoryScreen);
