@@ -13,7 +13,7 @@ public class ActionMovingParticle : ActionParticle
 
     protected override void Start()
     {
-        if (FlipDependingOnEnemies && GameController.Instance.Combat.Direction == -1)
+        if (IsFlippedHorizontally())
         {
             MoveFromOffset = new Vector3(-MoveFromOffset.x, MoveFromOffset.y, MoveFromOffset.z);
         }
@@ -31,7 +31,7 @@ public class ActionMovingParticle : ActionParticle
             {
                 UpdatePosition(go);
 
-                if (timer > moveDuration)
+                if (timer > moveDuration + (targetCount - 1) * MultipleEnemiesDelay)
                 {
                     isMoving = false;
                 }
@@ -54,7 +54,7 @@ public class ActionMovingParticle : ActionParticle
         Vector3 position;
         if (isMoving)
         {
-            float lerpFac = Mathf.Clamp01(timer / moveDuration);
+            float lerpFac = Mathf.Clamp01((timer - particleGOs.IndexOf(particleGO) * MultipleEnemiesDelay) / moveDuration);
             float originalLerpFac = lerpFac;
 
             if (moveAccelerated)
